@@ -1,0 +1,152 @@
+using Microsoft.AppCenter.Analytics;
+
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Net.Http.Headers;
+using System.Text;
+using System.Threading.Tasks;
+using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Helper;
+using GARVADEX.BrokerApp.Models;
+using GARVADEX.BrokerApp.Models.Request;
+
+namespace GARVADEX.BrokerApp.ServiceClients
+{
+    /// <summary>
+    /// Service client for plan and carrier endpoints; every call goes through the HttpClient held
+    /// in BaseClient.
+    /// </summary>
+    public class PlanApiClient : BaseClient
+    {
+        public PlanApiClient() { }
+
+        public PlanApiClient(string baseURI) : base(baseURI)
+        {
+          
+        }
+        public async Task<List<string>> GetEffectiveDates(int stateId)
+        {
+            try
+            {
+                // The relative path is resolved against the client's base address, and the
+                // trailing space stays in the request path.
+                var requestUri = string.Format("/api/plans/{0}/quotabledates ", stateId);
+
+                // This blocks on .Result until the response arrives instead of awaiting it, so the
+                // caller's thread waits here.
+                var response = _client.GetAsync(requestUri).Result;
+                // Only a 200 is treated as data; any other success code falls through to the empty
+                // list.
+                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                {
+                    var jsonContent = await response.Content.ReadAsStringAsync();
+                    List<DateTime> result = null; ;
+
+                    // TryParseJson only gates the call; the list is deserialized again below, so
+                    // the JSON is parsed twice.
+                    if (JsonParse.TryParseJson(jsonContent, out result))
+                    {
+                        List<DateTime> datesResponse = JsonConvert.DeserializeObject<List<DateTime>>(jsonContent);
+                        if (datesResponse?.Count > 0)
+                        {
+                            List<string> datesFormatted = new List<string>();
+                            foreach (var item in datesResponse)
+                            {
+                                // Dates go out as month/day/year strings, e.g. 2024-03-01 becomes
+                                // "03/01/2024"; the time of day is dropped.
+                                datesFormatted.Add(item.ToString("MM/dd/yyyy"));
+                            }
+
+                            return datesFormatted;
+                        }
+                    }
+                }
+
+
+            }
+            catch (Exception e)
+            {
+                CustomAnalytics.CustomExceptionLog("GetEffectiveDates", e);
+            }
+            // Callers get an empty list for a failure, an exception or no dates, and cannot tell
+            // these apart.
+            return new List<string>();
+        }
+
+        public async Task<List<CarrierAndRate>> GetCarriersforMedicalSummary(CarrierAndPlansRequestModel carrierAndPlansRequestModel)
+        {
+
+            try
+            {
+
+                // string.Format with no arguments leaves the configured URL unchanged, but it
+                // still throws if the URL contains braces.
+                var requestUri = new Uri(string.Format(ConfigurationManager.CarriersforMedicalSummary));
+                string json = JsonConvert.SerializeObject(carrierAndPlansRequestModel);
+                // This adds to the shared default headers, so each call appends one more Accept
+                // entry on the same client.
+                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+
+                var response = await _client.PostAsync(requestUri, new StringContent(json, Encoding.UTF8, "application/json"));
+                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                {
+                    var jsonContent = await response.Content.ReadAsStringAsync();
+                    // The whole response body is sent to analytics as the event name.
+                    Analytics.TrackEvent("Inside GetCarrierforMedicalSummary: " + jsonContent);
+                    List<CarrierAndRate> result = null;
+
+                    if (JsonParse.TryParseJson(jsonContent, out result))
+                    {
+                        return JsonConvert.DeserializeObject<List<CarrierAndRate>>(jsonContent);
+                    }
+                }
+
+
+            }
+            catch (Exception e)
+            {
+                CustomAnalytics.CustomExceptionLog("GetCarriersforMedicalSummary", e);
+
+                // Unlike the other calls, this one rethrows after logging, so callers must handle
+                // the exception.
+                throw;
+            }
+            // This is reached only when the status is not 200 or the body does not parse as a
+            // list.
+            return new List<CarrierAndRate>();
+        }
+
+        public async Task<List<CarrierNetworkRequest>> GetCarrierNetworks(string carrierId)
+        {
+
+            try
+            {
+                // The relative path has no leading slash and carrierId is not URL-encoded, so it
+                // must not contain reserved characters.
+                var requestUri = String.Format("{0}?carrierId={1}", "carrier/GetCarrierNetworks", carrierId);
+                var response = await _client.GetAsync(requestUri);
+                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                {
+                    var jsonContent = await response.Content.ReadAsStringAsync();
+                    List<CarrierNetworkRequest> result = null;
+
+                    if (JsonParse.TryParseJson(jsonContent, out result))
+                    {
+                        return JsonConvert.DeserializeObject<List<CarrierNetworkRequest>>(jsonContent);
+                    }
+                }
+
+
+            }
+            catch (Exception e)
+            {
+                CustomAnalytics.CustomExceptionLog("GetCarrierNetworks", e);
+            }
+            return new List<CarrierNetworkRequest>();
+        }
+    }
+}

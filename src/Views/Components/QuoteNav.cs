@@ -1,0 +1,117 @@
+using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Control;
+using Xamarin.Forms;
+
+namespace GARVADEX.BrokerApp.Views.Components
+{
+	public class QuoteNav:RoundedContentView
+	{
+		/// <summary>
+		/// Each of the three steps takes its own font size and underline flag, so a caller marks
+		/// the current step with a larger font and a visible bar.
+		/// </summary>
+		public QuoteNav(int tab1Font,int tab2Font,int tab3Font,bool tab1,bool tab2,bool tab3)
+		{
+			HasShadow = false;
+			Padding = new Thickness(0, 0, 0, 0);
+            CornerRadius = 10f;
+			BackgroundColor = Color.Transparent;
+
+			Content = new StackLayout
+			{
+				Orientation = StackOrientation.Horizontal,
+				Padding = new Thickness(0, 0, 0, 0),
+				Spacing = 0,
+				BackgroundColor = Color.Transparent,
+				Children = {
+                    new StackLayout
+					{	BackgroundColor = Color.Transparent,
+						Padding = new Thickness(0, 0, 0, 0),
+                        Orientation=StackOrientation.Horizontal,
+						Spacing=0,
+						HorizontalOptions = LayoutOptions.FillAndExpand,
+						Children = {
+                            new StackLayout
+							{
+								// Only the first step sets a horizontal orientation, so its label
+								// and underline sit side by side; the other two stack the bar
+								// below the label.
+								HorizontalOptions=LayoutOptions.FillAndExpand,
+								Orientation=StackOrientation.Horizontal,
+								Spacing=5,
+								Children={
+									new BrokerLabel("Group Details",tab1Font)
+									{
+										// All three labels and bars share the configured secondary
+										// colour; state shows only through font size and bar
+										// visibility.
+										TextColor = ConfigurationManager.SecondaryColor,
+										BackgroundColor = Color.Transparent,
+										HorizontalTextAlignment = TextAlignment.Center
+									},
+									new BrokerBox(tab1)
+									{
+										BackgroundColor = ConfigurationManager.SecondaryColor,
+										HeightRequest = 2,
+										Margin = new Thickness(5,0,0,0)
+									}
+								}
+							},
+							new BoxView
+							{
+							   HeightRequest=0,
+								WidthRequest=0,
+								BackgroundColor=Color.Transparent
+							},
+							new StackLayout
+							{
+								HorizontalOptions=LayoutOptions.FillAndExpand,
+								Spacing=5,
+								Children={
+									new BrokerLabel("Census",tab2Font)
+									{
+										TextColor = ConfigurationManager.SecondaryColor,
+										BackgroundColor = Color.Transparent,
+										HorizontalTextAlignment = TextAlignment.Center
+									},
+									new BrokerBox(tab2)
+									{
+										BackgroundColor = ConfigurationManager.SecondaryColor,
+										HeightRequest = 2,
+										Margin = new Thickness(5,0,0,0)
+									}
+								}
+							},
+							new BoxView
+							{
+							   HeightRequest=0,
+								WidthRequest=0,
+								BackgroundColor=Color.Transparent
+							},
+							new StackLayout
+							{
+								HorizontalOptions=LayoutOptions.FillAndExpand,
+								Spacing=5,
+								Children={
+									new BrokerLabel("Carrier and Rates",tab3Font)
+									{
+										TextColor = ConfigurationManager.SecondaryColor,
+										BackgroundColor = Color.Transparent,
+										HorizontalTextAlignment = TextAlignment.Center
+									},
+									new BrokerBox(tab3)
+									{
+										BackgroundColor = ConfigurationManager.SecondaryColor,
+										HeightRequest = 2,
+										Margin = new Thickness(5,0,0,0)
+									}
+								}
+							},
+						}
+					}
+				}
+			};
+
+		}
+	}
+}
