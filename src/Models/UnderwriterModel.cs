@@ -1,5 +1,4 @@
 using System.Collections.ObjectModel;
-using GARVADEX.BrokerApp.Services;
 using GARVADEX.BrokerApp.ViewModel;
 
 namespace GARVADEX.BrokerApp.Models

@@ -5,7 +5,6 @@ using GARVADEX.BrokerApp.Configuration.Schema;
 using GARVADEX.BrokerApp.Interfaces;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ServiceClients;
-using GARVADEX.BrokerApp.Views.Popups;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

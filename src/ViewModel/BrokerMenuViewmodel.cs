@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Extensions;
-using GARVADEX.BrokerApp.Helpers;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ServiceClients;
 using GARVADEX.BrokerApp.Service;

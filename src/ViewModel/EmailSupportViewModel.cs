@@ -5,7 +5,6 @@ using System.Windows.Input;
 using Newtonsoft.Json;
 using Plugin.GoogleAnalytics;
 using GARVADEX.BrokerApp.Configuration;
-using GARVADEX.BrokerApp.DatabaseService;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.Views;
 using Xamarin.Forms;

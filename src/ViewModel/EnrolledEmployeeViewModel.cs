@@ -3,7 +3,6 @@ using GARVADEX.BrokerApp.ServiceClients;
 using GARVADEX.BrokerApp.Models;
 using System.Collections.ObjectModel;
 using GARVADEX.BrokerApp.Configuration;
-using GARVADEX.BrokerApp.DatabaseService;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using System;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GARVADEX.BrokerApp.Configuration;
-using GARVADEX.BrokerApp.DatabaseService;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ServiceClients;
 using System.Collections.ObjectModel;

@@ -87,12 +87,12 @@ namespace GARVADEX.BrokerApp.ViewModel
         public string Imagesource
         {
             get => imagesource;
-            set => SetProperty(ref imagesource, value, "Imagesource");
+            set => SetProperty(ref imagesource, value, propertyname: "Imagesource");
         }
         public string BioMetricImageSource
         {
             get => bioMetricImageSource;
-            set => SetProperty(ref bioMetricImageSource, value, "BioMetricImageSource");
+            set => SetProperty(ref bioMetricImageSource, value, propertyname: "BioMetricImageSource");
         }
         private bool _isLblVisible;
         public bool IsLblVisible

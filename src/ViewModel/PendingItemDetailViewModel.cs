@@ -2,7 +2,6 @@ namespace GARVADEX.BrokerApp.ViewModel
 {
     using System.Windows.Input;
 
-    using GARVADEX.BrokerApp.Infrastructure.Navigation;
     using GARVADEX.BrokerApp.Models;
     using Xamarin.Forms;
     using Plugin.GoogleAnalytics;

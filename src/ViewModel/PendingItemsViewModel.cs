@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Threading.Tasks;
 using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.ServiceClients;
-using GARVADEX.BrokerApp.Common;
 using Plugin.Fingerprint.Abstractions;
 using Plugin.GoogleAnalytics;
 

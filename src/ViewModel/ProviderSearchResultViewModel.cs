@@ -8,7 +8,6 @@ using System.Collections.ObjectModel;
 using System.Windows.Input;
 using GARVADEX.BrokerApp.Enum;
 using GARVADEX.BrokerApp.Configuration;
-using GARVADEX.BrokerApp.Resources;
 using GARVADEX.BrokerApp.Helper;
 using GARVADEX.BrokerApp.ServiceClients;
 

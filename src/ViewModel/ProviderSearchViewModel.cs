@@ -15,7 +15,6 @@ using GARVADEX.BrokerApp.Enum;
 using System.Collections.Concurrent;
 using GARVADEX.BrokerApp.Configuration.Schema;
 using Plugin.GoogleAnalytics;
-using GARVADEX.BrokerApp.Resources;
 using System.Windows.Input;
 
 namespace GARVADEX.BrokerApp.ViewModel

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GARVADEX.BrokerApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class BrokerProfile : ContentPage
     {
         public BrokerProfile()

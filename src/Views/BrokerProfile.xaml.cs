@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
 using GARVADEX.BrokerApp.Models;
-using GARVADEX.BrokerApp.Resources;
-using GARVADEX.BrokerApp.Services;
 using GARVADEX.BrokerApp.ViewModel;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -4,7 +4,6 @@ using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Service;
 using GARVADEX.BrokerApp.ViewModel;
 using GARVADEX.BrokerApp.Models;
-using GARVADEX.BrokerApp.Utility;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 using Plugin.GoogleAnalytics;

@@ -3,14 +3,9 @@ using System;
 using System.Threading.Tasks;
 using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Models;
-using GARVADEX.BrokerApp.Services;
-using GARVADEX.BrokerApp.Services.Context;
-using GARVADEX.BrokerApp.Services.ErrorLogService;
 using GARVADEX.BrokerApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GARVADEX.BrokerApp.Resx;
-using GARVADEX.BrokerApp.DependencyService;
 
 namespace GARVADEX.BrokerApp.Views
 {

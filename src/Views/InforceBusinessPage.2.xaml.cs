@@ -2,15 +2,12 @@ using System;
 using System.Linq;
 using CarouselView.FormsPlugin.Abstractions;
 using Rg.Plugins.Popup.Extensions;
-using GARVADEX.BrokerApp.Model;
-using GARVADEX.BrokerApp.Popup;
 using XF.Material.Forms.UI;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace GARVADEX.BrokerApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InforceBusinessPage : ContentView
     {
         public Color Color { get; set; }

@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace GARVADEX.BrokerApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class InforceBusinessPage : ContentView
     {
         private DataTemplate CreateItemTemplate()

@@ -2,7 +2,6 @@ using Plugin.GoogleAnalytics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GARVADEX.BrokerApp.Services;
 using GARVADEX.BrokerApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -5,15 +5,11 @@ namespace GARVADEX.BrokerApp.Views
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GARVADEX.BrokerApp.Asset;
     using GARVADEX.BrokerApp.Configuration;
     using GARVADEX.BrokerApp.Configuration.Schema;
-    using GARVADEX.BrokerApp.Consts;
     using GARVADEX.BrokerApp.Control;
-    using GARVADEX.BrokerApp.Helpers;
     using GARVADEX.BrokerApp.Infrastructure;
     using GARVADEX.BrokerApp.Interfaces;
-    using GARVADEX.BrokerApp.Localization;
     using GARVADEX.BrokerApp.Models;
     using GARVADEX.BrokerApp.ViewModel;
     using GARVADEX.BrokerApp.Views.Components;

@@ -8,8 +8,6 @@ using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Views.Components;
 using GARVADEX.BrokerApp.ViewModel;
 using GARVADEX.BrokerApp.Models;
-using GARVADEX.BrokerApp.Helpers;
-using GARVADEX.BrokerApp.Globalization;
 using Plugin.InputKit.Shared.Controls;
 using System.Collections.ObjectModel;
 using GARVADEX.BrokerApp.Views.Template;

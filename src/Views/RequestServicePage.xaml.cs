@@ -1,6 +1,5 @@
 using System;
 using GARVADEX.BrokerApp.Models;
-using GARVADEX.BrokerApp.ServiceProvider;
 using GARVADEX.BrokerApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

@@ -6,7 +6,6 @@ using static GARVADEX.BrokerApp.Views.TellUsYourRequestPage;
 
 namespace GARVADEX.BrokerApp.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class TellUsYourRequestPage : ContentPage
 	{
 		public TellUsYourRequestPage ()

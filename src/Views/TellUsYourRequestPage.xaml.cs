@@ -2,7 +2,6 @@ using GARVADEX.BrokerApp.ViewModel;
 using Plugin.GoogleAnalytics;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Essentials;
 using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Models;

@@ -1,10 +1,8 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using GARVADEX.BrokerApp.ViewModels;
 using Xamarin.Forms.Internals;
 using GARVADEX.BrokerApp.Control;
 using XF.Material.Forms.UI;
-using GARVADEX.BrokerApp.Services;
 using CarouselView.FormsPlugin.Abstractions;
 using Rg.Plugins.Popup.Extensions;
 using Plugin.FirebasePushNotification;

@@ -32,7 +32,7 @@ namespace GARVADEX.BrokerApp.Views.Components
         /// </summary>
         public BrokerButton(EventHandler buttonEvent, string textproperty)
         {
-            SetBinding(Button.TextProperty, textproperty);
+            this.SetBinding(Button.TextProperty, textproperty);
             Clicked += buttonEvent;
 			FontFamily = Device.RuntimePlatform == Device.iOS ? "RobotoCondensed-Light" : Device.RuntimePlatform == Device.Android ? "RobotoCondensed-Light.ttf#RobotoCondensed-Light" : null;
 			FontSize = Device.RuntimePlatform == Device.iOS ? 20 : Device.RuntimePlatform == Device.Android ? 16 : 20;
@@ -44,7 +44,7 @@ namespace GARVADEX.BrokerApp.Views.Components
         /// </summary>
         public BrokerButton(string text, string command)
         {
-			SetBinding(Button.CommandProperty, command);
+			this.SetBinding(Button.CommandProperty, command);
             FontFamily = Device.RuntimePlatform == Device.iOS ? "RobotoCondensed-Regular" : Device.RuntimePlatform == Device.Android ? "RobotoCondensed-Regular.ttf#RobotoCondensed-Regular" : null;
             Text = text;         
 			FontSize = Device.RuntimePlatform == Device.iOS ? 20 : Device.RuntimePlatform == Device.Android ? 16 : 20;
@@ -66,8 +66,8 @@ namespace GARVADEX.BrokerApp.Views.Components
         /// </summary>
         public BrokerButton(string text, string command, string backgroundColorProperty)
         {
-            SetBinding(Button.CommandProperty, command);
-            SetBinding(Button.BackgroundColorProperty, backgroundColorProperty);
+            this.SetBinding(Button.CommandProperty, command);
+            this.SetBinding(Button.BackgroundColorProperty, backgroundColorProperty);
             FontFamily = Device.RuntimePlatform == Device.iOS ? "RobotoCondensed-Regular" : Device.RuntimePlatform == Device.Android ? "RobotoCondensed-Regular.ttf#RobotoCondensed-Regular" : null;
             Text = text;    
 			FontSize = Device.RuntimePlatform == Device.iOS ? 20 : Device.RuntimePlatform == Device.Android ? 16 : 20;
@@ -80,7 +80,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 			FontFamily = Device.RuntimePlatform == Device.iOS ? "RobotoCondensed-Regular" : Device.RuntimePlatform == Device.Android ? "RobotoCondensed-Regular.ttf#RobotoCondensed-Regular" : null;
             BackgroundColor = backgroundColor;
             TextColor = textColor;
-			SetBinding(Button.CommandProperty, command);
+			this.SetBinding(Button.CommandProperty, command);
 			FontSize = Device.RuntimePlatform == Device.iOS ? 20 : Device.RuntimePlatform == Device.Android ? 16 : 20;
 			CornerRadius = 22;
         }
@@ -91,7 +91,7 @@ namespace GARVADEX.BrokerApp.Views.Components
         /// </summary>
         public BrokerButton(string text, string command,Color backgroundColor, Color textColor)
         {
-            SetBinding(Button.CommandProperty, command);
+            this.SetBinding(Button.CommandProperty, command);
             Text = text;
             BackgroundColor = backgroundColor;
             TextColor = textColor;

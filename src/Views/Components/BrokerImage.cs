@@ -20,7 +20,7 @@ namespace GARVADEX.BrokerApp.Views.Components
             }
             else
             {
-                SetBinding(Image.SourceProperty,dynamicSource);
+                this.SetBinding(Image.SourceProperty,dynamicSource);
             }
         }
     }

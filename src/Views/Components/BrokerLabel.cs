@@ -28,7 +28,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 		public BrokerLabel(string value, string textproperty)
 		{
 			Text = value;
-			SetBinding(Label.TextProperty, textproperty);
+			this.SetBinding(Label.TextProperty, textproperty);
 		}
 
 		/// <summary>
@@ -59,7 +59,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 		public BrokerLabel(string value,string textproperty, Color textcolorproperty)
 		{
 			Text = value;
-			SetBinding(Label.TextProperty, textproperty);
+			this.SetBinding(Label.TextProperty, textproperty);
 			TextColor = textcolorproperty;
 		}
 
@@ -69,9 +69,9 @@ namespace GARVADEX.BrokerApp.Views.Components
 		public BrokerLabel(string value, string textproperty, Color textcolorproperty, string fontsize)
 		{
 			Text = value;
-			SetBinding(Label.TextProperty, textproperty);
+			this.SetBinding(Label.TextProperty, textproperty);
 			TextColor = textcolorproperty;
-			SetBinding(Label.FontSizeProperty, fontsize);
+			this.SetBinding(Label.FontSizeProperty, fontsize);
 		}
 	}
 }

@@ -8,7 +8,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 		/// Overlays a spinner on the content; both its visibility and running state follow the
 		/// BindingContext's IsBusy property.
 		/// </summary>
-		public static AbsoluteLayout AddLoadingIndicator(StackLayout mainContent, bool scroll = true)
+		public static AbsoluteLayout AddLoadingIndicator(this StackLayout mainContent, bool scroll = true)
 		{
 			View mainChildren;
 			

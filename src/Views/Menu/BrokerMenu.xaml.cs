@@ -1,6 +1,4 @@
 using System;
-using GARVADEX.BrokerApp.Common;
-using GARVADEX.BrokerApp.Helpers;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
 

@@ -4,11 +4,8 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Xamarin.Essentials;
-using XF.Material.Forms;
 using XF.Material.Forms.UI;
 using XF.Material.Forms.UI.Dialogs;
-using GARVADEX.BrokerApp.ViewModels;
-using XF.Material.Forms.Models;
 
 namespace GARVADEX.BrokerApp.Views.Template
 {
