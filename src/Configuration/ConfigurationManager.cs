@@ -639,6 +639,16 @@ namespace GARVADEX.BrokerApp.Configuration
             get { return "users/{0}/GetBrokersByUserid"; }
         }
 
+        public static string AgenciesByUserId
+        {
+            get { return "users/{0}/agencies"; }
+        }
+
+        public static string NotificationMapping
+        {
+            get { return "notification/mapping"; }
+        }
+
         public static string CarriersforMedicalSummary
         {
             get

@@ -323,8 +323,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         }
 
         /// <summary>
-        /// Posts the form with a new HttpClient to a fixed absolute URL, not the shared client or
-        /// its base address. The response body is read and then discarded, and failures are only
+        /// Posts the form with a new HttpClient to the share file upload address, not the shared
+        /// client or its base address. The response body is read and then discarded, and failures are only
         /// logged.
         /// </summary>
         public async Task UploadSharefile(MultipartFormDataContent form)
@@ -334,7 +334,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 HttpResponseMessage response = null;
 
                 HttpClient client = new HttpClient();
-                response = await client.PostAsync("https://sharefile.broker-portal.example/api/underwriteruploadfile", form);
+                response = await client.PostAsync(ConfigurationManager.ShareFileBaseUrl + ConfigurationManager.UnderwriterUploadFile, form);
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();

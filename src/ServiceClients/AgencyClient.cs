@@ -1,0 +1,67 @@
+using Newtonsoft.Json;
+using System;
+using System.Collections.Generic;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading.Tasks;
+using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Helper;
+using GARVADEX.BrokerApp.Models;
+
+namespace GARVADEX.BrokerApp.ServiceClients
+{
+    /// <summary>
+    /// Client for the user's agencies and the push notification settings.
+    /// </summary>
+    public class AgencyClient : BaseClient
+    {
+        public AgencyClient(string baseURI) : base(baseURI)
+        {
+        }
+
+        /// <summary>
+        /// The agencies of the user; an empty list on failure.
+        /// </summary>
+        public async Task<List<AgencyModel>> GetAgenciesByUserId(int userId)
+        {
+            try
+            {
+                string URI = string.Format(ConfigurationManager.AgenciesByUserId, userId);
+                HttpResponseMessage response = await _client.GetAsync(URI);
+                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                {
+                    var responseString = await response.Content.ReadAsStringAsync();
+                    List<AgencyModel> JsonResult = null;
+                    if (JsonParse.TryParseJson<List<AgencyModel>>(responseString, out JsonResult) && JsonResult != null)
+                    {
+                        return JsonResult;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                CustomAnalytics.CustomExceptionLog("GetAgenciesByUserId", ex);
+            }
+            return new List<AgencyModel>();
+        }
+
+        /// <summary>
+        /// Stores the device's setting for one notification type; true when the server took it.
+        /// </summary>
+        public async Task<bool> CreateUpdateNotificationMapping(NotificatoinMapping notificationMapping)
+        {
+            try
+            {
+                var requestMessage = JsonConvert.SerializeObject(notificationMapping);
+                HttpResponseMessage response = await _client.PostAsync(ConfigurationManager.NotificationMapping, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
+                return response.IsSuccessStatusCode;
+            }
+            catch (Exception ex)
+            {
+                CustomAnalytics.CustomExceptionLog("CreateUpdateNotificationMapping", ex);
+            }
+            return false;
+        }
+    }
+}
