@@ -1,6 +1,5 @@
 using Newtonsoft.Json;
 using System;
-using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -12,7 +11,7 @@ using GARVADEX.BrokerApp.Models;
 namespace GARVADEX.BrokerApp.ServiceClients
 {
     /// <summary>
-    /// Client for the user's agencies and the push notification settings.
+    /// Client for the user's broker and agencies and the push notification settings.
     /// </summary>
     public class AgencyClient : BaseClient
     {
@@ -21,9 +20,9 @@ namespace GARVADEX.BrokerApp.ServiceClients
         }
 
         /// <summary>
-        /// The agencies of the user; an empty list on failure.
+        /// The signed-in user's broker with its agencies and licenses; an empty broker on failure.
         /// </summary>
-        public async Task<List<AgencyModel>> GetAgenciesByUserId(int userId)
+        public async Task<BrokerModel> GetAgenciesByUserId(int userId)
         {
             try
             {
@@ -32,8 +31,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
-                    List<AgencyModel> JsonResult = null;
-                    if (JsonParse.TryParseJson<List<AgencyModel>>(responseString, out JsonResult) && JsonResult != null)
+                    BrokerModel JsonResult = null;
+                    if (JsonParse.TryParseJson<BrokerModel>(responseString, out JsonResult) && JsonResult != null)
                     {
                         return JsonResult;
                     }
@@ -43,7 +42,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 CustomAnalytics.CustomExceptionLog("GetAgenciesByUserId", ex);
             }
-            return new List<AgencyModel>();
+            return new BrokerModel();
         }
 
         /// <summary>

@@ -261,7 +261,9 @@ namespace GARVADEX.BrokerApp.Tests
         {
             var agencies = new AgencyClient(ConfigurationManager.BrokerliteAPI);
 
-            Assert.Equal(new[] { "Reyes Benefits Group", "Pacific Coast Insurance" }, (await agencies.GetAgenciesByUserId(101)).Select(a => a.Name));
+            var broker = await agencies.GetAgenciesByUserId(101);
+            Assert.Equal((11, 7001), (broker.BrokerId, broker.OrionBrokerId));
+            Assert.Equal(new[] { "Reyes Benefits Group", "Pacific Coast Insurance" }, broker.BrokerAgencies.Select(a => a.Name));
             Assert.True(await agencies.CreateUpdateNotificationMapping(new NotificatoinMapping { UserId = 101, Token = "t1", NotificationType = "InJeopardy", IsActive = true }));
             Assert.True(await agencies.CreateUpdateNotificationMapping(new NotificatoinMapping { UserId = 101, Token = "t1", NotificationType = "InJeopardy", IsActive = false }));
             Assert.False(await agencies.CreateUpdateNotificationMapping(new NotificatoinMapping { UserId = 101, NotificationType = "InJeopardy" }));
