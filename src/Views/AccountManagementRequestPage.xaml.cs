@@ -39,7 +39,7 @@ namespace GARVADEX.BrokerApp.Views
                 {
                     subitem.ShowSaperator = true;
                 }
-                SubTypeRequest subTypeRequest = new SubTypeRequest();
+                Template.SubTypeRequest subTypeRequest = new Template.SubTypeRequest();
                 subTypeRequest.BindingContext = subitem;
                 SubTypeLayout.Children.Add(subTypeRequest);
             }

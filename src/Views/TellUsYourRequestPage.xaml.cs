@@ -22,6 +22,7 @@ namespace GARVADEX.BrokerApp.Views
             // from the start.
             BindingContext = viewModel;
             InitializeComponent();
+            ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
 
             // A compliance request always shows the comment box and submits directly. Otherwise
             // title, comment box and attachment rule come from SubTypeRequestModel, which must be
@@ -53,6 +54,15 @@ namespace GARVADEX.BrokerApp.Views
                 }
             }
         }
+		public TellUsYourRequestPage ()
+		{
+			// Must run before line 19, since ContextDemoList is only assigned by
+			// InitializeComponent.
+			InitializeComponent ();
+			// Each row gets its own new ViewCell and SearchView because the factory lambda runs
+			// once per created cell.
+			ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
+		}
         protected override async void OnAppearing()
         {
         }

@@ -65,21 +65,64 @@ namespace GARVADEX.BrokerApp.Host
             });
         }
 
-        /// <summary>Creates and starts the app; every page it shows is enabled as a platform would.</summary>
+        /// <summary>Creates and starts the app. As a platform would, it enables every page that the
+        /// app shows and tells a page when it appears and disappears.</summary>
         public static App Start()
         {
             var app = new App();
             Application.Current = app;
             app.DescendantAdded += (s, e) => Enable(e.Element);
-            app.PageAppearing += (s, page) => Enable(page);
-            Enable(app.MainPage);
+            app.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName != nameof(Application.MainPage)) return;
+                EnableTree(app.MainPage);
+                app.MainPage?.SendAppearing();
+            };
+            app.ModalPushed += (s, e) => e.Modal.SendAppearing();
+            app.ModalPopped += (s, e) =>
+            {
+                e.Modal.SendDisappearing();
+                CurrentPage(app)?.SendAppearing();
+            };
+            EnableTree(app.MainPage);
             app.SendStart();
+            app.MainPage?.SendAppearing();
             return app;
         }
+
+        static readonly HashSet<NavigationPage> watched = new HashSet<NavigationPage>();
 
         static void Enable(Element element)
         {
             if (element is Page page) page.IsPlatformEnabled = true;
+            if (element is NavigationPage navigation && watched.Add(navigation))
+            {
+                navigation.Pushed += (s, e) =>
+                {
+                    navigation.Navigation.NavigationStack[navigation.Navigation.NavigationStack.Count - 2].SendDisappearing();
+                    e.Page.SendAppearing();
+                };
+                navigation.Popped += (s, e) =>
+                {
+                    e.Page.SendDisappearing();
+                    navigation.CurrentPage.SendAppearing();
+                };
+                navigation.PoppedToRoot += (s, e) =>
+                {
+                    ((PoppedToRootEventArgs)e).PoppedPages.LastOrDefault()?.SendDisappearing();
+                    navigation.CurrentPage.SendAppearing();
+                };
+            }
+        }
+
+        static void EnableTree(Element element)
+        {
+            if (element == null) return;
+            Enable(element);
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                EnableTree(child);
+            }
         }
 
         /// <summary>The page on top: the last modal page, else the current page of the navigation.</summary>
