@@ -37,6 +37,7 @@ namespace GARVADEX.BrokerApp.Configuration
             _database.CreateTable<PostalCodes>();
             _database.CreateTable<SicCode>();
             _database.CreateTable<CarrierNetworks>();
+            _database.CreateTable<CarrierLogo>();
             _database.CreateTable<Notification>();
             _database.CreateTable<SubTypeRequest>();
             _database.CreateTable<InforcePolicies>();
@@ -115,6 +116,16 @@ namespace GARVADEX.BrokerApp.Configuration
         public void InsertCarrierNetworks(string carrierNetworkIds)
         {
             _database.Insert(new CarrierNetworks { CarrierNetworkIds = carrierNetworkIds });
+        }
+
+        public List<CarrierLogo> GetCarrierLogos()
+        {
+            return _database.Table<CarrierLogo>().ToList();
+        }
+
+        public void InsertCarrierLogos(List<CarrierLogo> carrierLogos)
+        {
+            _database.InsertAll(carrierLogos);
         }
 
         public Notification GetNotificationSettings()

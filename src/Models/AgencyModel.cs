@@ -5,5 +5,11 @@ namespace GARVADEX.BrokerApp.Models
         public int Id { get; set; }
 
         public string Name { get; set; }
+
+        public string AgencyNumber { get; set; }
+
+        public int StateId { get; set; }
+
+        public string StateCode { get; set; }
     }
 }

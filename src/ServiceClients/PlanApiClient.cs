@@ -148,5 +148,30 @@ namespace GARVADEX.BrokerApp.ServiceClients
             }
             return new List<CarrierNetworkRequest>();
         }
+
+        /// <summary>
+        /// Every carrier's logo; an empty list on failure.
+        /// </summary>
+        public async Task<List<CarrierLogosModel>> GetAllCarrierLogos()
+        {
+            try
+            {
+                var response = await _client.GetAsync(ConfigurationManager.CarrierLogosBasePath + ConfigurationManager.CarrierLogosApi);
+                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
+                {
+                    var jsonContent = await response.Content.ReadAsStringAsync();
+                    List<CarrierLogosModel> result = null;
+                    if (JsonParse.TryParseJson(jsonContent, out result) && result != null)
+                    {
+                        return result;
+                    }
+                }
+            }
+            catch (Exception e)
+            {
+                CustomAnalytics.CustomExceptionLog("GetAllCarrierLogos", e);
+            }
+            return new List<CarrierLogosModel>();
+        }
     }
 }

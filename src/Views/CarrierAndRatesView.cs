@@ -161,6 +161,19 @@ namespace GARVADEX.BrokerApp.Views
         {
             base.OnAppearing();
 
+            // These subscriptions are made on every appearance and removed in OnDisappearing, so
+            // Next and Back reach this page again when it reappears.
+            MessagingCenter.Subscribe<CommandMessage>(this, "carrierAndRatesNextEvent", async (commandMessage) =>
+            {
+                await carrierAndRatesNextEvent();
+            });
+
+            MessagingCenter.Subscribe<CommandMessage>(this, "BackEvent", async (commandMessage) =>
+            {
+
+                await BackEvent();
+            });
+
             // The flag is set before the awaits, so returning to this page, or a second appearance
             // while loading, does not fetch the data again.
             if (!_viewModel.IsLoaded)
@@ -172,19 +185,6 @@ namespace GARVADEX.BrokerApp.Views
                 // Next never becomes enabled.
                 nextButton.IsEnabled = false;
 
-                // These subscriptions are made only once, on the first appearance, but
-                // OnDisappearing removes them each time, so after the page reappears Next and Back
-                // no longer reach this page.
-                MessagingCenter.Subscribe<CommandMessage>(this, "carrierAndRatesNextEvent", async (commandMessage) =>
-                {
-                    await carrierAndRatesNextEvent();
-                });
-
-                MessagingCenter.Subscribe<CommandMessage>(this, "BackEvent", async (commandMessage) =>
-                {
-
-                    await BackEvent();
-                });
                 await _viewModel.GetCarriersforMedicalSummary();
 
                 if (_viewModel.CarrierAndRates != null)
@@ -340,7 +340,7 @@ namespace GARVADEX.BrokerApp.Views
                         {
                             var QuoteLiteBrowserModel = new BrowserViewModel
                             {
-                                BrowserSource = new Uri(string.Format(ConfigurationManager.QuoteLiteURI, quoteId)).ToString(),
+                                BrowserSource = new Uri(string.Format(ConfigurationManager.GoToQuoteLite, quoteId)).ToString(),
                                 Title = "Quote Lite"
                             };
                             await Navigation.PushAsync(new InAppBrowserCode(QuoteLiteBrowserModel));

@@ -72,6 +72,10 @@ namespace GARVADEX.BrokerApp.Host
             var app = new App();
             Application.Current = app;
             app.DescendantAdded += (s, e) => Enable(e.Element);
+            app.PropertyChanging += (s, e) =>
+            {
+                if (e.PropertyName == nameof(Application.MainPage)) app.MainPage?.SendDisappearing();
+            };
             app.PropertyChanged += (s, e) =>
             {
                 if (e.PropertyName != nameof(Application.MainPage)) return;
@@ -194,7 +198,7 @@ namespace GARVADEX.BrokerApp.Host
             public async Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) =>
                 await new HttpClient().GetStreamAsync(uri, cancellationToken);
 
-            public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+            public IIsolatedStorageFile GetUserStoreForApplication() => new IsolatedStorage();
 
             public void OpenUriAction(Uri uri)
             {
@@ -209,6 +213,24 @@ namespace GARVADEX.BrokerApp.Host
                 Timer timer = null;
                 timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
             }
+        }
+
+        /// <summary>The app's own storage (image cache): a folder beside the database.</summary>
+        class IsolatedStorage : IIsolatedStorageFile
+        {
+            static string Full(string path) => Path.Combine(DataFolder, "storage", path);
+
+            public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+            public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+            public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+            public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult((DateTimeOffset)File.GetLastWriteTime(Full(path)));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+
+            public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share) => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
         }
 
         class HostTicker : Ticker

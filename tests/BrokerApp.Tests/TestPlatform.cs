@@ -1,4 +1,9 @@
 using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Configuration.Schema;
+using GARVADEX.BrokerApp.ServiceClients;
 using GARVADEX.BrokerApp.Host;
 using GARVADEX.BrokerApp.Server;
 using Xunit;
@@ -23,6 +28,19 @@ namespace GARVADEX.BrokerApp.Tests
                 serverStarted = true;
             }
             return HostPlatform.Start();
+        }
+
+        /// <summary>The session and local tables of broker@brokers.test after sign-in.</summary>
+        public static async Task SignedIn()
+        {
+            var session = SessionManager.Instance;
+            (session.UserId, session.BrokerId, session.OrionBrokerId, session.OrionBrokerIds, session.FirstName, session.LastName) = (101, 11, 7001, "7001,7002,", "Dana", "Reyes");
+            var census = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
+            if (ConfigurationDatabase.Instance.GetSicCodes().Count == 0)
+            {
+                ConfigurationDatabase.Instance.InsertSicCodes((await census.GetSICCodes()).Select(k => new SicCode { Id = k.Id, Code = k.Code, Description = k.Description }).ToList());
+                ConfigurationDatabase.Instance.InsertPostalCodes((await census.GetPostalCodes()).Select(k => new PostalCodes { Id = k.Id, ZipCode = k.ZipCode, County = k.County, CountyCode = k.CountyCode, StateCode = k.StateCode, StateName = k.StateName }).ToList());
+            }
         }
     }
 }

@@ -38,6 +38,16 @@ namespace GARVADEX.BrokerApp.Tests
             }
         }
 
+        /// <summary>Leaves the field, as a user does by tapping elsewhere.</summary>
+        public static void Unfocus(VisualElement element)
+        {
+            var key = (BindablePropertyKey)typeof(VisualElement).GetField("IsFocusedPropertyKey", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Static).GetValue(null);
+            element.SetValue(key, true);
+            element.SetValue(key, false);
+        }
+
+        public static void Click(Button button) => ((IButtonController)button).SendClicked();
+
         public static void Tap(View view)
         {
             foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>())
