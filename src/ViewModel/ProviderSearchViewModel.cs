@@ -495,9 +495,9 @@ namespace GARVADEX.BrokerApp.ViewModel
 
         public static readonly BindableProperty SelectedItemProperty = BindableProperty.Create("SelectedItem", typeof(object), typeof(ProviderSearchViewModel), null, BindingMode.TwoWay);
         public static readonly BindableProperty SelectedTypeIndexProperty = BindableProperty.Create("SelectedTypeIndexChanged", typeof(object), typeof(ProviderSearchViewModel), null, BindingMode.TwoWay);
-        public static readonly BindableProperty CityZipSuggestionsProperty = BindableProperty.Create("CityZipCodeSuggestions", typeof(SmartCollection<string>), typeof(MainPage), new SmartCollection<string>(), BindingMode.TwoWay);
+        public static readonly BindableProperty CityZipSuggestionsProperty = BindableProperty.Create("CityZipCodeSuggestions", typeof(SmartCollection<string>), typeof(ProviderSearchViewModel), new SmartCollection<string>(), BindingMode.TwoWay);
         public static readonly BindableProperty SelectedProviderItemProperty = BindableProperty.Create("SelectedProviderItem", typeof(object), typeof(ProviderSearchViewModel), null, BindingMode.TwoWay);
-        public static readonly BindableProperty ProviderSuggestionsProperty = BindableProperty.Create("ProviderSuggestions", typeof(SmartCollection<string>), typeof(MainPage), new SmartCollection<string>(), BindingMode.TwoWay);
+        public static readonly BindableProperty ProviderSuggestionsProperty = BindableProperty.Create("ProviderSuggestions", typeof(SmartCollection<string>), typeof(ProviderSearchViewModel), new SmartCollection<string>(), BindingMode.TwoWay);
 
         public ICommand backCommand
         {

@@ -68,7 +68,7 @@ namespace GARVADEX.BrokerApp.Views
             {
                 // Any failure from location or geocoding, such as denied permission or no fix, is
                 // swallowed and leaves the zip fields as they were.
-                var location = await Geolocation.GetLocationAsync();
+                var location = await Xamarin.Essentials.Geolocation.GetLocationAsync();
                 if (location != null)
                 {
                     var placemarks = await Geocoding.GetPlacemarksAsync(location.Latitude, location.Longitude);

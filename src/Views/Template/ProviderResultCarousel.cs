@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using CarouselView.FormsPlugin.Abstractions;
+using GARVADEX.BrokerApp.Control;
+using GARVADEX.BrokerApp.Models;
+using GARVADEX.BrokerApp.ViewModel;
+using Xamarin.Forms;
+
+namespace GARVADEX.BrokerApp.Views.Template
+{
+    /// <summary>
+    /// The providers of a search, a card each, whose location rows select the location.
+    /// </summary>
+    public class ProviderResultCarousel : ContentView
+    {
+        public ProviderResultCarousel(ProviderSearchResultViewModel viewModel)
+        {
+            var carousel = new CarouselViewControl
+            {
+                ShowArrows = true,
+                ShowIndicators = false,
+                HeightRequest = 500,
+                ItemTemplate = new DataTemplate(() => ProviderCard(viewModel))
+            };
+            carousel.SetBinding(CarouselViewControl.ItemsSourceProperty, "Providers");
+            Content = carousel;
+        }
+
+        static View ProviderCard(ProviderSearchResultViewModel viewModel)
+        {
+            var name = new Label { FontSize = 20, TextColor = (Color)Application.Current.Resources["HeadingBlack"] };
+            name.SetBinding(Label.TextProperty, "Name");
+            var locations = new StackLayout();
+            var card = new RoundedContentView { CornerRadius = 15, HasShadow = false, BackgroundColor = Color.White, Content = new StackLayout { Children = { name, locations } } };
+            card.BindingContextChanged += (sender, e) =>
+            {
+                locations.Children.Clear();
+                foreach (var location in (card.BindingContext as Provider)?.Locations ?? new List<Location>())
+                {
+                    var row = new Button
+                    {
+                        Text = location.Address + "\n" + location.LocationLabel + "\n" + location.SpecialitiesLabel,
+                        BackgroundColor = Color.FromHex("#E0E0E0"),
+                        TextColor = Color.FromHex("#44525E")
+                    };
+                    row.Clicked += (s, a) => viewModel.SelectProvider(location, row);
+                    locations.Children.Add(row);
+                }
+            };
+            return new Grid { Padding = new Thickness(10), Children = { card } };
+        }
+    }
+}
