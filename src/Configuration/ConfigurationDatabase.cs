@@ -74,6 +74,11 @@ namespace GARVADEX.BrokerApp.Configuration
             return _database.Table<UserLoginPreference>().ToList();
         }
 
+        public void SaveUserLoginPreference(UserLoginPreference preference)
+        {
+            _database.Insert(preference);
+        }
+
         /// <summary>
         /// Removes the stored preferences of the given LoginPreference id, or all of them when no
         /// id is given.

@@ -220,6 +220,16 @@ namespace GARVADEX.BrokerApp.Models
         /// <summary>
         /// Defaults to false until set.
         /// </summary>
+        private int incompleteCases;
+        public int IncompleteCases
+        {
+            get { return incompleteCases; }
+            set
+            {
+                SetProperty(ref incompleteCases, value);
+            }
+        }
+
         private bool isEligibleBroker;
         public bool IsEligibleBroker
         {

@@ -12,7 +12,7 @@ namespace GARVADEX.BrokerApp.ViewModel
     /// </summary>
     public class InforceBusinessViewModel : BaseViewModel
     {
-        public InforceBusinessType DefaultType { set; get; }
+        public InforceBusinessType DefaultInforceType { set; get; }
 
         /// <summary>
         /// A public field, not a property, so changing it raises no change notice to bindings.

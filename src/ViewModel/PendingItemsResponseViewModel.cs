@@ -208,7 +208,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
-            var result = await saleClient.SavePendingItemComments(pendingItemComments);
+            await saleClient.SavePendingItemComments(pendingItemComments);
             var emailResult = await SendEmail(pendingItems, quoteModel);
             return true;
         }

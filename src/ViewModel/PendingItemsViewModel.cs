@@ -172,7 +172,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
-            var result = await saleClient.SavePendingItemComments(pendingItemComments);
+            await saleClient.SavePendingItemComments(pendingItemComments);
             return true;
         }
 

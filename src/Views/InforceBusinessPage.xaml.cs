@@ -2,6 +2,7 @@ using Plugin.GoogleAnalytics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -14,6 +15,14 @@ namespace GARVADEX.BrokerApp.Views
     {
 
         DashboardViewModel _viewModel;
+        public Color Color { get; set; }
+        public Color TextColor { get; set; }
+        int itemCount =0;
+        public InforceBusinessPage()
+        {
+            InitializeComponent();
+        }
+
         public InforceBusinessPage(DashboardViewModel viewModel)
         {
             GoogleAnalytics.Current.Tracker.SendView("DashboardViewModel");
@@ -22,6 +31,7 @@ namespace GARVADEX.BrokerApp.Views
             NavigationPage.SetBackButtonTitle(this, "");
             _viewModel.IsLoaded = true;
             InitializeComponent();
+            carousel.ItemTemplate = CreateItemTemplate();
             // Each SetInforceFilterMessage reapplies the default chip selection and colours from
             // DefaultInforceType.
             MessagingCenter.Subscribe<Models.CommandMessage>(this, "SetInforceFilterMessage", (commandMessage) =>

@@ -8,6 +8,11 @@ namespace GARVADEX.BrokerApp.Configuration.Schema
     public class LoginPreference
     {
         /// <summary>
+        /// The LoginPreferenceId of a fingerprint sign-in.
+        /// </summary>
+        public const int ThumbPrintPreference = 2;
+
+        /// <summary>
         /// auto incremnet id
         /// </summary>
         [PrimaryKey, AutoIncrement]

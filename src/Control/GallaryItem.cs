@@ -1,0 +1,26 @@
+using GARVADEX.BrokerApp.Models;
+using Xamarin.Forms;
+
+namespace GARVADEX.BrokerApp.Control
+{
+    /// <summary>
+    /// An inforce case in the carousel, with the bounds of its premium.
+    /// </summary>
+    public class GallaryItem : ContentView
+    {
+        public static readonly BindableProperty PriorityProperty = BindableProperty.Create(nameof(Priority), typeof(double), typeof(GallaryItem));
+        public static readonly BindableProperty UpperBoundsProperty = BindableProperty.Create(nameof(UpperBounds), typeof(double), typeof(GallaryItem));
+        public static readonly BindableProperty LowerBoundsProperty = BindableProperty.Create(nameof(LowerBounds), typeof(double), typeof(GallaryItem));
+        public static readonly BindableProperty TargetBoundsProperty = BindableProperty.Create(nameof(TargetBounds), typeof(double), typeof(GallaryItem));
+        public static readonly BindableProperty CurrentBoundsProperty = BindableProperty.Create(nameof(CurrentBounds), typeof(double), typeof(GallaryItem));
+        public static readonly BindableProperty inforceCaseProperty = BindableProperty.Create(nameof(inforceCase), typeof(QuoteModel), typeof(GallaryItem),
+            propertyChanged: (b, o, n) => ((GallaryItem)b).Content = new Label { Text = (n as QuoteModel)?.NameLable });
+
+        public double Priority { get => (double)GetValue(PriorityProperty); set => SetValue(PriorityProperty, value); }
+        public double UpperBounds { get => (double)GetValue(UpperBoundsProperty); set => SetValue(UpperBoundsProperty, value); }
+        public double LowerBounds { get => (double)GetValue(LowerBoundsProperty); set => SetValue(LowerBoundsProperty, value); }
+        public double TargetBounds { get => (double)GetValue(TargetBoundsProperty); set => SetValue(TargetBoundsProperty, value); }
+        public double CurrentBounds { get => (double)GetValue(CurrentBoundsProperty); set => SetValue(CurrentBoundsProperty, value); }
+        public QuoteModel inforceCase { get => (QuoteModel)GetValue(inforceCaseProperty); set => SetValue(inforceCaseProperty, value); }
+    }
+}
