@@ -89,7 +89,7 @@ namespace GARVADEX.BrokerApp.Tests
             var after = await sale.GetPendingItems("9002");
             Assert.Equal("Application attached", after[0].Comment);
             Assert.NotNull(after[0].CommentDate);
-            Assert.Null(after[1].Comment);
+            Assert.Equal(items[1].Comment, after[1].Comment);
         }
 
         [Fact]
