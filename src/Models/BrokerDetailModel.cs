@@ -70,6 +70,20 @@ namespace GARVADEX.BrokerApp.Models
         public string LastEmployeeChoiceQuote { get; set; }
 
         /// <summary>
+        /// The physical and mailing addresses, as the profile saves them.
+        /// </summary>
+        public string Address1 { get; set; }
+        public string Address2 { get; set; }
+        public string City { get; set; }
+        public string State { get; set; }
+        public string ZipCode { get; set; }
+        public string MailingAddress1 { get; set; }
+        public string MailingAddress2 { get; set; }
+        public string MailingCity { get; set; }
+        public string MailingState { get; set; }
+        public string MailingZipCode { get; set; }
+
+        /// <summary>
         /// A single agency object, kept apart from the list of name and number pairs below; nothing
         /// here keeps the two in step.
         /// </summary>

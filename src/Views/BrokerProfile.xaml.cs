@@ -12,6 +12,13 @@ namespace GARVADEX.BrokerApp.Views
     public partial class BrokerProfile : ContentPage
     {
         private BrokerProfileViewModel _viewModel;
+        public BrokerProfile()
+        {
+            // Builds the controls declared in the page's XAML; nothing else is set up here.
+            InitializeComponent();          
+          
+        }
+
         public BrokerProfile(BrokerProfileViewModel viewModel)
         {
             Plugin.GoogleAnalytics.GoogleAnalytics.Current.Tracker.SendView("AddProviderView");
