@@ -1,3 +1,5 @@
+using GARVADEX.BrokerApp.ViewModel;
+using GARVADEX.BrokerApp.Views;
 using PCLAppConfig;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -25,6 +27,7 @@ namespace GARVADEX.BrokerApp
                 ConfigurationManager.Initialise(typeof(App).Assembly.GetManifestResourceStream("GARVADEX.BrokerApp.App.config"));
             }
             InitializeComponent();
+            MainPage = new NavigationPage(new LoginView(new LoginViewModel()));
         }
     }
 }

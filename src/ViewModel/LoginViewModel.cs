@@ -385,9 +385,9 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             try
             {
-                var client = new TokenClient(ConfigurationManager.TokenEndpoint,
-                                      ConfigurationManager.ClientId,
-                                       ConfigurationManager.ClientSecret);
+                var client = new TokenClient(new System.Net.Http.HttpClient(), new TokenClientOptions { Address = ConfigurationManager.TokenEndpoint,
+                                      ClientId = ConfigurationManager.ClientId,
+                                       ClientSecret = ConfigurationManager.ClientSecret });
 
                 // A null stored login throws on the next line, and the catch swallows it, so no
                 // "LoginSucceeded" message is sent.
@@ -427,7 +427,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 var claims = new List<System.Security.Claims.Claim>();
                 // .Result blocks the calling thread until the token exchange finishes.
-                var response = client.RequestAuthorizationCodeAsync(code, ConfigurationManager.RedirectUri).Result;
+                var response = client.RequestAuthorizationCodeTokenAsync(code, ConfigurationManager.RedirectUri).Result;
 
                 // Without an identity token the exchange is treated as failed, and the screen
                 // returns to the sign-in buttons.
@@ -464,9 +464,9 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 // On an error response, or on any exception, an empty list is returned, and
                 // SaveUserInfo will then fail on its indexing.
-                var userInfoClient = new UserInfoClient(new Uri(ConfigurationManager.UserInfoEndpoint).ToString());
+                var userInfoClient = new System.Net.Http.HttpClient();
 
-                var response = userInfoClient.GetAsync(token).Result;
+                var response = userInfoClient.GetUserInfoAsync(new UserInfoRequest { Address = new Uri(ConfigurationManager.UserInfoEndpoint).ToString(), Token = token }).Result;
                 var claims = new List<System.Security.Claims.Claim>();
                 if (!response.IsError)
                 {
@@ -493,7 +493,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         public async Task AuthorizationCallback(string code, string state, string error)
         {
             // The state and error arguments are not used; only the code is exchanged.
-            var client = new TokenClient(ConfigurationManager.TokenEndpoint, ConfigurationManager.ClientId, ConfigurationManager.ClientSecret);
+            var client = new TokenClient(new System.Net.Http.HttpClient(), new TokenClientOptions { Address = ConfigurationManager.TokenEndpoint, ClientId = ConfigurationManager.ClientId, ClientSecret = ConfigurationManager.ClientSecret });
 
             await this.ValidateResponseAndSignInAsync(client, code);
         }

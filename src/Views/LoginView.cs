@@ -345,8 +345,9 @@ namespace GARVADEX.BrokerApp.Views
 
 
             // The stack is copied into a list first because RemovePage changes NavigationStack,
-            // and removing pages while enumerating the live collection would break the loop.
-            var naviPages = this.Navigation.NavigationStack.ToList();
+            // and removing pages while enumerating the live collection would break the loop. This
+            // page is left out: the page on display cannot be removed.
+            var naviPages = this.Navigation.NavigationStack.Where(page => page != this).ToList();
             foreach (var element in naviPages)
             {
                 this.Navigation.RemovePage(element);

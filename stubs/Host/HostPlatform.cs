@@ -38,6 +38,27 @@ namespace GARVADEX.BrokerApp.Host
 
         static bool initialised;
 
+        static MainThread main;
+
+        /// <summary>Runs the work on the app's main thread and completes when it has.</summary>
+        public static Task OnMainThread(Func<Task> work)
+        {
+            var done = new TaskCompletionSource<bool>();
+            main.Post(async _ =>
+            {
+                try
+                {
+                    await work();
+                    done.SetResult(true);
+                }
+                catch (Exception e)
+                {
+                    done.SetException(e);
+                }
+            }, null);
+            return done.Task;
+        }
+
         /// <summary>Sets up the platform once; the database lives in the given folder.</summary>
         public static void Init(string dataFolder = null)
         {
@@ -45,6 +66,7 @@ namespace GARVADEX.BrokerApp.Host
             initialised = true;
             DataFolder = dataFolder ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "BrokerApp");
             Directory.CreateDirectory(DataFolder);
+            main = new MainThread();
             Device.PlatformServices = new PlatformServices();
             Device.Info = new HostDeviceInfo();
             DependencyService.Register<ISystemResourcesProvider, SystemResources>();
@@ -65,9 +87,16 @@ namespace GARVADEX.BrokerApp.Host
             });
         }
 
-        /// <summary>Creates and starts the app. As a platform would, it enables every page that the
-        /// app shows and tells a page when it appears and disappears.</summary>
+        /// <summary>Creates and starts the app on the main thread. As a platform would, it enables
+        /// every page that the app shows and tells a page when it appears and disappears.</summary>
         public static App Start()
+        {
+            App app = null;
+            main.Send(_ => app = StartOnMainThread(), null);
+            return app;
+        }
+
+        static App StartOnMainThread()
         {
             var app = new App();
             Application.Current = app;
@@ -94,11 +123,17 @@ namespace GARVADEX.BrokerApp.Host
             return app;
         }
 
-        static readonly HashSet<NavigationPage> watched = new HashSet<NavigationPage>();
+        static readonly HashSet<Page> watched = new HashSet<Page>();
 
         static void Enable(Element element)
         {
             if (element is Page page) page.IsPlatformEnabled = true;
+            if (element is WebView web) Watch(web);
+            if (element is MasterDetailPage menu && watched.Add(menu))
+            {
+                menu.Appearing += (s, e) => { menu.Master.SendAppearing(); menu.Detail.SendAppearing(); };
+                menu.Disappearing += (s, e) => { menu.Master.SendDisappearing(); menu.Detail.SendDisappearing(); };
+            }
             if (element is NavigationPage navigation && watched.Add(navigation))
             {
                 navigation.Pushed += (s, e) =>
@@ -117,6 +152,66 @@ namespace GARVADEX.BrokerApp.Host
                     navigation.CurrentPage.SendAppearing();
                 };
             }
+        }
+
+        static readonly HttpClient http = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+
+        /// <summary>The address and page that each web view loaded last.</summary>
+        public static Dictionary<WebView, (string Url, string Html)> WebPages { get; } = new Dictionary<WebView, (string, string)>();
+
+        /// <summary>The web view stand-in: an address given to a web view is loaded over HTTP, and the
+        /// view reports Navigating and Navigated as the platform's browser would.</summary>
+        static void Watch(WebView view)
+        {
+            view.PropertyChanged += (s, e) =>
+            {
+                if (e.PropertyName == WebView.SourceProperty.PropertyName) _ = Load(view);
+            };
+            _ = Load(view);
+        }
+
+        static async Task Load(WebView view, string url = null)
+        {
+            url = url ?? (view.Source as UrlWebViewSource)?.Url;
+            if (string.IsNullOrEmpty(url)) return;
+            view.SendNavigating(new WebNavigatingEventArgs(WebNavigationEvent.NewPage, view.Source, url));
+            var result = WebNavigationResult.Success;
+            var html = "";
+            try
+            {
+                html = await (await http.GetAsync(url)).Content.ReadAsStringAsync();
+            }
+            catch (HttpRequestException)
+            {
+                result = WebNavigationResult.Failure;
+            }
+            WebPages[view] = (url, html);
+            view.SendNavigated(new WebNavigatedEventArgs(WebNavigationEvent.NewPage, view.Source, url, result));
+        }
+
+        /// <summary>Fills the form of the page that the web view shows and submits it, as a user
+        /// would; a redirect in the answer is followed.</summary>
+        public static async Task SubmitForm(WebView view, Dictionary<string, string> fields)
+        {
+            var (url, html) = WebPages[view];
+            var values = System.Text.RegularExpressions.Regex.Matches(html, "<input type=\"hidden\" name=\"([^\"]+)\" value=\"([^\"]*)\"")
+                .ToDictionary(m => m.Groups[1].Value, m => System.Net.WebUtility.HtmlDecode(m.Groups[2].Value));
+            foreach (var field in fields) values[field.Key] = field.Value;
+            var action = System.Text.RegularExpressions.Regex.Match(html, "<form method=\"post\" action=\"([^\"]+)\"").Groups[1].Value;
+            var response = await http.PostAsync(new Uri(new Uri(url), action), new FormUrlEncodedContent(values));
+            if (response.Headers.Location != null)
+            {
+                await Load(view, response.Headers.Location.ToString());
+                return;
+            }
+            WebPages[view] = (url, await response.Content.ReadAsStringAsync());
+        }
+
+        /// <summary>A push notification arrives: the platform hands it to the app as the
+        /// "pushnotification" message.</summary>
+        public static void ReceivePushNotification(string message)
+        {
+            MessagingCenter.Send(new GARVADEX.BrokerApp.Models.CommandMessage(message), ConfigurationManager.PushNotificationKey);
         }
 
         static void EnableTree(Element element)
@@ -160,6 +255,15 @@ namespace GARVADEX.BrokerApp.Host
             {
                 texts.AddRange(VisibleTexts(child));
             }
+            if (element is ListView list && list.ItemsSource != null)
+            {
+                var cells = ((ITemplatedItemsView<Cell>)list).TemplatedItems;
+                for (var i = 0; i < cells.Count; i++)
+                {
+                    if (cells[i] is ViewCell cell) texts.AddRange(VisibleTexts(cell.View));
+                    if (cells[i] is TextCell text) texts.Add(text.Text);
+                }
+            }
             return texts;
         }
 
@@ -171,14 +275,13 @@ namespace GARVADEX.BrokerApp.Host
 
         class PlatformServices : IPlatformServices
         {
-            public bool IsInvokeRequired => false;
+            public bool IsInvokeRequired => Thread.CurrentThread != main.Thread;
 
             public OSAppTheme RequestedTheme => OSAppTheme.Light;
 
             public string RuntimePlatform => Device.Android;
 
-            // The host has one thread of its own; work for the main thread runs at once.
-            public void BeginInvokeOnMainThread(Action action) => action();
+            public void BeginInvokeOnMainThread(Action action) => main.Post(_ => action(), null);
 
             public Ticker CreateTicker() => new HostTicker();
 
@@ -213,6 +316,60 @@ namespace GARVADEX.BrokerApp.Host
                 Timer timer = null;
                 timer = new Timer(_ => { if (!callback()) timer.Dispose(); }, null, interval, interval);
             }
+        }
+
+        /// <summary>The app's main thread: work posted to it runs there one piece at a time, and
+        /// awaits made there come back to it.</summary>
+        class MainThread : SynchronizationContext
+        {
+            readonly System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback Work, object State)> queue = new System.Collections.Concurrent.BlockingCollection<(SendOrPostCallback, object)>();
+
+            public Thread Thread { get; }
+
+            public MainThread()
+            {
+                Thread = new Thread(() =>
+                {
+                    SetSynchronizationContext(this);
+                    foreach (var (work, state) in queue.GetConsumingEnumerable())
+                    {
+                        try
+                        {
+                            work(state);
+                        }
+                        catch (Exception e)
+                        {
+                            Console.Error.WriteLine(e);
+                        }
+                    }
+                }) { IsBackground = true, Name = "main" };
+                Thread.Start();
+            }
+
+            public override void Post(SendOrPostCallback work, object state) => queue.Add((work, state));
+
+            public override void Send(SendOrPostCallback work, object state)
+            {
+                if (Thread.CurrentThread == Thread)
+                {
+                    work(state);
+                    return;
+                }
+                Exception failure = null;
+                using (var done = new ManualResetEventSlim())
+                {
+                    Post(_ =>
+                    {
+                        try { work(state); }
+                        catch (Exception e) { failure = e; }
+                        finally { done.Set(); }
+                    }, null);
+                    done.Wait();
+                }
+                if (failure != null) throw failure;
+            }
+
+            public override SynchronizationContext CreateCopy() => this;
         }
 
         /// <summary>The app's own storage (image cache): a folder beside the database.</summary>

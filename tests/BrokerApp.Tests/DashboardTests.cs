@@ -24,7 +24,7 @@ namespace GARVADEX.BrokerApp.Tests
         public DashboardTests()
         {
             app = TestPlatform.Start();
-            TestPlatform.SignedIn().GetAwaiter().GetResult();
+            TestPlatform.SignedIn();
         }
 
         async Task OpenDashboard(string brokers)
@@ -40,7 +40,7 @@ namespace GARVADEX.BrokerApp.Tests
         static QuoteModel Shown(CarouselViewControl carousel) => (QuoteModel)((View)carousel.Content).BindingContext;
 
         [Fact]
-        public async Task TilesShowTheBrokersCountsAndRefresh()
+        public Task TilesShowTheBrokersCountsAndRefresh() => TestPlatform.OnMainThread(async () =>
         {
             await OpenDashboard("7002,");
 
@@ -53,10 +53,10 @@ namespace GARVADEX.BrokerApp.Tests
             viewModel.DashboardItems.Clear();
             viewModel.RefreshDashboardCommand.Execute(null);
             await Ui.Until(() => viewModel.DashboardItems.Count == 1 && !viewModel.IsDashboardRefreshing);
-        }
+        });
 
         [Fact]
-        public async Task UnderwritingCountOpensItsCasesAndTheChipsFilterThem()
+        public Task UnderwritingCountOpensItsCasesAndTheChipsFilterThem() => TestPlatform.OnMainThread(async () =>
         {
             await OpenDashboard("7001,7002,");
             Ui.TapOn(Tiles(), "jeopardy");
@@ -74,10 +74,10 @@ namespace GARVADEX.BrokerApp.Tests
 
             viewModel.GoToDashboard.Execute("All");
             Assert.True(viewModel.ShowDashboard && !viewModel.ShowUnderwritingCases);
-        }
+        });
 
         [Fact]
-        public async Task CaseCardOpensWhatTheCaseOffers()
+        public Task CaseCardOpensWhatTheCaseOffers() => TestPlatform.OnMainThread(async () =>
         {
             await OpenDashboard("7001,7002,");
             await viewModel.GotoUnderwritingCases("approved");
@@ -95,10 +95,10 @@ namespace GARVADEX.BrokerApp.Tests
             await viewModel.GotoUnderwritingCases("pendingitems");
             Ui.Click(Ui.All<Button>((View)carousel.Content).Single(b => b.Text == "2 Pending Items"));
             await Ui.Until(() => Ui.Top(app) is PendingItemsPage);
-        }
+        });
 
         [Fact]
-        public async Task SubmittedPendingItemResponsesAreStoredAndMailed()
+        public Task SubmittedPendingItemResponsesAreStoredAndMailed() => TestPlatform.OnMainThread(async () =>
         {
             var quote = (await new ServiceClients.SaleClient(ConfigurationManager.SaleAPIBaseUrl).GetUnderWriterCases(new BrokerDataReuqestModel { brokerNumber = "7002" })).UnderwritingCases.Single();
             var items = new PendingItemsViewModel { SelectedQuoteModel = quote };
@@ -111,10 +111,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Ui.Top(app).Title == "Start");
             Assert.Equal("DE 9C attached to the portal", (string)StandInServer.Data["PendingItems"].AsArray().Single(p => (string)p["PendingItemId"] == "PI-9003-1")["Comment"]);
             Assert.Contains(StandInServer.Data["Mails"].AsArray(), m => (string)m["Subject"] == "Pending Items Response" && ((string)m["MailBody"]).Contains("DE 9C attached to the portal"));
-        }
+        });
 
         [Fact]
-        public async Task PendingItemDocumentsAreViewedAndAttached()
+        public Task PendingItemDocumentsAreViewedAndAttached() => TestPlatform.OnMainThread(async () =>
         {
             var quote = (await new ServiceClients.SaleClient(ConfigurationManager.SaleAPIBaseUrl).GetUnderWriterCases(new BrokerDataReuqestModel { brokerNumber = "7001" })).PendingItemCases.Single();
             var items = new PendingItemsViewModel { SelectedQuoteModel = quote };
@@ -138,10 +138,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Ui.Top(app).Title == "Start");
             Assert.Contains(StandInServer.Data["UploadedFiles"].AsArray(), u => (string)u["QuoteNumber"] == "Q-9002" && (string)u["Files"][0] == "waiver.pdf");
             Assert.Equal("Waiver attached", (string)StandInServer.Data["PendingItems"].AsArray().Single(p => (string)p["PendingItemId"] == "PI-9002-2")["Comment"]);
-        }
+        });
 
         [Fact]
-        public async Task EnrolledEmployeeCardsOpenAndCloseTheirDetails()
+        public Task EnrolledEmployeeCardsOpenAndCloseTheirDetails() => TestPlatform.OnMainThread(async () =>
         {
             var employees = new EnrolledEmployeeViewModel { QuoteId = "9001" };
             await Ui.Navigation(app).PushAsync(new EnrolledEmployeesPage(employees));
@@ -157,10 +157,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.True(details.IsVisible);
             Ui.Tap(header);
             Assert.False(details.IsVisible);
-        }
+        });
 
         [Fact]
-        public async Task InforceChipsFilterTheCasesAndACaseOpensItsPolicyNumbers()
+        public Task InforceChipsFilterTheCasesAndACaseOpensItsPolicyNumbers() => TestPlatform.OnMainThread(async () =>
         {
             await OpenDashboard("7001,7002,");
             Ui.TapOn(Tiles(), "UpComingRenewals");
@@ -184,10 +184,10 @@ namespace GARVADEX.BrokerApp.Tests
             var none = new PolicyNumbersViewModel { QuoteId = "8005" };
             await app.MainPage.Navigation.PushAsync(new PolicyNumbersPage(none));
             await Ui.Until(() => none.NoRecord);
-        }
+        });
 
         [Fact]
-        public async Task ServiceRequestTileOpensTheRequestsOfEligibleBrokersOnly()
+        public Task ServiceRequestTileOpensTheRequestsOfEligibleBrokersOnly() => TestPlatform.OnMainThread(async () =>
         {
             await OpenDashboard("7001,");
             Ui.TapOn(Tiles(), "Closed");
@@ -199,6 +199,6 @@ namespace GARVADEX.BrokerApp.Tests
             Ui.TapOn(Tiles(), "Active");
             await Task.Delay(300);
             Assert.True(SessionManager.Instance.IsEligibleBroker == false && Ui.Top(app).Title == "Home");
-        }
+        });
     }
 }

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Threading.Tasks;
 using GARVADEX.BrokerApp.Configuration;
 using GARVADEX.BrokerApp.Configuration.Schema;
 using GARVADEX.BrokerApp.ViewModel;
@@ -16,7 +17,7 @@ namespace GARVADEX.BrokerApp.Tests
         }
 
         [Fact]
-        public void SavedLoginIsReadBackAndReplacedByTheNextOne()
+        public Task SavedLoginIsReadBackAndReplacedByTheNextOne() => TestPlatform.OnMainThread(async () =>
         {
             ConfigurationDatabase.Instance.SaveLogin(new Login { UserId = 7, Username = "first@brokers.test", AccessToken = "a1" });
             ConfigurationDatabase.Instance.SaveLogin(new Login { UserId = 8, Username = "second@brokers.test", AccessToken = "a2", RefreshToken = "r2" });
@@ -24,10 +25,10 @@ namespace GARVADEX.BrokerApp.Tests
             var login = ConfigurationDatabase.Instance.GetLogin();
 
             Assert.Equal(("second@brokers.test", 8, "a2", "r2"), (login.Username, login.UserId, login.AccessToken, login.RefreshToken));
-        }
+        });
 
         [Fact]
-        public void ClearingOnePreferenceKeepsTheOthersAndClearingAllRemovesThem()
+        public Task ClearingOnePreferenceKeepsTheOthersAndClearingAllRemovesThem() => TestPlatform.OnMainThread(async () =>
         {
             var connection = DependencyService.Get<ISQLite>().GetConnection();
             connection.InsertAll(new[]
@@ -41,18 +42,18 @@ namespace GARVADEX.BrokerApp.Tests
 
             ConfigurationDatabase.Instance.ClearUserPreference();
             Assert.Empty(ConfigurationDatabase.Instance.GetUserLoginPreferences());
-        }
+        });
 
         [Fact]
-        public void ServiceRequestSubtypesShipWithTheApp()
+        public Task ServiceRequestSubtypesShipWithTheApp() => TestPlatform.OnMainThread(async () =>
         {
             var subtypes = ConfigurationDatabase.Instance.GetSubTypeRequest();
 
             Assert.Contains(subtypes, s => s.AM_Subtype__c == "Employee Changes/ Requests" && s.AttachmentRequired);
-        }
+        });
 
         [Fact]
-        public void PageUsesTheAppResourcesAndShowsItsBinding()
+        public Task PageUsesTheAppResourcesAndShowsItsBinding() => TestPlatform.OnMainThread(async () =>
         {
             var page = new InAppBrowserCode(new BrowserViewModel { Title = "Rate Table" });
 
@@ -60,6 +61,6 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal("Rate Table", header.Text);
             Assert.Equal(Color.White, header.TextColor);
             Assert.Equal(ConfigurationManager.PrimaryColor, (Color)Application.Current.Resources["PrimaryColor"]);
-        }
+        });
     }
 }

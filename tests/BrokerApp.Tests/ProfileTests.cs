@@ -19,7 +19,7 @@ namespace GARVADEX.BrokerApp.Tests
         public ProfileTests()
         {
             app = TestPlatform.Start();
-            TestPlatform.SignedIn().GetAwaiter().GetResult();
+            TestPlatform.SignedIn();
         }
 
         async Task<(BrokerProfile Page, BrokerProfileViewModel ViewModel)> OpenProfile()
@@ -32,7 +32,7 @@ namespace GARVADEX.BrokerApp.Tests
         }
 
         [Fact]
-        public async Task SavedProfileIsShownOnTheNextVisit()
+        public Task SavedProfileIsShownOnTheNextVisit() => TestPlatform.OnMainThread(async () =>
         {
             var (page, viewModel) = await OpenProfile();
             Assert.Equal(("Dana", "Reyes Benefits Group", "CA,NV,AZ"), (viewModel.FirstName, viewModel.AgencyName, string.Join(",", viewModel.States)));
@@ -46,10 +46,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => HostPlatform.Alerts.Any(a => a.Contains("Broker detail updated successfully.")));
             var (_, next) = await OpenProfile();
             Assert.Equal(("1 Market St", "94103", "NV", "89501"), (next.Address1, next.ZipCode, next.MailingState, next.MailingZipCode));
-        }
+        });
 
         [Fact]
-        public async Task EmptyFieldsAndAZipOfAnotherStateAreNotSaved()
+        public Task EmptyFieldsAndAZipOfAnotherStateAreNotSaved() => TestPlatform.OnMainThread(async () =>
         {
             var (page, viewModel) = await OpenProfile();
             (viewModel.FirstName, viewModel.Email, viewModel.Address1, viewModel.City, viewModel.State, viewModel.ZipCode) = ("", "", "2 Main St", "Sparks", "NV", "94103");
@@ -62,10 +62,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.True(viewModel.FirstNameErrorVisible && viewModel.EmailErrorVisible && viewModel.AddressErrorVisible && viewModel.MailingZipcodeErrorVisible);
             Assert.False(viewModel.LastNameErrorVisible || viewModel.PCityErrorVisible || viewModel.PStateErrorVisible);
             Assert.DoesNotContain(StandInServer.Data["Brokers"].AsArray(), b => (string)b["City"] == "Sparks");
-        }
+        });
 
         [Fact]
-        public async Task NotificationSwitchesAreStoredAndPostedWithTheDeviceToken()
+        public Task NotificationSwitchesAreStoredAndPostedWithTheDeviceToken() => TestPlatform.OnMainThread(async () =>
         {
             var viewModel = new NotificationViewModel();
             var page = new NotificationPage(viewModel);
@@ -84,6 +84,6 @@ namespace GARVADEX.BrokerApp.Tests
 
             Toggle("allnotification").IsToggled = false;
             Assert.False(ConfigurationDatabase.Instance.GetNotificationSettings().UnderwritingNotifications);
-        }
+        });
     }
 }

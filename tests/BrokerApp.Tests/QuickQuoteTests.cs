@@ -23,7 +23,7 @@ namespace GARVADEX.BrokerApp.Tests
         public QuickQuoteTests()
         {
             app = TestPlatform.Start();
-            TestPlatform.SignedIn().GetAwaiter().GetResult();
+            TestPlatform.SignedIn();
         }
 
         static JsonObject StoredQuote(int quoteId) => StandInServer.Data["Quotes"].AsArray().OfType<JsonObject>().Single(q => (int)q["QuoteId"] == quoteId);
@@ -47,7 +47,7 @@ namespace GARVADEX.BrokerApp.Tests
         }
 
         [Fact]
-        public async Task QuoteIsCreatedFromTheFormsValues()
+        public Task QuoteIsCreatedFromTheFormsValues() => TestPlatform.OnMainThread(async () =>
         {
             var (page, viewModel) = await OpenNewQuote();
             Assert.Contains(Ui.All<Button>(page), b => b.Text == "Pacific Coast Insurance");
@@ -68,10 +68,10 @@ namespace GARVADEX.BrokerApp.Tests
             var stored = StoredQuote(viewModel.NewQuoteModel.QuoteId);
             Assert.Equal(("Blue Door Bakery", "5461", "94103", "075", 502, dates[1].Text),
                 ((string)stored["GroupName"], (string)stored["sicCode"], (string)stored["zipCode"], (string)stored["CountyCode"], (int)stored["agencyId"], (string)stored["EffectiveDate"]));
-        }
+        });
 
         [Fact]
-        public async Task FormShowsTheErrorOfEachFieldThatIsWrong()
+        public Task FormShowsTheErrorOfEachFieldThatIsWrong() => TestPlatform.OnMainThread(async () =>
         {
             var (page, viewModel) = await OpenNewQuote();
 
@@ -94,10 +94,10 @@ namespace GARVADEX.BrokerApp.Tests
             zip.Text = "89501";
             Ui.Unfocus(zip);
             Assert.Equal((true, "This is not a CA Zip Code."), (viewModel.ZipCodeStateErrorVisible, viewModel.ZipCodeStateErroText));
-        }
+        });
 
         [Fact]
-        public async Task CensusMembersAreAddedWithTheirAgeAndTheQuoteRenamed()
+        public Task CensusMembersAreAddedWithTheirAgeAndTheQuoteRenamed() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Census Cafe");
             var viewModel = new CensusViewModel(quote);
@@ -112,7 +112,7 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal("Census Cafe-Age:45-EEs:4", (string)stored["GroupName"]);
             Assert.Equal(new[] { 45, 45, 45, 45 }, stored["Members"].AsArray().Select(m => (int)m["Age"]));
             Assert.All(viewModel.QuoteMembers, m => Assert.NotEqual(0, m.Id));
-        }
+        });
 
         async Task<CarrierAndRatesViewModel> OpenRates(NewQuoteModel quote, int age)
         {
@@ -124,7 +124,7 @@ namespace GARVADEX.BrokerApp.Tests
         }
 
         [Fact]
-        public async Task RatesForTheCensusAreShownSavedAndFilteredByTier()
+        public Task RatesForTheCensusAreShownSavedAndFilteredByTier() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Rates Roastery");
             Ui.Navigation(app);
@@ -142,10 +142,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.All(viewModel.CarrierAndRates.SelectMany(c => c.Plans), p => Assert.Equal("Gold", p.MetalTypeTierName));
             Ui.Click(Ui.All<Button>(page).Single(b => b.Text == "Gold"));
             Assert.Equal(4, viewModel.CarrierAndRates.Count);
-        }
+        });
 
         [Fact]
-        public async Task OlderCensusGetsHigherPremiums()
+        public Task OlderCensusGetsHigherPremiums() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Age Apothecary");
             Ui.Navigation(app);
@@ -153,10 +153,10 @@ namespace GARVADEX.BrokerApp.Tests
             var older = (await OpenRates(quote, 61)).CarrierAndRates.First();
 
             Assert.True(older.Plans.First().EmployeeRates.Sum(r => r.Premium) > younger.Plans.First().EmployeeRates.Sum(r => r.Premium));
-        }
+        });
 
         [Fact]
-        public async Task NextSharesOpensQuoteLiteStartsAgainOrGoesBack()
+        public Task NextSharesOpensQuoteLiteStartsAgainOrGoesBack() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Next Nursery");
             var navigation = Ui.Navigation(app);
@@ -186,10 +186,10 @@ namespace GARVADEX.BrokerApp.Tests
             HostPlatform.ActionSheetAnswers.Enqueue("Go To Dashboard");
             viewModel.NextCommand.Execute(null);
             await Ui.Until(() => Ui.Top(app).Title == "Start");
-        }
+        });
 
         [Fact]
-        public async Task CloseIconsLeaveTheFlow()
+        public Task CloseIconsLeaveTheFlow() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Close Corner");
             var navigation = Ui.Navigation(app);
@@ -202,6 +202,6 @@ namespace GARVADEX.BrokerApp.Tests
             await OpenRates(quote, 30);
             ((IMenuItemController)Ui.Top(app).ToolbarItems[0]).Activate();
             await Ui.Until(() => Ui.Top(app).Title == "Start");
-        }
+        });
     }
 }

@@ -29,7 +29,7 @@ namespace GARVADEX.BrokerApp.Tests
         static IEnumerable<JsonObject> Stored(string name) => StandInServer.Data[name].AsArray().OfType<JsonObject>();
 
         [Fact]
-        public async Task DashboardCountsMatchTheBrokersData()
+        public Task DashboardCountsMatchTheBrokersData() => TestPlatform.OnMainThread(async () =>
         {
             var detail = await sale.GetDashboardDetail("7002,");
 
@@ -40,10 +40,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(1800m + 5900m, detail.InforcePremiumAsOf);
             Assert.Equal(1800m + 5900m, await sale.GetInforcePremium("7002,"));
             Assert.Equal((1, 0, 0), (detail.Cases.ActiveCases.Total, detail.Cases.ClosedCases.Total, detail.Cases.IncompleteCases.Total));
-        }
+        });
 
         [Fact]
-        public async Task UnderwritingCasesAreSortedIntoTheirStatuses()
+        public Task UnderwritingCasesAreSortedIntoTheirStatuses() => TestPlatform.OnMainThread(async () =>
         {
             var cases = await sale.GetUnderWriterCases(new BrokerDataReuqestModel { brokerNumber = "7001,7002," });
 
@@ -51,10 +51,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(new[] { 9001 }, cases.ApprovedCases.Select(q => q.Id));
             Assert.Equal(new[] { 9003 }, cases.JeopardyCases.Select(q => q.Id));
             Assert.Equal(new[] { 9002, 9003 }, cases.PendingItemCases.Select(q => q.Id));
-        }
+        });
 
         [Fact]
-        public async Task UpcomingRenewalsAreTheInforceQuotesRenewingWithinNinetyDays()
+        public Task UpcomingRenewalsAreTheInforceQuotesRenewingWithinNinetyDays() => TestPlatform.OnMainThread(async () =>
         {
             var inforce = await sale.GetInforceQuotes(new BrokerDataReuqestModel { brokerNumber = "7001,7002," });
 
@@ -63,10 +63,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.All(inforce.AllCases, q => Assert.Equal(
                 q.RenewalEffectiveDate <= DateTime.Today.AddDays(90),
                 inforce.UpcomingRenewals.Any(u => u.Id == q.Id)));
-        }
+        });
 
         [Fact]
-        public async Task CreatedTicketIsListedAndAnUpdateChangesIt()
+        public Task CreatedTicketIsListedAndAnUpdateChangesIt() => TestPlatform.OnMainThread(async () =>
         {
             Assert.True(await sale.CreateTicket(new Case { BrokerNumber = "7001", Status = "Incomplete", Title = "Add a new hire", AMSubtype = "Add Employee" }));
             var created = (await sale.GetAllCases("7001,")).AllCases.Single(c => c.Title == "Add a new hire" && c.Status == "Incomplete" && c.IsNewCase);
@@ -76,10 +76,10 @@ namespace GARVADEX.BrokerApp.Tests
 
             var listed = (await sale.GetAllCases("7001,")).AllCases.Single(c => c.Id == created.Id);
             Assert.Equal(("Abandoned", created.CaseNumber), (listed.Status, listed.CaseNumber));
-        }
+        });
 
         [Fact]
-        public async Task PendingItemCommentsAreStoredOnTheirItems()
+        public Task PendingItemCommentsAreStoredOnTheirItems() => TestPlatform.OnMainThread(async () =>
         {
             var items = await sale.GetPendingItems("9002");
             Assert.Equal(2, items.Count);
@@ -90,10 +90,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal("Application attached", after[0].Comment);
             Assert.NotNull(after[0].CommentDate);
             Assert.Equal(items[1].Comment, after[1].Comment);
-        }
+        });
 
         [Fact]
-        public async Task QuoteDetailsComeForTheQuoteAsked()
+        public Task QuoteDetailsComeForTheQuoteAsked() => TestPlatform.OnMainThread(async () =>
         {
             Assert.Equal(3, (await sale.GetEnrolledEmployees("9001")).EmployeeCount);
             Assert.Equal(new[] { "P-80011", "P-80012" }, (await sale.GetPlansByPolicyNumbers("8001")).Select(p => p.PolicyNumber));
@@ -101,10 +101,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal("uw.lee@underwriting.test", (await sale.GetShareFiles()).Single().UnderwriterEmail);
             Assert.True(await sale.IsEligibleBroker("7001,7002,"));
             Assert.False(await sale.IsEligibleBroker("7003,"));
-        }
+        });
 
         [Fact]
-        public async Task SavedBrokerProfileIsReturnedOnTheNextRead()
+        public Task SavedBrokerProfileIsReturnedOnTheNextRead() => TestPlatform.OnMainThread(async () =>
         {
             Assert.Equal("7003", (await sale.GetBrokerAccountDetails("102")).BrokerNumber);
 
@@ -112,26 +112,26 @@ namespace GARVADEX.BrokerApp.Tests
 
             var detail = await sale.GetBrokerDetail("A-503", "7003", "NV-9981");
             Assert.Equal(("Samuel", "Ortiz", "samuel@brokers.test", "(555) 010-2222"), (detail.FirstName, detail.LastName, detail.Email, detail.Phone));
-        }
+        });
 
         [Fact]
-        public async Task QuoteSearchFindsTheBrokersQuotesByText()
+        public Task QuoteSearchFindsTheBrokersQuotesByText() => TestPlatform.OnMainThread(async () =>
         {
             var found = await sale.SearchQuoteGroup(new SearchRequest { OrionBrokerId = "7001", Search = "HARBOR" });
 
             Assert.Equal(new[] { "harbor dental" }, found.Select(f => f.Name));
-        }
+        });
 
         [Fact]
-        public async Task NewQuoteStatusIsClearedOnce()
+        public Task NewQuoteStatusIsClearedOnce() => TestPlatform.OnMainThread(async () =>
         {
             Assert.True(await sale.UpdateQuoteStatus("9004"));
             Assert.False((await sale.GetUnderWriterCases(new BrokerDataReuqestModel { brokerNumber = "7001" })).UnderwritingCases.Single(q => q.Id == 9004).IsNewCase);
             Assert.False(await sale.UpdateQuoteStatus("1"));
-        }
+        });
 
         [Fact]
-        public async Task UploadedShareFilesKeepTheirNames()
+        public Task UploadedShareFilesKeepTheirNames() => TestPlatform.OnMainThread(async () =>
         {
             var form = new MultipartFormDataContent
             {
@@ -142,20 +142,20 @@ namespace GARVADEX.BrokerApp.Tests
             await sale.UploadSharefile(form);
 
             Assert.Contains(Stored("UploadedFiles"), u => (string)u["QuoteNumber"] == "Q-9002" && (string)u["Files"][0] == "application.pdf");
-        }
+        });
 
         [Fact]
-        public async Task UserContactAndBrokersAreTheUsers()
+        public Task UserContactAndBrokersAreTheUsers() => TestPlatform.OnMainThread(async () =>
         {
             var user = new UserClient(ConfigurationManager.BrokerliteAPI);
 
             Assert.Equal(54, (await user.GetUserByid(101)).Single().StateId);
             Assert.Equal(new[] { 7001, 7002 }, (await user.GetBrokersByUserid(101)).Select(b => b.Orionbrokerid));
             Assert.Empty(await user.GetBrokersByUserid(999));
-        }
+        });
 
         [Fact]
-        public async Task EffectiveDatesAreTheFirstOfTheStatesNextMonths()
+        public Task EffectiveDatesAreTheFirstOfTheStatesNextMonths() => TestPlatform.OnMainThread(async () =>
         {
             var plans = new PlanApiClient(ConfigurationManager.PlanApiBasePath);
             var next = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1).AddMonths(1);
@@ -163,18 +163,18 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(new[] { next, next.AddMonths(1), next.AddMonths(2) }.Select(d => d.ToString("MM/dd/yyyy")), await plans.GetEffectiveDates(54));
             Assert.Equal(2, (await plans.GetEffectiveDates(41)).Count);
             Assert.Empty(await plans.GetEffectiveDates(99));
-        }
+        });
 
         [Fact]
-        public async Task CarrierNetworksAreThoseOfTheCarriersAsked()
+        public Task CarrierNetworksAreThoseOfTheCarriersAsked() => TestPlatform.OnMainThread(async () =>
         {
             var networks = await new PlanApiClient(ConfigurationManager.PlanApiBasePath).GetCarrierNetworks("1,8");
 
             Assert.Equal(new[] { 101, 102, 801 }, networks.SelectMany(c => c.NetworkDetails).Select(n => n.NetworkId));
-        }
+        });
 
         [Fact]
-        public async Task RatesForAnOlderCensusAreHigher()
+        public Task RatesForAnOlderCensusAreHigher() => TestPlatform.OnMainThread(async () =>
         {
             var plans = new PlanApiClient(ConfigurationManager.PlanApiBasePath);
             Func<int, Task<decimal>> premium = async age => (await plans.GetCarriersforMedicalSummary(new CarrierAndPlansRequestModel
@@ -185,18 +185,18 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.True(await premium(55) > await premium(25));
             Assert.Equal(2 * 310.0m * 1.786m, (await plans.GetCarriersforMedicalSummary(new CarrierAndPlansRequestModel { EmployeeList = new List<Employee> { new Employee { Id = 1, Age = 55 }, new Employee { Id = 2, Age = 55 } } }))
                 .First().Plans.First().EmployeeRates.Sum(r => r.Premium));
-        }
+        });
 
         [Fact]
-        public async Task EmptyCensusIsRefused()
+        public Task EmptyCensusIsRefused() => TestPlatform.OnMainThread(async () =>
         {
             var plans = new PlanApiClient(ConfigurationManager.PlanApiBasePath);
 
             Assert.Empty(await plans.GetCarriersforMedicalSummary(new CarrierAndPlansRequestModel { EmployeeList = new List<Employee>() }));
-        }
+        });
 
         [Fact]
-        public async Task QuoteIsCreatedWithItsCensusCopiedAndItsCarriersSaved()
+        public Task QuoteIsCreatedWithItsCensusCopiedAndItsCarriersSaved() => TestPlatform.OnMainThread(async () =>
         {
             var quotes = new QuoteClient(ConfigurationManager.QuoteliteApiBasePath);
 
@@ -210,20 +210,20 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.NotEqual(0, saved.Id);
 
             Assert.Contains(await new CensusApiClient(ConfigurationManager.CensusliteApiBasePath).GetGroups("11", "tidewater"), g => g.Id == created.GroupId);
-        }
+        });
 
         [Fact]
-        public async Task RefusedQuoteRequestsGiveEmptyAnswers()
+        public Task RefusedQuoteRequestsGiveEmptyAnswers() => TestPlatform.OnMainThread(async () =>
         {
             var quotes = new QuoteClient(ConfigurationManager.QuoteliteApiBasePath);
 
             Assert.Equal(0, (await quotes.CreateQuote(new NewQuoteModel { GroupName = "" })).QuoteId);
             Assert.Empty(await quotes.CreateQuoteCensus(new EmployeeRequestModel { quoteId = 1, QuoteMembers = new List<QuoteMember>() }));
             Assert.Equal(0, await quotes.CopyQuotefromApplication(1));
-        }
+        });
 
         [Fact]
-        public async Task ProvidersAreFoundNearAPlaceAndAddedToAGroup()
+        public Task ProvidersAreFoundNearAPlaceAndAddedToAGroup() => TestPlatform.OnMainThread(async () =>
         {
             var search = new ProviderSearchClient(ConfigurationManager.ProviderSearchAPIBaseUrl);
 
@@ -241,10 +241,10 @@ namespace GARVADEX.BrokerApp.Tests
             var group = (await new CensusApiClient(ConfigurationManager.CensusliteApiBasePath).GetGroups("11", "harborview")).Single();
             Assert.Equal(id, group.ProviderListUUID);
             Assert.Equal(string.Empty, await search.AddProviderToGroup(new List<AddProviderRequestModel>()));
-        }
+        });
 
         [Fact]
-        public async Task CensusListsAndAddressChecks()
+        public Task CensusListsAndAddressChecks() => TestPlatform.OnMainThread(async () =>
         {
             var census = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
 
@@ -254,10 +254,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.True(await census.ValidatePostalCode("94103", "CA"));
             Assert.False(await census.ValidatePostalCode("94103", "NV"));
             Assert.Empty(await census.GetGroups("12", "sunrise"));
-        }
+        });
 
         [Fact]
-        public async Task AgenciesAndNotificationMappingsAreTheUsers()
+        public Task AgenciesAndNotificationMappingsAreTheUsers() => TestPlatform.OnMainThread(async () =>
         {
             var agencies = new AgencyClient(ConfigurationManager.BrokerliteAPI);
 
@@ -269,10 +269,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.False(await agencies.CreateUpdateNotificationMapping(new NotificatoinMapping { UserId = 101, NotificationType = "InJeopardy" }));
 
             Assert.False((bool)Stored("NotificationMappings").Single(m => (string)m["Token"] == "t1")["IsActive"]);
-        }
+        });
 
         [Fact]
-        public async Task MailIsKeptAndOneWithoutAnAddressIsRefused()
+        public Task MailIsKeptAndOneWithoutAnAddressIsRefused() => TestPlatform.OnMainThread(async () =>
         {
             var mail = new DashboardApiClient(ConfigurationManager.DashboardApiBasePath);
 
@@ -280,24 +280,24 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.False(await mail.SendEmail(new EmailModel { Subject = "no one" }));
 
             Assert.Contains(Stored("Mails"), m => (string)m["Subject"] == "Q-9002" && (string)m["ToEmail"] == "uw.lee@underwriting.test");
-        }
+        });
 
         [Fact]
-        public async Task EventsAreLogged()
+        public Task EventsAreLogged() => TestPlatform.OnMainThread(async () =>
         {
             await LoggerService.EventLog(BrokerLogEvent.ProviderSearch, 42);
 
             Assert.Contains(Stored("Logs"), l => (int)l["EventId"] == 4 && (int)l["ReferenceId"] == 42);
-        }
+        });
 
         [Fact]
-        public async Task UnreachableServerGivesEmptyAnswers()
+        public Task UnreachableServerGivesEmptyAnswers() => TestPlatform.OnMainThread(async () =>
         {
             var down = new SaleClient("http://127.0.0.1:1/");
 
             Assert.Null((await down.GetAllCases("7001")).AllCases);
             Assert.False(await down.CreateTicket(new Case()));
             Assert.Empty(await new CensusApiClient("http://127.0.0.1:1/").GetPostalCodes());
-        }
+        });
     }
 }

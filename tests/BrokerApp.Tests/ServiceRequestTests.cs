@@ -56,7 +56,7 @@ namespace GARVADEX.BrokerApp.Tests
         }
 
         [Fact]
-        public async Task StatusChipsFilterTheBrokersCases()
+        public Task StatusChipsFilterTheBrokersCases() => TestPlatform.OnMainThread(async () =>
         {
             var viewModel = await OpenServiceRequests("Active");
             var page = (ServiceRequestsPage)Ui.Top(app);
@@ -77,20 +77,20 @@ namespace GARVADEX.BrokerApp.Tests
 
             SessionManager.Instance.OrionBrokerIds = "7002,";
             Assert.True((await OpenServiceRequests("Incomplete")).NoCase);
-        }
+        });
 
         [Fact]
-        public async Task RequestServiceButtonOpensTheRequestMenu()
+        public Task RequestServiceButtonOpensTheRequestMenu() => TestPlatform.OnMainThread(async () =>
         {
             var viewModel = await OpenServiceRequests("All");
 
             viewModel.RequestServiceCommand.Execute(null);
 
             await Ui.Until(() => Ui.Top(app) is RequestServicePage);
-        }
+        });
 
         [Fact]
-        public async Task CancellingAnIncompleteRequestStoresItAsAbandoned()
+        public Task CancellingAnIncompleteRequestStoresItAsAbandoned() => TestPlatform.OnMainThread(async () =>
         {
             var request = await CreateIncompleteCase("Cancel me");
             Ui.Navigation(app);
@@ -102,10 +102,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => (string)StoredCase(request.Id)["Status"] == "Abandoned");
             Assert.Equal("Cancel me", (string)StoredCase(request.Id)["Title"]);
             Assert.DoesNotContain((await OpenServiceRequests("Incomplete")).ServiceRequests, c => c.Id == request.Id);
-        }
+        });
 
         [Fact]
-        public async Task EditingAnIncompleteRequestUploadsTheFilesAndSubmitsIt()
+        public Task EditingAnIncompleteRequestUploadsTheFilesAndSubmitsIt() => TestPlatform.OnMainThread(async () =>
         {
             var request = await CreateIncompleteCase("Complete me");
             Ui.Navigation(app);
@@ -124,10 +124,10 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Contains("new-hire-form.pdf", (string)StoredCase(request.Id)["Files"]);
             Assert.Contains(StandInServer.Data["UploadedFiles"].AsArray(), u => (string)u["Kind"] == "UploadServiceRequestFiles" && (string)u["Files"][0] == "new-hire-form.pdf");
             await Ui.Until(() => Ui.Top(app).Title == "Start");
-        }
+        });
 
         [Fact]
-        public async Task AccountRequestForAQuoteIsCreated()
+        public Task AccountRequestForAQuoteIsCreated() => TestPlatform.OnMainThread(async () =>
         {
             await Ui.Navigation(app).PushAsync(new RequestServicePage(new RequestServiceViewModel()));
             Ui.TapOn(Ui.Top(app), "Employee Changes/ Requests");
@@ -151,10 +151,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Ui.Top(app).Title == "Start");
             var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "Chris Park moved");
             Assert.Equal(("New", 9002, "Address Change", "harbor dental - Change an employee's address"), (created.Status, created.QuoteId.Value, created.AMSubtype, created.Title));
-        }
+        });
 
         [Fact]
-        public async Task ComplianceRowOpensTheFormForItsTopic()
+        public Task ComplianceRowOpensTheFormForItsTopic() => TestPlatform.OnMainThread(async () =>
         {
             await Ui.Navigation(app).PushAsync(new RequestServicePage(new RequestServiceViewModel()));
 
@@ -163,10 +163,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Ui.Top(app) is TellUsYourRequestPage);
             var viewModel = (TellUsYourRequestViewModel)Ui.Top(app).BindingContext;
             Assert.Equal(("Dana Reyes - ERISA", "Submit", true), (viewModel.RequestTitle, viewModel.ButtonText, viewModel.DisplayCommentBox));
-        }
+        });
 
         [Fact]
-        public async Task RequestNeedingADocumentIsSubmittedLaterWithValidReplyAddresses()
+        public Task RequestNeedingADocumentIsSubmittedLaterWithValidReplyAddresses() => TestPlatform.OnMainThread(async () =>
         {
             var subtype = ConfigurationDatabase.Instance.GetSubTypeRequest().Single(s => s.SubtypeSelection == "Add Employee");
             await Ui.Navigation(app).PushAsync(new TellUsYourRequestPage(new TellUsYourRequestViewModel { SubTypeRequestModel = subtype }));
@@ -193,10 +193,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Ui.Top(app).Title == "Start");
             var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "Two new hires");
             Assert.Equal(("Incomplete", "dana@brokers.test;hr@sunrise.test", 9001), (created.Status, created.AmReplyto, created.QuoteId.Value));
-        }
+        });
 
         [Fact]
-        public async Task CaseOwnerIsEmailedWithAndWithoutFiles()
+        public Task CaseOwnerIsEmailedWithAndWithoutFiles() => TestPlatform.OnMainThread(async () =>
         {
             var request = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Id == 2);
             var navigation = Ui.Navigation(app);
@@ -225,10 +225,10 @@ namespace GARVADEX.BrokerApp.Tests
 
             await Ui.Until(() => Ui.Top(app).Title == "Requests");
             Assert.Contains(StandInServer.Data["Mails"].AsArray(), m => ((string)m["MailBody"]).StartsWith("Files for you") && ((string)m["MailBody"]).Contains("roster.xlsx"));
-        }
+        });
 
         [Fact]
-        public async Task OwnerWithAShareFolderGetsTheFolderLink()
+        public Task OwnerWithAShareFolderGetsTheFolderLink() => TestPlatform.OnMainThread(async () =>
         {
             Ui.Navigation(app);
             var request = new Case { CaseNumber = "CS-00009", Email = "accountmanagement@brokerapp.test", OwnerId = "am" };
@@ -240,10 +240,10 @@ namespace GARVADEX.BrokerApp.Tests
 
             await Ui.Until(() => Ui.Top(app) is InAppBrowserCode);
             Assert.Equal("http://127.0.0.1:5080/sharefile/upload/am", ((BrowserViewModel)Ui.Top(app).BindingContext).BrowserSource);
-        }
+        });
 
         [Fact]
-        public async Task OtherRequestIsEmailedToAccountManagement()
+        public Task OtherRequestIsEmailedToAccountManagement() => TestPlatform.OnMainThread(async () =>
         {
             await Ui.Navigation(app).PushAsync(new RequestOtherServicePage());
             Ui.TapOn(Ui.Top(app), "accountmanagement@broker.example");
@@ -255,6 +255,6 @@ namespace GARVADEX.BrokerApp.Tests
 
             await Ui.Until(() => Ui.Top(app).Title == "Start");
             Assert.Contains(StandInServer.Data["Mails"].AsArray(), m => (string)m["MailBody"] == "Please call me" && (string)m["ToEmail"] == ConfigurationManager.AccountManagementEmail);
-        }
+        });
     }
 }

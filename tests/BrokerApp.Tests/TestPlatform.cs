@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -30,8 +31,11 @@ namespace GARVADEX.BrokerApp.Tests
             return HostPlatform.Start();
         }
 
+        /// <summary>Runs a test's steps on the app's main thread, as a user's taps would.</summary>
+        public static Task OnMainThread(Func<Task> steps) => HostPlatform.OnMainThread(steps);
+
         /// <summary>The session and local tables of broker@brokers.test after sign-in.</summary>
-        public static async Task SignedIn()
+        public static void SignedIn() => HostPlatform.OnMainThread(async () =>
         {
             var session = SessionManager.Instance;
             (session.UserId, session.BrokerId, session.OrionBrokerId, session.OrionBrokerIds, session.FirstName, session.LastName) = (101, 11, 7001, "7001,7002,", "Dana", "Reyes");
@@ -41,6 +45,6 @@ namespace GARVADEX.BrokerApp.Tests
                 ConfigurationDatabase.Instance.InsertSicCodes((await census.GetSICCodes()).Select(k => new SicCode { Id = k.Id, Code = k.Code, Description = k.Description }).ToList());
                 ConfigurationDatabase.Instance.InsertPostalCodes((await census.GetPostalCodes()).Select(k => new PostalCodes { Id = k.Id, ZipCode = k.ZipCode, County = k.County, CountyCode = k.CountyCode, StateCode = k.StateCode, StateName = k.StateName }).ToList());
             }
-        }
+        }).GetAwaiter().GetResult();
     }
 }

@@ -19,14 +19,20 @@ namespace GARVADEX.BrokerApp.Tests
 
         public static Page Top(App app) => app.MainPage.Navigation.NavigationStack.Last();
 
-        /// <summary>Waits up to ten seconds for the condition.</summary>
+        /// <summary>Waits up to ten seconds for the condition; data that the server is changing
+        /// meanwhile is read again.</summary>
         public static async Task Until(Func<bool> condition)
         {
-            for (var i = 0; i < 200 && !condition(); i++)
+            bool Met()
+            {
+                try { return condition(); }
+                catch (InvalidOperationException) { return false; }
+            }
+            for (var i = 0; i < 200 && !Met(); i++)
             {
                 await Task.Delay(50);
             }
-            Assert.True(condition(), "timed out");
+            Assert.True(Met(), "timed out");
         }
 
         public static IEnumerable<T> All<T>(Element root) where T : Element
