@@ -101,7 +101,7 @@ namespace GARVADEX.BrokerApp.Tests
 
             app = TestPlatform.Start();
 
-            await Ui.Until(() => Current is TabsPage);
+            await Ui.Until(() => Current is TabsPage tabs && ((DashboardViewModel)tabs.BindingContext).HasLoaded);
             Assert.Equal(101, SessionManager.Instance.UserId);
         });
 

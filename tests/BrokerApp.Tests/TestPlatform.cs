@@ -14,17 +14,19 @@ using Xunit;
 
 namespace GARVADEX.BrokerApp.Tests
 {
-    /// <summary>The platform set up as the host does, on a database of this test run, and the
-    /// server stand-in started in this process.</summary>
+    /// <summary>The platform set up as the host does, on a new database for this test run, and
+    /// the server stand-in started in this process.</summary>
     public static class TestPlatform
     {
         static bool serverStarted;
 
         public static App Start()
         {
-            HostPlatform.Init(Path.Combine(Path.GetTempPath(), "BrokerApp.Tests", System.Environment.ProcessId.ToString()));
             if (!serverStarted)
             {
+                var folder = Path.Combine(Path.GetTempPath(), "BrokerApp.Tests", Environment.ProcessId.ToString());
+                if (Directory.Exists(folder)) Directory.Delete(folder, true);
+                HostPlatform.Init(folder);
                 StandInServer.Build().StartAsync().GetAwaiter().GetResult();
                 serverStarted = true;
             }
