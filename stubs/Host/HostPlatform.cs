@@ -96,9 +96,17 @@ namespace GARVADEX.BrokerApp.Host
             return app;
         }
 
+        static App running;
+
         static App StartOnMainThread()
         {
-            var app = new App();
+            // An app that was started before is closed: its pages disappear.
+            if (running != null)
+            {
+                foreach (var modal in running.MainPage.Navigation.ModalStack) modal.SendDisappearing();
+                running.MainPage.SendDisappearing();
+            }
+            var app = running = new App();
             Application.Current = app;
             app.DescendantAdded += (s, e) => Enable(e.Element);
             app.PropertyChanging += (s, e) =>

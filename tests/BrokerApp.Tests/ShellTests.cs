@@ -62,6 +62,8 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(new[] { "Underwriting Cases", "4" }, texts.Take(2));
             Assert.Equal(("broker@brokers.test", "7001,7002,", 7001), (SessionManager.Instance.Username, SessionManager.Instance.OrionBrokerIds, SessionManager.Instance.OrionBrokerId));
             Assert.Equal("broker@brokers.test", ConfigurationDatabase.Instance.GetLogin().Username);
+            Assert.Contains(ConfigurationDatabase.Instance.GetCarrierNetworks(), n => n.CarrierNetworkIds == "101,102,301,302,801");
+            Assert.Contains(ConfigurationDatabase.Instance.GetCarrierLogos(), l => l.Name == "Kaiser Permanente");
 
             Menu(app).RedirectCommand.Execute("profile");
             await Ui.Until(() => Ui.Top(app) is BrokerProfile);
@@ -198,6 +200,18 @@ namespace GARVADEX.BrokerApp.Tests
             viewModel.ForgotPasswordCommand.Execute(null);
             await Ui.Until(() => Ui.Top(app) is InAppBrowserCode);
             Assert.Equal(ConfigurationManager.ForgotPasswordUrl, ((BrowserViewModel)Ui.Top(app).BindingContext).BrowserSource);
+        });
+
+        [Fact]
+        public Task OpeningANewUnderwritingCaseMarksItSeen() => TestPlatform.OnMainThread(async () =>
+        {
+            var tabs = await SignIn();
+            var dashboard = (DashboardViewModel)tabs.BindingContext;
+            await dashboard.GotoUnderwritingCases("all");
+
+            Ui.All<CarouselView.FormsPlugin.Abstractions.CarouselViewControl>(Ui.All<UnderwritingCasesPage>(tabs).Single()).Single().Position = 2;
+
+            await Ui.Until(() => !(bool)StandInServer.Data["UnderwritingCases"].AsArray().Single(q => (int)q["Id"] == 9003)["IsNewCase"]);
         });
     }
 }
