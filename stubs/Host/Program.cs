@@ -20,7 +20,7 @@ await HostPlatform.OnMainThread(async () =>
     }
     ((LoginViewModel)page.BindingContext).LoginCommand.Execute(null);
     for (var i = 0; i < 100 && !HostPlatform.WebPages.Any(); i++) await Task.Delay(100);
-    if (!HostPlatform.WebPages.Any())
+    if (!HostPlatform.WebPages.Any() || !HostPlatform.WebPages.Values.First().Html.Contains("<form"))
     {
         Console.WriteLine("The sign-in page did not load; is the server stand-in running?");
         return;
