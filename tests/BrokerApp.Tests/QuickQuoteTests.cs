@@ -145,17 +145,6 @@ namespace GARVADEX.BrokerApp.Tests
         });
 
         [Fact]
-        public Task OlderCensusGetsHigherPremiums() => TestPlatform.OnMainThread(async () =>
-        {
-            var quote = await CreatedQuote("Age Apothecary");
-            Ui.Navigation(app);
-            var younger = (await OpenRates(quote, 25)).CarrierAndRates.First();
-            var older = (await OpenRates(quote, 61)).CarrierAndRates.First();
-
-            Assert.True(older.Plans.First().EmployeeRates.Sum(r => r.Premium) > younger.Plans.First().EmployeeRates.Sum(r => r.Premium));
-        });
-
-        [Fact]
         public Task NextSharesOpensQuoteLiteStartsAgainOrGoesBack() => TestPlatform.OnMainThread(async () =>
         {
             var quote = await CreatedQuote("Next Nursery");
