@@ -48,19 +48,9 @@ namespace GARVADEX.BrokerApp.ServiceClients
         /// <summary>
         /// Stores the device's setting for one notification type; true when the server took it.
         /// </summary>
-        public async Task<bool> CreateUpdateNotificationMapping(NotificatoinMapping notificationMapping)
+        public Task<bool> CreateUpdateNotificationMapping(NotificatoinMapping notificationMapping)
         {
-            try
-            {
-                var requestMessage = JsonConvert.SerializeObject(notificationMapping);
-                HttpResponseMessage response = await _client.PostAsync(ConfigurationManager.NotificationMapping, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
-                return response.IsSuccessStatusCode;
-            }
-            catch (Exception ex)
-            {
-                CustomAnalytics.CustomExceptionLog("CreateUpdateNotificationMapping", ex);
-            }
-            return false;
+            return PostJson(ConfigurationManager.NotificationMapping, notificationMapping, "CreateUpdateNotificationMapping");
         }
     }
 }
