@@ -1,9 +1,7 @@
 using System.Collections.ObjectModel;
 using System.Windows.Input;
-using GARVADEX.BrokerApp.Helper;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.Views;
-using Newtonsoft.Json;
 using Xamarin.Forms;
 
 namespace GARVADEX.BrokerApp.ViewModel
@@ -54,8 +52,8 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
 
         /// <summary>
-        /// "True" goes on to submit the request by e-mail later; "False" uploads the attached
-        /// files and submits the case.
+        /// "True" goes on to submit the request later by e-mail; "False" goes on to submit it now
+        /// with the attached files. Both ask for the addresses for follow-up.
         /// </summary>
         public ICommand SubmitRequestCommand
         {
@@ -63,28 +61,13 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 return new Command<string>(async (later) =>
                 {
-                    if (later == "True")
+                    await Application.Current.MainPage.Navigation.PushAsync(new SubmitRequestPage(new SubmitRequestViewModel
                     {
-                        await Application.Current.MainPage.Navigation.PushAsync(new SubmitRequestPage(new SubmitRequestViewModel
-                        {
-                            SubmitViaEmail = true,
-                            SubTypeRequestModel = SubTypeRequestModel,
-                            Ticket = Ticket
-                        }));
-                        return;
-                    }
-                    IsBusy = true;
-                    var files = await ServiceRequestFiles.Upload(SelectedFiles);
-                    if (files == null)
-                    {
-                        IsBusy = false;
-                        await Application.Current.MainPage.DisplayAlert("Error", "The files could not be uploaded", "OK");
-                        return;
-                    }
-                    Ticket.Files = JsonConvert.SerializeObject(files);
-                    Ticket.Status = "New";
-                    await ServiceRequestTicket.Submit(Ticket);
-                    IsBusy = false;
+                        SubmitViaEmail = later == "True",
+                        SubTypeRequestModel = SubTypeRequestModel,
+                        Ticket = Ticket,
+                        SelectedFiles = SelectedFiles
+                    }));
                 });
             }
         }

@@ -1,14 +1,18 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows.Input;
 using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Helper;
 using GARVADEX.BrokerApp.Models;
+using Newtonsoft.Json;
 using Xamarin.Forms;
 
 namespace GARVADEX.BrokerApp.ViewModel
 {
     /// <summary>
-    /// Submits a request whose document follows by e-mail, with the addresses for follow-up.
+    /// Submits a request with the addresses for follow-up: now with its attached files, or with
+    /// its document to follow by e-mail.
     /// </summary>
     public class SubmitRequestViewModel : BaseViewModel
     {
@@ -21,6 +25,11 @@ namespace GARVADEX.BrokerApp.ViewModel
         public Configuration.Schema.SubTypeRequest SubTypeRequestModel { get; set; }
 
         public Case Ticket { get; set; }
+
+        /// <summary>
+        /// The files attached to a request submitted now.
+        /// </summary>
+        public IEnumerable<SelectedFile> SelectedFiles { get; set; }
 
         public string SubmitLaterText
         {
@@ -49,7 +58,8 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
 
         /// <summary>
-        /// With valid addresses the case is created as incomplete, to be completed by the e-mail.
+        /// With valid addresses the case is created: as incomplete, to be completed by the e-mail,
+        /// or as new with its files uploaded.
         /// </summary>
         public ICommand SubmitCommand
         {
@@ -67,7 +77,18 @@ namespace GARVADEX.BrokerApp.ViewModel
                     }
                     IsBusy = true;
                     Ticket.AmReplyto = string.Join(";", addresses);
-                    Ticket.Status = "Incomplete";
+                    Ticket.Status = SubmitViaEmail ? "Incomplete" : "New";
+                    if (!SubmitViaEmail)
+                    {
+                        var files = await ServiceRequestFiles.Upload(SelectedFiles);
+                        if (files == null)
+                        {
+                            IsBusy = false;
+                            await Application.Current.MainPage.DisplayAlert("Error", "The files could not be uploaded", "OK");
+                            return;
+                        }
+                        Ticket.Files = JsonConvert.SerializeObject(files);
+                    }
                     await ServiceRequestTicket.Submit(Ticket);
                     IsBusy = false;
                 });

@@ -137,11 +137,6 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 return new Command(async () =>
                 {
-                    if (DisplayCommentBox && string.IsNullOrWhiteSpace(Comment))
-                    {
-                        await Application.Current.MainPage.DisplayAlert("", "Please enter your request", "OK");
-                        return;
-                    }
                     var ticket = NewTicket();
                     if (AttachmentRequired)
                     {

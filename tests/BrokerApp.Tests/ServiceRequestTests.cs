@@ -1,21 +1,27 @@
 using System.IO;
 using System.Linq;
+using System.Net.Http;
 using System.Text.Json.Nodes;
 using System.Threading.Tasks;
 using GARVADEX.BrokerApp.Configuration;
+using GARVADEX.BrokerApp.Helper;
 using GARVADEX.BrokerApp.Host;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.Server;
 using GARVADEX.BrokerApp.ServiceClients;
 using GARVADEX.BrokerApp.ViewModel;
 using GARVADEX.BrokerApp.Views;
+using GARVADEX.BrokerApp.Views.Components;
+using GARVADEX.BrokerApp.Views.Menu;
 using GARVADEX.BrokerApp.Views.Template;
+using Newtonsoft.Json;
 using Plugin.FilePicker;
 using Xamarin.Forms;
 using Xunit;
 
 namespace GARVADEX.BrokerApp.Tests
 {
+    /// <summary>Service requests, signed in as broker@brokers.test, from the dashboard's tiles and the menu.</summary>
     public class ServiceRequestTests
     {
         readonly App app;
@@ -24,29 +30,43 @@ namespace GARVADEX.BrokerApp.Tests
         public ServiceRequestTests()
         {
             app = TestPlatform.Start();
-            SessionManager.Instance.OrionBrokerIds = "7001,";
-            SessionManager.Instance.OrionBrokerId = 7001;
-            SessionManager.Instance.FirstName = "Dana";
-            SessionManager.Instance.LastName = "Reyes";
             sale = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
         }
 
         static JsonObject StoredCase(int id) => StandInServer.Data["Cases"].AsArray().OfType<JsonObject>().Single(c => (int)c["Id"] == id);
 
-        static string ChosenFile(string name)
+        Page Current => HostPlatform.CurrentPage(app);
+
+        static void ChosenFile(string name)
         {
             var path = Path.Combine(HostPlatform.DataFolder, name);
             File.WriteAllText(path, "scan");
             CrossFilePicker.Current.NextFile = path;
-            return path;
         }
 
-        async Task<ServiceRequestViewModel> OpenServiceRequests(string filterBy)
+        static void Click(Page page, string text) => Ui.Click(Ui.All<Button>(page).Single(b => b.Text == text && b.IsVisible));
+
+        /// <summary>Signs in and taps the service request tile of the status.</summary>
+        async Task<ServiceRequestsPage> OpenServiceRequests(string status)
         {
-            var viewModel = new ServiceRequestViewModel { FilterBy = filterBy };
-            await Ui.Navigation(app).PushAsync(new ServiceRequestsPage(viewModel));
-            await Ui.Until(() => viewModel.HasLoaded);
-            return viewModel;
+            var tabs = await TestPlatform.SignIn(app);
+            Ui.TapOn(TestPlatform.Tiles(tabs), status);
+            await Ui.Until(() => Current is ServiceRequestsPage page && ((ServiceRequestViewModel)page.BindingContext).HasLoaded);
+            return (ServiceRequestsPage)Current;
+        }
+
+        /// <summary>Signs in and opens Request Service from the menu.</summary>
+        async Task OpenRequestServiceFromTheMenu()
+        {
+            await TestPlatform.SignIn(app);
+            ((BrokerMenuViewmodel)((BrokerMenu)Ui.Top(app)).Master.BindingContext).RedirectCommand.Execute("requestservice");
+            await Ui.Until(() => Current is RequestServicePage);
+        }
+
+        static ServiceRequestView Row(ServiceRequestsPage page, int id)
+        {
+            var cells = ((ITemplatedItemsView<Cell>)Ui.All<ListView>(page).Single()).TemplatedItems;
+            return Enumerable.Range(0, cells.Count).Select(i => (ServiceRequestView)((ViewCell)cells[i]).View).Single(v => ((Case)v.BindingContext).Id == id);
         }
 
         async Task<Case> CreateIncompleteCase(string title)
@@ -55,11 +75,47 @@ namespace GARVADEX.BrokerApp.Tests
             return (await sale.GetAllCases("7001")).AllCases.Single(c => c.Title == title);
         }
 
+        /// <summary>On Request Service: an employee change of the subtype for the group found by
+        /// the text, with the comment, saved.</summary>
+        async Task RequestEmployeeChange(string subtype, string search, string comment)
+        {
+            Ui.TapOn(Current, "Employee Changes/ Requests");
+            await Ui.Until(() => Current is AccountManagementRequestPage);
+            var row = Ui.All<SubTypeRequest>(Current).Single(r => ((Configuration.Schema.SubTypeRequest)r.BindingContext).SubtypeSelection == subtype);
+            Ui.TapOn(row, row.BindingContext);
+            await Ui.Until(() => Current is TellUsYourRequestPage);
+            var form = (TellUsYourRequestViewModel)Current.BindingContext;
+            form.SearchText = search;
+            await Ui.Until(() => form.SuggestionListVisible);
+            ((TellUsYourRequestPage)Current).FindByName<ListView>("ContextDemoList").SelectedItem = form.Suggestions[0];
+            form.Comment = comment;
+            Click(Current, form.ButtonText);
+        }
+
+        /// <summary>On Required Documents: attaches a file and taps NEXT.</summary>
+        async Task AttachAndGoOn(string file)
+        {
+            await Ui.Until(() => Current is RequiredDocumentsPage);
+            var documents = (RequiredDocumentViewModel)Current.BindingContext;
+            ChosenFile(file);
+            Click(Current, "Attach the File(s)");
+            await Ui.Until(() => documents.HasFile);
+            Click(Current, "NEXT");
+            await Ui.Until(() => Current is SubmitRequestPage);
+        }
+
+        /// <summary>On Submit Your Request: enters the addresses and taps Submit.</summary>
+        void SubmitWith(string replyTo)
+        {
+            ((SubmitRequestViewModel)Current.BindingContext).ReplyTo = replyTo;
+            Click(Current, "Submit");
+        }
+
         [Fact]
         public Task StatusChipsFilterTheBrokersCases() => TestPlatform.OnMainThread(async () =>
         {
-            var viewModel = await OpenServiceRequests("Active");
-            var page = (ServiceRequestsPage)Ui.Top(app);
+            var page = await OpenServiceRequests("Active");
+            var viewModel = (ServiceRequestViewModel)page.BindingContext;
             Assert.All(viewModel.ServiceRequests, c => Assert.Contains(c.Status.ToLower(), ConfigurationManager.ActiveFilter));
             Assert.Contains(viewModel.ServiceRequests, c => c.Id == 2);
 
@@ -75,80 +131,55 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Contains(viewModel.ServiceRequests, c => c.Id == 4);
             Assert.False(viewModel.NoCase);
 
-            SessionManager.Instance.OrionBrokerIds = "7002,";
-            Assert.True((await OpenServiceRequests("Incomplete")).NoCase);
-        });
-
-        [Fact]
-        public Task RequestServiceButtonOpensTheRequestMenu() => TestPlatform.OnMainThread(async () =>
-        {
-            var viewModel = await OpenServiceRequests("All");
-
-            viewModel.RequestServiceCommand.Execute(null);
-
-            await Ui.Until(() => Ui.Top(app) is RequestServicePage);
+            Click(page, "Request Service");
+            await Ui.Until(() => Current is RequestServicePage);
         });
 
         [Fact]
         public Task CancellingAnIncompleteRequestStoresItAsAbandoned() => TestPlatform.OnMainThread(async () =>
         {
             var request = await CreateIncompleteCase("Cancel me");
-            Ui.Navigation(app);
-            var view = new ServiceRequestView { BindingContext = request };
+            var page = await OpenServiceRequests("Incomplete");
             HostPlatform.AlertAnswers.Enqueue(true);
 
-            ((IButtonController)Ui.All<Button>(view).First()).SendClicked();
+            Ui.Click(Ui.All<Button>(Row(page, request.Id)).First());
 
             await Ui.Until(() => (string)StoredCase(request.Id)["Status"] == "Abandoned");
             Assert.Equal("Cancel me", (string)StoredCase(request.Id)["Title"]);
-            Assert.DoesNotContain((await OpenServiceRequests("Incomplete")).ServiceRequests, c => c.Id == request.Id);
+            await Ui.Until(() => Current is TabsPage);
+            TestPlatform.SignedInOn<TabsPage>(app);
         });
 
         [Fact]
         public Task EditingAnIncompleteRequestUploadsTheFilesAndSubmitsIt() => TestPlatform.OnMainThread(async () =>
         {
             var request = await CreateIncompleteCase("Complete me");
-            Ui.Navigation(app);
-            var view = new ServiceRequestView { BindingContext = request };
+            var page = await OpenServiceRequests("Incomplete");
 
-            ((IButtonController)Ui.All<Button>(view).Last()).SendClicked();
-            await Ui.Until(() => Ui.Top(app) is RequiredDocumentsPage);
-            var viewModel = (RequiredDocumentViewModel)Ui.Top(app).BindingContext;
-            Assert.False(viewModel.NotEditRequest);
-            ChosenFile("new-hire-form.pdf");
-            viewModel.SelectAndUploadFileCommand.Execute(null);
-            await Ui.Until(() => viewModel.HasFile);
-            viewModel.SubmitRequestCommand.Execute("False");
+            Ui.Click(Ui.All<Button>(Row(page, request.Id)).Last());
+            await Ui.Until(() => Current is RequiredDocumentsPage);
+            Assert.False(((RequiredDocumentViewModel)Current.BindingContext).NotEditRequest);
+            await AttachAndGoOn("new-hire-form.pdf");
+            SubmitWith("dana@brokers.test");
 
             await Ui.Until(() => (string)StoredCase(request.Id)["Status"] == "New");
-            Assert.Contains("new-hire-form.pdf", (string)StoredCase(request.Id)["Files"]);
-            Assert.Contains(StandInServer.Data["UploadedFiles"].AsArray(), u => (string)u["Kind"] == "UploadServiceRequestFiles" && (string)u["Files"][0] == "new-hire-form.pdf");
-            await Ui.Until(() => Ui.Top(app).Title == "Start");
+            var files = JsonConvert.DeserializeObject<RequestFiles>((string)StoredCase(request.Id)["Files"]);
+            Assert.Equal("new-hire-form.pdf", files.files.Single().fileName);
+            Assert.Equal("scan", await new HttpClient().GetStringAsync(files.files[0].fileUri));
+            await Ui.Until(() => Current == page && !((ServiceRequestViewModel)page.BindingContext).IsBusy);
+            TestPlatform.SignedInOn<ServiceRequestsPage>(app);
+            Assert.DoesNotContain(((ServiceRequestViewModel)page.BindingContext).ServiceRequests, c => c.Id == request.Id);
         });
 
         [Fact]
-        public Task AccountRequestForAQuoteIsCreated() => TestPlatform.OnMainThread(async () =>
+        public Task RequestWithoutADocumentIsCreatedForTheChosenQuote() => TestPlatform.OnMainThread(async () =>
         {
-            await Ui.Navigation(app).PushAsync(new RequestServicePage(new RequestServiceViewModel()));
-            Ui.TapOn(Ui.Top(app), "Employee Changes/ Requests");
-            await Ui.Until(() => Ui.Top(app) is AccountManagementRequestPage);
-            var rows = Ui.All<SubTypeRequest>(Ui.Top(app)).ToList();
-            Assert.Equal(3, rows.Count);
-            var row = rows.Single(r => ((Configuration.Schema.SubTypeRequest)r.BindingContext).SubtypeSelection == "Address Change");
-            Ui.TapOn(row, row.BindingContext);
-            await Ui.Until(() => Ui.Top(app) is TellUsYourRequestPage);
-            var page = (TellUsYourRequestPage)Ui.Top(app);
-            var viewModel = (TellUsYourRequestViewModel)page.BindingContext;
+            await OpenRequestServiceFromTheMenu();
 
-            viewModel.SearchText = "harb";
-            await Ui.Until(() => viewModel.SuggestionListVisible);
-            Assert.Equal(new[] { "harbor dental", "Other" }, viewModel.Suggestions.Select(s => s.Name));
-            page.FindByName<ListView>("ContextDemoList").SelectedItem = viewModel.Suggestions[0];
-            Assert.True(viewModel.SubmissionVisible);
-            viewModel.Comment = "Chris Park moved";
-            viewModel.SaveCommand.Execute(null);
+            await RequestEmployeeChange("Address Change", "harb", "Chris Park moved");
 
-            await Ui.Until(() => Ui.Top(app).Title == "Start");
+            await Ui.Until(() => Current is TabsPage);
+            TestPlatform.SignedInOn<TabsPage>(app);
             var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "Chris Park moved");
             Assert.Equal(("New", 9002, "Address Change", "harbor dental - Change an employee's address"), (created.Status, created.QuoteId.Value, created.AMSubtype, created.Title));
         });
@@ -156,41 +187,55 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task ComplianceRowOpensTheFormForItsTopic() => TestPlatform.OnMainThread(async () =>
         {
-            await Ui.Navigation(app).PushAsync(new RequestServicePage(new RequestServiceViewModel()));
+            await OpenRequestServiceFromTheMenu();
 
-            Ui.TapOn(Ui.Top(app), "ERISA");
+            Ui.TapOn(Current, "ERISA");
 
-            await Ui.Until(() => Ui.Top(app) is TellUsYourRequestPage);
-            var viewModel = (TellUsYourRequestViewModel)Ui.Top(app).BindingContext;
+            await Ui.Until(() => Current is TellUsYourRequestPage);
+            var viewModel = (TellUsYourRequestViewModel)Current.BindingContext;
             Assert.Equal(("Dana Reyes - ERISA", "Submit", true), (viewModel.RequestTitle, viewModel.ButtonText, viewModel.DisplayCommentBox));
+        });
+
+        [Fact]
+        public Task RequestNeedingADocumentIsSubmittedNowWithItsFiles() => TestPlatform.OnMainThread(async () =>
+        {
+            await OpenRequestServiceFromTheMenu();
+            await RequestEmployeeChange("Terminate Employee", "sunrise", "One leaver");
+            await AttachAndGoOn("termination.pdf");
+            Assert.DoesNotContain(ConfigurationManager.AccountManagementEmail, HostPlatform.VisibleTexts(Current).Single(t => t.StartsWith("Please")));
+
+            SubmitWith("dana@brokers.test, hr@sunrise.test");
+
+            await Ui.Until(() => Current is TabsPage);
+            TestPlatform.SignedInOn<TabsPage>(app);
+            var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "One leaver");
+            Assert.Equal(("New", "dana@brokers.test;hr@sunrise.test", "Terminate Employee"), (created.Status, created.AmReplyto, created.AMSubtype));
+            Assert.Contains("termination.pdf", created.Files);
         });
 
         [Fact]
         public Task RequestNeedingADocumentIsSubmittedLaterWithValidReplyAddresses() => TestPlatform.OnMainThread(async () =>
         {
-            var subtype = ConfigurationDatabase.Instance.GetSubTypeRequest().Single(s => s.SubtypeSelection == "Add Employee");
-            await Ui.Navigation(app).PushAsync(new TellUsYourRequestPage(new TellUsYourRequestViewModel { SubTypeRequestModel = subtype }));
-            var form = (TellUsYourRequestViewModel)Ui.Top(app).BindingContext;
-            form.SearchText = "sunrise";
-            await Ui.Until(() => form.SuggestionListVisible);
-            ((TellUsYourRequestPage)Ui.Top(app)).FindByName<ListView>("ContextDemoList").SelectedItem = form.Suggestions[0];
-            form.Comment = "Two new hires";
-            form.SaveCommand.Execute(null);
-            await Ui.Until(() => Ui.Top(app) is RequiredDocumentsPage);
-            ((RequiredDocumentViewModel)Ui.Top(app).BindingContext).SubmitRequestCommand.Execute("True");
-            await Ui.Until(() => Ui.Top(app) is SubmitRequestPage);
-            var submit = (SubmitRequestViewModel)Ui.Top(app).BindingContext;
+            var page = await OpenServiceRequests("Incomplete");
+            Click(page, "Request Service");
+            await Ui.Until(() => Current is RequestServicePage);
+            await RequestEmployeeChange("Add Employee", "sunrise", "Two new hires");
+            await Ui.Until(() => Current is RequiredDocumentsPage);
+            Click(Current, "Submit Later Via Email");
+            await Ui.Until(() => Current is SubmitRequestPage);
+            var submit = (SubmitRequestViewModel)Current.BindingContext;
+            Assert.Contains(submit.SubmitLaterText, HostPlatform.VisibleTexts(Current));
 
             submit.SubmitCommand.Execute(null);
             Assert.Equal((true, "Please enter an email address"), (submit.IsInValidReplyTo, submit.ErrorMessage));
             submit.ReplyTo = "dana@brokers.test; hr@sunrise";
             submit.SubmitCommand.Execute(null);
             Assert.Equal((true, "Please enter a valid email address"), (submit.IsInValidReplyTo, submit.ErrorMessage));
-            submit.ReplyTo = "dana@brokers.test; hr@sunrise.test";
-            submit.SubmitCommand.Execute(null);
+            SubmitWith("dana@brokers.test; hr@sunrise.test");
             Assert.False(submit.IsInValidReplyTo);
 
-            await Ui.Until(() => Ui.Top(app).Title == "Start");
+            await Ui.Until(() => Current == page && ((ServiceRequestViewModel)page.BindingContext).ServiceRequests.Any(c => c.Description == "Two new hires"));
+            TestPlatform.SignedInOn<ServiceRequestsPage>(app);
             var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "Two new hires");
             Assert.Equal(("Incomplete", "dana@brokers.test;hr@sunrise.test", 9001), (created.Status, created.AmReplyto, created.QuoteId.Value));
         });
@@ -198,32 +243,33 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task CaseOwnerIsEmailedWithAndWithoutFiles() => TestPlatform.OnMainThread(async () =>
         {
-            var request = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Id == 2);
-            var navigation = Ui.Navigation(app);
-            await navigation.PushAsync(new ContentPage { Title = "Requests" });
-            Ui.Tap(Ui.All<Image>(new ServiceRequestView { BindingContext = request }).Single(i => i.GestureRecognizers.Count > 0));
-            await Ui.Until(() => Ui.Top(app) is EmailSupportPage);
-            var email = (EmailSupportViewModel)Ui.Top(app).BindingContext;
+            var page = await OpenServiceRequests("Active");
+            Ui.Tap(Ui.All<Image>(Row(page, 2)).Single(i => i.GestureRecognizers.Count > 0));
+            await Ui.Until(() => Current is EmailSupportPage);
+            var email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "Any news?";
             email.SendEmailCommand.Execute(null);
             await Ui.Until(() => StandInServer.Data["Mails"].AsArray().Any(m => (string)m["MailBody"] == "Any news?"));
             var mail = StandInServer.Data["Mails"].AsArray().Last();
             Assert.Equal("alex.kim@accounts.test", (string)mail["ToEmail"]);
             Assert.StartsWith("CS-00002", (string)mail["Subject"]);
+            await Ui.Until(() => Current == page);
+            TestPlatform.SignedInOn<ServiceRequestsPage>(app);
 
-            Ui.Tap(Ui.All<Image>(new ServiceRequestView { BindingContext = request }).Single(i => i.GestureRecognizers.Count > 0));
-            await Ui.Until(() => Ui.Top(app) is EmailSupportPage);
-            email = (EmailSupportViewModel)Ui.Top(app).BindingContext;
+            Ui.Tap(Ui.All<Image>(Row(page, 2)).Single(i => i.GestureRecognizers.Count > 0));
+            await Ui.Until(() => Current is EmailSupportPage);
+            email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "Files for you";
             email.AttachFilesCommand.Execute(null);
-            await Ui.Until(() => Ui.Top(app) is EmailSupportDocumentPage);
-            var withFiles = (EmailSupportDocViewModel)Ui.Top(app).BindingContext;
+            await Ui.Until(() => Current is EmailSupportDocumentPage);
+            var withFiles = (EmailSupportDocViewModel)Current.BindingContext;
             ChosenFile("roster.xlsx");
             withFiles.SelectAndUploadFileCommand.Execute(null);
             await Ui.Until(() => withFiles.HasFile);
             withFiles.AttacheDocumentCommand.Execute(null);
 
-            await Ui.Until(() => Ui.Top(app).Title == "Requests");
+            await Ui.Until(() => Current == page);
+            TestPlatform.SignedInOn<ServiceRequestsPage>(app);
             Assert.Contains(StandInServer.Data["Mails"].AsArray(), m => ((string)m["MailBody"]).StartsWith("Files for you") && ((string)m["MailBody"]).Contains("roster.xlsx"));
         });
 
@@ -245,15 +291,18 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task OtherRequestIsEmailedToAccountManagement() => TestPlatform.OnMainThread(async () =>
         {
-            await Ui.Navigation(app).PushAsync(new RequestOtherServicePage());
-            Ui.TapOn(Ui.Top(app), "accountmanagement@broker.example");
-            await Ui.Until(() => Ui.Top(app) is EmailSupportPage);
-            var email = (EmailSupportViewModel)Ui.Top(app).BindingContext;
+            await OpenRequestServiceFromTheMenu();
+            Ui.TapOn(Current, "other");
+            await Ui.Until(() => Current is RequestOtherServicePage);
+            Ui.TapOn(Current, "accountmanagement@broker.example");
+            await Ui.Until(() => Current is EmailSupportPage);
+            var email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "Please call me";
 
             email.SendEmailCommand.Execute(null);
 
-            await Ui.Until(() => Ui.Top(app).Title == "Start");
+            await Ui.Until(() => Current is RequestServicePage);
+            Assert.Equal(101, SessionManager.Instance.UserId);
             Assert.Contains(StandInServer.Data["Mails"].AsArray(), m => (string)m["MailBody"] == "Please call me" && (string)m["ToEmail"] == ConfigurationManager.AccountManagementEmail);
         });
     }

@@ -26,31 +26,12 @@ namespace GARVADEX.BrokerApp.Tests
 
         public ShellTests()
         {
-            CrossFingerprint.Current.Available = false;
-            TestPlatform.Start();
-            ConfigurationDatabase.Instance.ClearUserPreference();
+            app = TestPlatform.Start();
         }
 
         Page Current => HostPlatform.CurrentPage(app);
 
-        static WebView LoginWeb(Page login) => Ui.All<WebView>(login).Single();
-
-        async Task<LoginView> Start()
-        {
-            app = TestPlatform.Start();
-            var login = (LoginView)Current;
-            ((LoginViewModel)login.BindingContext).LoginCommand.Execute(null);
-            await Ui.Until(() => HostPlatform.WebPages.TryGetValue(LoginWeb(login), out var page) && page.Url.Contains("connect/authorize"));
-            return login;
-        }
-
-        async Task<TabsPage> SignIn(string user = "broker@brokers.test", string password = "Broker#2026")
-        {
-            var login = await Start();
-            await HostPlatform.SubmitForm(LoginWeb(login), new Dictionary<string, string> { ["username"] = user, ["password"] = password });
-            await Ui.Until(() => Current is TabsPage tabs && !((DashboardViewModel)tabs.BindingContext).IsBusy && ((DashboardViewModel)tabs.BindingContext).HasLoaded);
-            return (TabsPage)Current;
-        }
+        Task<TabsPage> SignIn(string user = "broker@brokers.test", string password = "Broker#2026") => TestPlatform.SignIn(app, user, password);
 
         static BrokerMenuViewmodel Menu(App app) => (BrokerMenuViewmodel)((BrokerMenu)app.MainPage.Navigation.NavigationStack.Last(p => p is BrokerMenu)).Master.BindingContext;
 
@@ -71,7 +52,7 @@ namespace GARVADEX.BrokerApp.Tests
 
             Menu(app).RedirectCommand.Execute("logOut");
             await Ui.Until(() => Ui.Top(app) is LoginView);
-            var logout = LoginWeb(Ui.Top(app));
+            var logout = TestPlatform.LoginWeb(Ui.Top(app));
             await Ui.Until(() => HostPlatform.WebPages.TryGetValue(logout, out var page) && page.Url.Contains("connect/endsession"));
             Assert.True(((LoginViewModel)Ui.Top(app).BindingContext).IsButtonVisible);
         });
@@ -79,12 +60,12 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task WrongPasswordStaysOnTheIdentityPageAndBackReturnsToTheButtons() => TestPlatform.OnMainThread(async () =>
         {
-            var login = await Start();
+            var login = await TestPlatform.OpenSignIn(app);
             var viewModel = (LoginViewModel)login.BindingContext;
 
-            await HostPlatform.SubmitForm(LoginWeb(login), new Dictionary<string, string> { ["username"] = "broker@brokers.test", ["password"] = "wrong" });
+            await HostPlatform.SubmitForm(TestPlatform.LoginWeb(login), new Dictionary<string, string> { ["username"] = "broker@brokers.test", ["password"] = "wrong" });
 
-            Assert.Contains("Invalid username or password.", HostPlatform.WebPages[LoginWeb(login)].Html);
+            Assert.Contains("Invalid username or password.", HostPlatform.WebPages[TestPlatform.LoginWeb(login)].Html);
             Assert.Same(login, Current);
             Assert.True(viewModel.IsVisibleProperty && !viewModel.IsButtonVisible);
             viewModel.backtoLoginCommand.Execute(null);
@@ -101,7 +82,7 @@ namespace GARVADEX.BrokerApp.Tests
             await SignIn();
             await Ui.Until(() => ConfigurationDatabase.Instance.GetUserLoginPreferences().Any(p => p.LoginPreferenceId == LoginPreference.ThumbPrintPreference));
 
-            app = TestPlatform.Start();
+            app = HostPlatform.Start();
 
             await Ui.Until(() => Current is TabsPage tabs && ((DashboardViewModel)tabs.BindingContext).HasLoaded);
             Assert.Equal(101, SessionManager.Instance.UserId);
@@ -190,7 +171,6 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task RegisterAndForgotPasswordOpenTheirAddresses() => TestPlatform.OnMainThread(async () =>
         {
-            app = TestPlatform.Start();
             var viewModel = (LoginViewModel)Current.BindingContext;
 
             viewModel.RegisterCommand.Execute(null);
