@@ -235,7 +235,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                         " </tbody></table> </td> </tr> </tbody></table>";
 
 
-            htmlText += "<p><b>Requested Effective Date:&nbsp;&nbsp;April 1, 2017 </b><u5:p></u5:p><o:p></o:p></p>";
+            htmlText += "<p><b>Requested Effective Date:&nbsp;&nbsp;" + quoteModel.EffectiveDate?.ToString("MMMM d, yyyy") + " </b><u5:p></u5:p><o:p></o:p></p>";
 
             htmlText += "<p>Thanks again for submitting the above referenced case!&nbsp; We have completed our initial review and are providing you a detailed pending item list.&nbsp; Once " +
                         "we have received the outstanding item(s), your case will be sent to the carrier via the fastest delivery mode available.&nbsp; Securing the shortest " +

@@ -28,6 +28,11 @@ namespace GARVADEX.BrokerApp.ViewModel
 
         public string AlertMessage { get; set; }
 
+        /// <summary>
+        /// The navigation of the upload page, which is on the pending items page's navigation.
+        /// </summary>
+        public INavigation Navigation { get; set; }
+
         public ObservableCollection<SelectedFile> SelectedFiles { get; } = new ObservableCollection<SelectedFile>();
 
         public bool HasFile { get => hasFile; set => SetProperty(ref hasFile, value); }
@@ -76,7 +81,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     await new PendingItemsResponseViewModel().SaveComments(PendingItems, SelectedQuoteModel);
                     IsBusy = false;
                     await Application.Current.MainPage.DisplayAlert(SelectedQuoteModel.Name ?? "", AlertMessage, "OK");
-                    var navigation = Application.Current.MainPage.Navigation;
+                    var navigation = Navigation;
                     navigation.RemovePage(navigation.NavigationStack[navigation.NavigationStack.Count - 2]);
                     await navigation.PopAsync();
                 });

@@ -110,7 +110,8 @@ namespace GARVADEX.BrokerApp.Views
 
                 // Renewal
                 var updateLabel = new Label { Text = "Updated Renewal Date", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
-                var updateDateLabel = new Label { Text = "07/01/2019", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                var updateDateLabel = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                updateDateLabel.SetBinding(Label.TextProperty, "RenewalEffectiveDate", stringFormat: "{0:MM/dd/yyyy}");
                 var itemNextBillingDate = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { updateLabel, updateDateLabel } };
                 var l3Line = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 

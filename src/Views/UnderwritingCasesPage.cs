@@ -45,12 +45,13 @@ namespace GARVADEX.BrokerApp.Views
         }
 
         /// <summary>
-        /// A new case that comes into view is marked as seen.
+        /// A new case that comes into view is marked as seen. The inforce carousel shares the
+        /// position, so a case is marked only while the underwriting cases are shown.
         /// </summary>
         void Carousel_PositionSelected(object sender, PositionSelectedEventArgs e)
         {
             var quote = _viewModel.UnderwritingCaseCollection.ElementAtOrDefault(e.NewValue);
-            if (quote != null && quote.IsNewCase == true)
+            if (_viewModel.ShowUnderwritingCases && quote != null && quote.IsNewCase == true)
             {
                 quote.IsNewCase = false;
                 MessagingCenter.Send(new CommandMessage("", quote), "UpdateNotificationStatusMessage");

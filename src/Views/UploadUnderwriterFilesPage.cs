@@ -12,6 +12,7 @@ namespace GARVADEX.BrokerApp.Views
         public UploadUnderwriterFilesPage(UploadFileViewModel viewModel)
         {
             BindingContext = viewModel;
+            viewModel.Navigation = Navigation;
             Title = "Attach Documents";
             BackgroundColor = (Color)Application.Current.Resources["PageBackgroundColor"];
             var files = new StackLayout();
