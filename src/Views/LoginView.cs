@@ -306,9 +306,14 @@ namespace GARVADEX.BrokerApp.Views
             // The busy flag is cleared before the push so the loading indicator does not stay
             // visible on return.
             this._viewModel.IsBusy = false;
-            // The menu is pushed onto the stack, so this login page stays beneath it until Logout
-            // clears the stack.
-            await this.Navigation.PushAsync(new BrokerMenu(new BrokerMenuViewmodel()));
+            // The menu is pushed onto the app's stack, so the login page stays beneath it until
+            // Logout clears the stack. A login page shown modally, for a fresh sign-in, then
+            // closes over the menu.
+            await Application.Current.MainPage.Navigation.PushAsync(new BrokerMenu(new BrokerMenuViewmodel()));
+            if (this.Navigation.ModalStack.Contains(this))
+            {
+                await this.Navigation.PopModalAsync();
+            }
         }
 
         private async void RegisterEvent()

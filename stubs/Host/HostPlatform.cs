@@ -119,11 +119,18 @@ namespace GARVADEX.BrokerApp.Host
                 EnableTree(app.MainPage);
                 app.MainPage?.SendAppearing();
             };
-            app.ModalPushed += (s, e) => e.Modal.SendAppearing();
+            // A modal page is enabled as a pushed one is, and the page beneath it disappears.
+            app.ModalPushed += (s, e) =>
+            {
+                var modals = app.MainPage.Navigation.ModalStack;
+                (modals.Count > 1 ? modals[modals.Count - 2] : app.MainPage).SendDisappearing();
+                EnableTree(e.Modal);
+                e.Modal.SendAppearing();
+            };
             app.ModalPopped += (s, e) =>
             {
                 e.Modal.SendDisappearing();
-                CurrentPage(app)?.SendAppearing();
+                (app.MainPage.Navigation.ModalStack.LastOrDefault() ?? app.MainPage).SendAppearing();
             };
             EnableTree(app.MainPage);
             app.SendStart();

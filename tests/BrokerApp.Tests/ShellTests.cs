@@ -102,6 +102,9 @@ namespace GARVADEX.BrokerApp.Tests
 
             await Ui.Until(() => app.MainPage.Navigation.ModalStack.LastOrDefault() is LoginView);
             Assert.Contains(HostPlatform.Alerts, a => a.Contains("Please retry or use your email and password to sign in"));
+            await TestPlatform.SignIn(app);
+            Assert.Empty(app.MainPage.Navigation.ModalStack);
+            Assert.IsType<BrokerMenu>(Ui.Top(app));
         });
 
         [Fact]
