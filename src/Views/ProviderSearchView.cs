@@ -316,9 +316,9 @@ namespace GARVADEX.BrokerApp.Views
                     _viewModel.IsBusy = true;
                     _viewModel.DoctorAndFacilityListVisible = false;
                     _viewModel.CityZipcodeListVisible = false;
-                    // SelectedProvider becomes "" rather than null once a provider type is picked,
-                    // so an empty entry can pass this check and then simply fail to match.
-                    if (_viewModel.ProviderNames != null && _viewModel.SelectedProvider != null)
+                    // SelectedProvider becomes "" rather than null once a provider type is picked;
+                    // either way an empty entry gets the alert below.
+                    if (_viewModel.ProviderNames != null && !string.IsNullOrEmpty(_viewModel.SelectedProvider))
                     {
                         _viewModel.IsSelected = true;
                         var providerTypedText = _viewModel.SelectedProvider;

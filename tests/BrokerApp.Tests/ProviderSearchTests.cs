@@ -6,6 +6,7 @@ using GARVADEX.BrokerApp.Host;
 using GARVADEX.BrokerApp.Server;
 using GARVADEX.BrokerApp.ViewModel;
 using GARVADEX.BrokerApp.Views;
+using Plugin.ProXamTabs.Shared;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xunit;
@@ -19,14 +20,18 @@ namespace GARVADEX.BrokerApp.Tests
         public ProviderSearchTests()
         {
             app = TestPlatform.Start();
-            TestPlatform.SignedIn();
         }
 
+        Page Current => HostPlatform.CurrentPage(app);
+
+        /// <summary>Signs in, opens the Provider Search tab and types the place.</summary>
         async Task<(ProviderSearchView Page, ProviderSearchViewModel ViewModel)> OpenSearch(string zipText)
         {
-            var viewModel = new ProviderSearchViewModel { RedirectFromDashboard = true };
-            var page = new ProviderSearchView(viewModel);
-            await Ui.Navigation(app).PushAsync(page);
+            var bar = Ui.All<PXTabsView>(await TestPlatform.SignIn(app)).Single();
+            bar.Select(bar.Tabs[2]);
+            await Ui.Until(() => Current is ProviderSearchView);
+            var page = (ProviderSearchView)Current;
+            var viewModel = (ProviderSearchViewModel)page.BindingContext;
             viewModel.AcceptbuttonCommand.Execute(null);
             viewModel.SelectedZipcity = zipText;
             await Ui.Until(() => viewModel.CityZipcodeList.Any(z => z.DisplayCityZipcode.StartsWith(zipText)));
@@ -68,8 +73,8 @@ namespace GARVADEX.BrokerApp.Tests
             await Type(viewModel, name.Substring(0, 3));
             await Pick(viewModel, name);
             Search(page);
-            await Ui.Until(() => Ui.Top(app) is ProviderSearchResultView);
-            return (ProviderSearchResultView)Ui.Top(app);
+            await Ui.Until(() => Current is ProviderSearchResultView);
+            return (ProviderSearchResultView)Current;
         }
 
         [Fact]
@@ -84,8 +89,8 @@ namespace GARVADEX.BrokerApp.Tests
             await Pick(viewModel, "Maria Alvarez");
             Search(page);
 
-            await Ui.Until(() => Ui.Top(app) is ProviderSearchResultView);
-            var results = (ProviderSearchResultViewModel)Ui.Top(app).BindingContext;
+            await Ui.Until(() => Current is ProviderSearchResultView);
+            var results = (ProviderSearchResultViewModel)Current.BindingContext;
             Assert.Equal("Maria Alvarez", results.Providers.Single().Name);
             Assert.Equal("94110", results.Providers[0].Locations[0].Zip);
         });
@@ -107,10 +112,15 @@ namespace GARVADEX.BrokerApp.Tests
         });
 
         [Fact]
-        public Task SearchNeedsThreeLettersAKnownNameAndAResult() => TestPlatform.OnMainThread(async () =>
+        public Task SearchNeedsANameThreeLettersAKnownNameAndAResult() => TestPlatform.OnMainThread(async () =>
         {
             var (page, viewModel) = await OpenSearch("9411");
             viewModel.SelectedItem = viewModel.CityZipcodeList.Single(z => z.Zipcode == "94110");
+            var types = Ui.All<Plugin.InputKit.Shared.Controls.RadioButtonGroupView>(page).Single();
+            types.SelectedIndex = 1;
+            types.SelectedIndex = 0;
+            Search(page);
+            await Ui.Until(() => HostPlatform.Alerts.Last().Contains("Please enter a Doctor or Facility Name"));
 
             await Type(viewModel, "ma");
             await Task.Delay(200);
@@ -119,13 +129,15 @@ namespace GARVADEX.BrokerApp.Tests
             viewModel.SelectedProvider = "Marta Nobody";
             Search(page);
             await Task.Delay(200);
-            Assert.Same(page, Ui.Top(app));
+            Assert.Same(page, Current);
 
             viewModel.SelectedZipcity = "89501";
             await Ui.Until(() => viewModel.Zipcode == "89501");
             await Type(viewModel, "owe");
             await Pick(viewModel, "Owen Marsh");
-            viewModel.ProviderNames.Single().ProviderIds[0] = 99999;
+            viewModel.SelectedZipcity = "9411";
+            await Ui.Until(() => viewModel.CityZipcodeList.Any(z => z.Zipcode == "94110"));
+            viewModel.SelectedItem = viewModel.CityZipcodeList.Single(z => z.Zipcode == "94110");
             Search(page);
             await Ui.Until(() => HostPlatform.Alerts.Last().Contains("No Search Result Found!"));
         });
@@ -145,12 +157,12 @@ namespace GARVADEX.BrokerApp.Tests
 
             HostPlatform.ActionSheetAnswers.Enqueue("Add Providers to group");
             Ui.Click(Ui.All<Button>(results).Single(b => b.Text == "Next(2)"));
-            await Ui.Until(() => Ui.Top(app) is AddProviderView);
-            var add = (AddProviderToGroupViewModel)Ui.Top(app).BindingContext;
+            await Ui.Until(() => Current is AddProviderView);
+            var add = (AddProviderToGroupViewModel)Current.BindingContext;
             await SearchGroups(add, "Sun");
             Assert.Equal(new[] { "Sunrise Bakery" }, add.GroupList.Select(g => g.Name));
             add.SelectedGroupItem = add.GroupList[0];
-            Ui.Click(Ui.All<Button>(Ui.Top(app)).Single(b => b.Text == "Next"));
+            Ui.Click(Ui.All<Button>(Current).Single(b => b.Text == "Next"));
 
             await Ui.Until(() => HostPlatform.Alerts.Last().Contains("Providers added into Sunrise Bakery successfully!"));
             var group = StandInServer.Data["Groups"].AsArray().Single(g => (int)g["Id"] == 3001);
@@ -164,17 +176,17 @@ namespace GARVADEX.BrokerApp.Tests
             Ui.Click(Ui.All<Button>((View)Ui.All<CarouselViewControl>(results).Single().Content).Single());
             HostPlatform.ActionSheetAnswers.Enqueue("Add Providers to group");
             Ui.Click(Ui.All<Button>(results).Single(b => b.Text == "Next(1)"));
-            await Ui.Until(() => Ui.Top(app) is AddProviderView);
-            var add = (AddProviderToGroupViewModel)Ui.Top(app).BindingContext;
+            await Ui.Until(() => Current is AddProviderView);
+            var add = (AddProviderToGroupViewModel)Current.BindingContext;
             await SearchGroups(add, "Sun");
             add.SelectedGroupItem = add.GroupList[0];
             await SearchGroups(add, "Harborv");
             Assert.Equal("Harborview Hotel", add.GroupList.Single().Name);
 
-            Ui.Click(Ui.All<Button>(Ui.Top(app)).Single(b => b.Text == "Next"));
+            Ui.Click(Ui.All<Button>(Current).Single(b => b.Text == "Next"));
 
             await Ui.Until(() => HostPlatform.Alerts.Last().Contains("Please select one group from suggested items!"));
-            Assert.IsType<AddProviderView>(Ui.Top(app));
+            Assert.IsType<AddProviderView>(Current);
         });
     }
 }

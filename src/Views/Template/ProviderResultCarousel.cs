@@ -18,10 +18,10 @@ namespace GARVADEX.BrokerApp.Views.Template
             {
                 ShowArrows = true,
                 ShowIndicators = false,
-                HeightRequest = 500,
                 ItemTemplate = new DataTemplate(() => ProviderCard(viewModel))
             };
             carousel.SetBinding(CarouselViewControl.ItemsSourceProperty, "Providers");
+            carousel.SetBinding(HeightRequestProperty, "CarouselHeight");
             Content = carousel;
         }
 
@@ -38,7 +38,7 @@ namespace GARVADEX.BrokerApp.Views.Template
                 {
                     var row = new Button
                     {
-                        Text = location.Address + "\n" + location.LocationLabel + "\n" + location.SpecialitiesLabel,
+                        Text = location.Address + "\n" + location.LocationLabel + "\n" + location.SpecialitiesLabel + "\n" + location.CarrierNames,
                         BackgroundColor = Color.FromHex("#E0E0E0"),
                         TextColor = Color.FromHex("#44525E")
                     };
