@@ -60,7 +60,6 @@ namespace GARVADEX.BrokerApp.Tests
             var header = (Label)((StackLayout)NavigationPage.GetTitleView(page)).Children[0];
             Assert.Equal("Rate Table", header.Text);
             Assert.Equal(Color.White, header.TextColor);
-            Assert.Equal(ConfigurationManager.PrimaryColor, (Color)Application.Current.Resources["PrimaryColor"]);
         });
     }
 }

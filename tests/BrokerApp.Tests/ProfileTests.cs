@@ -71,11 +71,19 @@ namespace GARVADEX.BrokerApp.Tests
             var page = new NotificationPage(viewModel);
             await Ui.Navigation(app).PushAsync(page);
             Switch Toggle(string classId) => Ui.All<Switch>(page).Single(s => s.ClassId == classId);
+            var toggled = viewModel.PageLoadCount;
+            foreach (var toggle in Ui.All<Switch>(page)) toggle.Toggled += (s, e) => toggled++;
+            // Each flip's posts return, as the page counts them, before the next flip.
+            async Task Flip(string classId, bool on)
+            {
+                Toggle(classId).IsToggled = on;
+                await Ui.Until(() => viewModel.PageLoadCount == toggled);
+            }
 
-            Toggle("allnotification").IsToggled = true;
-            Toggle("underwritingnNotifications").IsToggled = false;
+            await Flip("allnotification", true);
+            await Flip("underwritingnNotifications", false);
             Assert.False(viewModel.ApprovedCases || viewModel.InJeopardy || viewModel.PendingItemsNeeded);
-            Toggle("underwritingnNotifications").IsToggled = true;
+            await Flip("underwritingnNotifications", true);
 
             var stored = ConfigurationDatabase.Instance.GetNotificationSettings();
             Assert.True(stored.AllNotification && stored.UnderwritingNotifications && stored.ApprovedCases && stored.InJeopardy);

@@ -276,16 +276,19 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task OwnerWithAShareFolderGetsTheFolderLink() => TestPlatform.OnMainThread(async () =>
         {
-            Ui.Navigation(app);
-            var request = new Case { CaseNumber = "CS-00009", Email = "accountmanagement@brokerapp.test", OwnerId = "am" };
-            await app.MainPage.Navigation.PushAsync(new EmailSupportPage(new EmailSupportViewModel { Request = request, FromServiceRequest = true }));
-            var email = (EmailSupportViewModel)Ui.Top(app).BindingContext;
+            await sale.CreateTicket(new Case { BrokerNumber = "7001", Status = "New", Title = "Owner with a folder", Email = "accountmanagement@brokerapp.test", OwnerId = "am" });
+            var request = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Title == "Owner with a folder");
+            var page = await OpenServiceRequests("Active");
+            Ui.Tap(Ui.All<Image>(Row(page, request.Id)).Single(i => i.GestureRecognizers.Count > 0));
+            await Ui.Until(() => Current is EmailSupportPage);
+            var email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "See folder";
 
             email.AttachFilesCommand.Execute(null);
 
-            await Ui.Until(() => Ui.Top(app) is InAppBrowserCode);
-            Assert.Equal("http://127.0.0.1:5080/sharefile/upload/am", ((BrowserViewModel)Ui.Top(app).BindingContext).BrowserSource);
+            await Ui.Until(() => Current is InAppBrowserCode);
+            Assert.Equal("http://127.0.0.1:5080/sharefile/upload/am", ((BrowserViewModel)Current.BindingContext).BrowserSource);
+            await Ui.Until(() => HostPlatform.WebPages.TryGetValue(Ui.All<WebView>(Current).Single(), out var shown) && shown.Html.Contains("Share folder of am"));
         });
 
         [Fact]

@@ -115,13 +115,18 @@ namespace GARVADEX.BrokerApp.Tests
             var pages = new Dictionary<string, string>
             {
                 ["quickquote"] = "Quick Quote", ["providersearch"] = "Provider Search", ["ratetable"] = "Rate Table", ["newhiresheet"] = "New Hire WorkSheet",
-                ["quotelite"] = "Quote Lite", ["california"] = "California", ["nevada"] = "Nevada", ["profile"] = "Broker Profile", ["requestservice"] = "Request Service"
+                ["quotelite"] = "Quote Lite", ["california"] = "California", ["nevada"] = "Nevada", ["profile"] = "Broker Profile", ["requestservice"] = "Select a Service"
             };
             foreach (var key in pages.Keys)
             {
                 menu.RedirectCommand.Execute(key);
                 await Ui.Until(() => Ui.Top(app) is not BrokerMenu);
-                Assert.NotNull(Ui.Top(app));
+                var page = Ui.Top(app);
+                Assert.Equal(pages[key], page.Title ?? ((Label)((StackLayout)NavigationPage.GetTitleView(page)).Children[0]).Text);
+                if (page is InAppBrowserCode)
+                {
+                    await Ui.Until(() => HostPlatform.WebPages.TryGetValue(Ui.All<WebView>(page).Single(), out var shown) && shown.Html.Contains("Stand-in for the page at"));
+                }
                 await app.MainPage.Navigation.PopAsync();
             }
             menu.RedirectCommand.Execute("notification");
