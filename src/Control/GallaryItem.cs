@@ -16,11 +16,35 @@ namespace GARVADEX.BrokerApp.Control
         public static readonly BindableProperty inforceCaseProperty = BindableProperty.Create(nameof(inforceCase), typeof(QuoteModel), typeof(GallaryItem),
             propertyChanged: (b, o, n) => ((GallaryItem)b).Content = new Label { Text = (n as QuoteModel)?.NameLable });
 
-        public double Priority { get => (double)GetValue(PriorityProperty); set => SetValue(PriorityProperty, value); }
-        public double UpperBounds { get => (double)GetValue(UpperBoundsProperty); set => SetValue(UpperBoundsProperty, value); }
-        public double LowerBounds { get => (double)GetValue(LowerBoundsProperty); set => SetValue(LowerBoundsProperty, value); }
-        public double TargetBounds { get => (double)GetValue(TargetBoundsProperty); set => SetValue(TargetBoundsProperty, value); }
-        public double CurrentBounds { get => (double)GetValue(CurrentBoundsProperty); set => SetValue(CurrentBoundsProperty, value); }
-        public QuoteModel inforceCase { get => (QuoteModel)GetValue(inforceCaseProperty); set => SetValue(inforceCaseProperty, value); }
+        public double Priority
+        {
+            get { return (double)GetValue(PriorityProperty); }
+            set { SetValue(PriorityProperty, value); }
+        }
+        public double UpperBounds
+        {
+            get { return (double)GetValue(UpperBoundsProperty); }
+            set { SetValue(UpperBoundsProperty, value); }
+        }
+        public double LowerBounds
+        {
+            get { return (double)GetValue(LowerBoundsProperty); }
+            set { SetValue(LowerBoundsProperty, value); }
+        }
+        public double TargetBounds
+        {
+            get { return (double)GetValue(TargetBoundsProperty); }
+            set { SetValue(TargetBoundsProperty, value); }
+        }
+        public double CurrentBounds
+        {
+            get { return (double)GetValue(CurrentBoundsProperty); }
+            set { SetValue(CurrentBoundsProperty, value); }
+        }
+        public QuoteModel inforceCase
+        {
+            get { return (QuoteModel)GetValue(inforceCaseProperty); }
+            set { SetValue(inforceCaseProperty, value); }
+        }
     }
 }

@@ -10,7 +10,11 @@ namespace GARVADEX.BrokerApp.Control
     {
         public static readonly BindableProperty UrlProperty = BindableProperty.Create(nameof(Url), typeof(string), typeof(MyWebView));
 
-        public string Url { get => (string)GetValue(UrlProperty); set => SetValue(UrlProperty, value); }
+        public string Url
+        {
+            get { return (string)GetValue(UrlProperty); }
+            set { SetValue(UrlProperty, value); }
+        }
     }
 
     /// <summary>

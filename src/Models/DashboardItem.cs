@@ -217,9 +217,6 @@ namespace GARVADEX.BrokerApp.Models
             }
         }
 
-        /// <summary>
-        /// Defaults to false until set.
-        /// </summary>
         private int incompleteCases;
         public int IncompleteCases
         {
@@ -230,6 +227,9 @@ namespace GARVADEX.BrokerApp.Models
             }
         }
 
+        /// <summary>
+        /// Defaults to false until set.
+        /// </summary>
         private bool isEligibleBroker;
         public bool IsEligibleBroker
         {

@@ -14,70 +14,246 @@ namespace GARVADEX.BrokerApp.ViewModel
     /// </summary>
     public class BrokerProfileViewModel : BaseViewModel
     {
-        string firstName, lastName, email, phoneNumber, agencyName, agencyNumber;
-        string address1, address2, city, state, zipCode, mailingAddress1, mailingAddress2, mailingCity, mailingState, mailingZipCode;
-        bool firstNameErrorVisible, lastNameErrorVisible, emailErrorVisible, phoneNumberErrorVisible, addressErrorVisible;
-        bool physicalAddress1ErrorVisible, pCityErrorVisible, pZipcodeErrorVisible, pStateErrorVisible;
-        bool mailingAddress1ErrorVisible, mailingCityErrorVisible, mailingZipcodeErrorVisible, mailingStateErrorVisible;
-        bool showFilterList;
-        List<string> states = new List<string>();
-        List<Agency> agencyList = new List<Agency>();
+        private string firstName;
+        public string FirstName
+        {
+            get { return firstName; }
+            set { SetProperty(ref firstName, value); }
+        }
 
-        public string FirstName { get => firstName; set => SetProperty(ref firstName, value); }
-        public string LastName { get => lastName; set => SetProperty(ref lastName, value); }
-        public string Email { get => email; set => SetProperty(ref email, value); }
-        public string PhoneNumber { get => phoneNumber; set => SetProperty(ref phoneNumber, value); }
-        public string AgencyName { get => agencyName; set => SetProperty(ref agencyName, value); }
-        public string AgencyNumber { get => agencyNumber; set => SetProperty(ref agencyNumber, value); }
-        public string Address1 { get => address1; set => SetProperty(ref address1, value); }
-        public string Address2 { get => address2; set => SetProperty(ref address2, value); }
-        public string City { get => city; set => SetProperty(ref city, value); }
-        public string State { get => state; set => SetProperty(ref state, value); }
-        public string ZipCode { get => zipCode; set => SetProperty(ref zipCode, value); }
-        public string MailingAddress1 { get => mailingAddress1; set => SetProperty(ref mailingAddress1, value); }
-        public string MailingAddress2 { get => mailingAddress2; set => SetProperty(ref mailingAddress2, value); }
-        public string MailingCity { get => mailingCity; set => SetProperty(ref mailingCity, value); }
-        public string MailingState { get => mailingState; set => SetProperty(ref mailingState, value); }
-        public string MailingZipCode { get => mailingZipCode; set => SetProperty(ref mailingZipCode, value); }
+        private string lastName;
+        public string LastName
+        {
+            get { return lastName; }
+            set { SetProperty(ref lastName, value); }
+        }
 
-        public bool FirstNameErrorVisible { get => firstNameErrorVisible; set => SetProperty(ref firstNameErrorVisible, value); }
-        public bool LastNameErrorVisible { get => lastNameErrorVisible; set => SetProperty(ref lastNameErrorVisible, value); }
-        public bool EmailErrorVisible { get => emailErrorVisible; set => SetProperty(ref emailErrorVisible, value); }
-        public bool PhoneNumberErrorVisible { get => phoneNumberErrorVisible; set => SetProperty(ref phoneNumberErrorVisible, value); }
-        public bool PhysicalAddress1ErrorVisible { get => physicalAddress1ErrorVisible; set => SetProperty(ref physicalAddress1ErrorVisible, value); }
-        public bool PCityErrorVisible { get => pCityErrorVisible; set => SetProperty(ref pCityErrorVisible, value); }
-        public bool PZipcodeErrorVisible { get => pZipcodeErrorVisible; set => SetProperty(ref pZipcodeErrorVisible, value); }
-        public bool PStateErrorVisible { get => pStateErrorVisible; set => SetProperty(ref pStateErrorVisible, value); }
-        public bool MailingAddress1ErrorVisible { get => mailingAddress1ErrorVisible; set => SetProperty(ref mailingAddress1ErrorVisible, value); }
-        public bool MailingCityErrorVisible { get => mailingCityErrorVisible; set => SetProperty(ref mailingCityErrorVisible, value); }
-        public bool MailingStateErrorVisible { get => mailingStateErrorVisible; set => SetProperty(ref mailingStateErrorVisible, value); }
+        private string email;
+        public string Email
+        {
+            get { return email; }
+            set { SetProperty(ref email, value); }
+        }
 
+        private string phoneNumber;
+        public string PhoneNumber
+        {
+            get { return phoneNumber; }
+            set { SetProperty(ref phoneNumber, value); }
+        }
+
+        private string agencyName;
+        public string AgencyName
+        {
+            get { return agencyName; }
+            set { SetProperty(ref agencyName, value); }
+        }
+
+        private string agencyNumber;
+        public string AgencyNumber
+        {
+            get { return agencyNumber; }
+            set { SetProperty(ref agencyNumber, value); }
+        }
+
+        private string address1;
+        public string Address1
+        {
+            get { return address1; }
+            set { SetProperty(ref address1, value); }
+        }
+
+        private string address2;
+        public string Address2
+        {
+            get { return address2; }
+            set { SetProperty(ref address2, value); }
+        }
+
+        private string city;
+        public string City
+        {
+            get { return city; }
+            set { SetProperty(ref city, value); }
+        }
+
+        private string state;
+        public string State
+        {
+            get { return state; }
+            set { SetProperty(ref state, value); }
+        }
+
+        private string zipCode;
+        public string ZipCode
+        {
+            get { return zipCode; }
+            set { SetProperty(ref zipCode, value); }
+        }
+
+        private string mailingAddress1;
+        public string MailingAddress1
+        {
+            get { return mailingAddress1; }
+            set { SetProperty(ref mailingAddress1, value); }
+        }
+
+        private string mailingAddress2;
+        public string MailingAddress2
+        {
+            get { return mailingAddress2; }
+            set { SetProperty(ref mailingAddress2, value); }
+        }
+
+        private string mailingCity;
+        public string MailingCity
+        {
+            get { return mailingCity; }
+            set { SetProperty(ref mailingCity, value); }
+        }
+
+        private string mailingState;
+        public string MailingState
+        {
+            get { return mailingState; }
+            set { SetProperty(ref mailingState, value); }
+        }
+
+        private string mailingZipCode;
+        public string MailingZipCode
+        {
+            get { return mailingZipCode; }
+            set { SetProperty(ref mailingZipCode, value); }
+        }
+
+        private bool firstNameErrorVisible;
+        public bool FirstNameErrorVisible
+        {
+            get { return firstNameErrorVisible; }
+            set { SetProperty(ref firstNameErrorVisible, value); }
+        }
+
+        private bool lastNameErrorVisible;
+        public bool LastNameErrorVisible
+        {
+            get { return lastNameErrorVisible; }
+            set { SetProperty(ref lastNameErrorVisible, value); }
+        }
+
+        private bool emailErrorVisible;
+        public bool EmailErrorVisible
+        {
+            get { return emailErrorVisible; }
+            set { SetProperty(ref emailErrorVisible, value); }
+        }
+
+        private bool phoneNumberErrorVisible;
+        public bool PhoneNumberErrorVisible
+        {
+            get { return phoneNumberErrorVisible; }
+            set { SetProperty(ref phoneNumberErrorVisible, value); }
+        }
+
+        private bool physicalAddress1ErrorVisible;
+        public bool PhysicalAddress1ErrorVisible
+        {
+            get { return physicalAddress1ErrorVisible; }
+            set { SetProperty(ref physicalAddress1ErrorVisible, value); }
+        }
+
+        private bool pCityErrorVisible;
+        public bool PCityErrorVisible
+        {
+            get { return pCityErrorVisible; }
+            set { SetProperty(ref pCityErrorVisible, value); }
+        }
+
+        private bool pZipcodeErrorVisible;
+        public bool PZipcodeErrorVisible
+        {
+            get { return pZipcodeErrorVisible; }
+            set { SetProperty(ref pZipcodeErrorVisible, value); }
+        }
+
+        private bool pStateErrorVisible;
+        public bool PStateErrorVisible
+        {
+            get { return pStateErrorVisible; }
+            set { SetProperty(ref pStateErrorVisible, value); }
+        }
+
+        private bool mailingAddress1ErrorVisible;
+        public bool MailingAddress1ErrorVisible
+        {
+            get { return mailingAddress1ErrorVisible; }
+            set { SetProperty(ref mailingAddress1ErrorVisible, value); }
+        }
+
+        private bool mailingCityErrorVisible;
+        public bool MailingCityErrorVisible
+        {
+            get { return mailingCityErrorVisible; }
+            set { SetProperty(ref mailingCityErrorVisible, value); }
+        }
+
+        private bool mailingStateErrorVisible;
+        public bool MailingStateErrorVisible
+        {
+            get { return mailingStateErrorVisible; }
+            set { SetProperty(ref mailingStateErrorVisible, value); }
+        }
+
+        private bool addressErrorVisible;
         /// <summary>
         /// The physical zip code is not one of the physical state.
         /// </summary>
-        public bool AddressErrorVisible { get => addressErrorVisible; set => SetProperty(ref addressErrorVisible, value); }
+        public bool AddressErrorVisible
+        {
+            get { return addressErrorVisible; }
+            set { SetProperty(ref addressErrorVisible, value); }
+        }
 
+        private bool mailingZipcodeErrorVisible;
         /// <summary>
         /// The mailing zip code is empty or not one of the mailing state.
         /// </summary>
-        public bool MailingZipcodeErrorVisible { get => mailingZipcodeErrorVisible; set => SetProperty(ref mailingZipcodeErrorVisible, value); }
+        public bool MailingZipcodeErrorVisible
+        {
+            get { return mailingZipcodeErrorVisible; }
+            set { SetProperty(ref mailingZipcodeErrorVisible, value); }
+        }
 
+        private bool showFilterList;
         /// <summary>
         /// The agencies to choose from show.
         /// </summary>
-        public bool ShowFilterList { get => showFilterList; set => SetProperty(ref showFilterList, value); }
+        public bool ShowFilterList
+        {
+            get { return showFilterList; }
+            set { SetProperty(ref showFilterList, value); }
+        }
 
         /// <summary>
         /// Another agency was chosen, so the profile changes agency.
         /// </summary>
         public bool IsAgencySelected { get; set; }
 
+        private List<string> states = new List<string>();
         /// <summary>
         /// The codes of the states.
         /// </summary>
-        public List<string> States { get => states; set => SetProperty(ref states, value); }
+        public List<string> States
+        {
+            get { return states; }
+            set { SetProperty(ref states, value); }
+        }
 
-        public List<Agency> AgencyList { get => agencyList; set => SetProperty(ref agencyList, value); }
+        private List<Agency> agencyList = new List<Agency>();
+        public List<Agency> AgencyList
+        {
+            get { return agencyList; }
+            set { SetProperty(ref agencyList, value); }
+        }
 
         public ICommand ChangeAgencyCommand
         {
@@ -102,10 +278,22 @@ namespace GARVADEX.BrokerApp.ViewModel
             var saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             var account = await saleClient.GetBrokerAccountDetails(SessionManager.Instance.UserId.ToString());
             var detail = await saleClient.GetBrokerDetail(account.AgencyNumber, account.BrokerNumber, account.LicenseNumber);
-            (FirstName, LastName, Email, PhoneNumber) = (detail.FirstName, detail.LastName, detail.Email, detail.Phone);
-            (Address1, Address2, City, State, ZipCode) = (detail.Address1, detail.Address2, detail.City, detail.State, detail.ZipCode);
-            (MailingAddress1, MailingAddress2, MailingCity, MailingState, MailingZipCode) = (detail.MailingAddress1, detail.MailingAddress2, detail.MailingCity, detail.MailingState, detail.MailingZipCode);
-            (AgencyName, AgencyNumber) = (detail.Agency?.Name, detail.AgencyNumber);
+            FirstName = detail.FirstName;
+            LastName = detail.LastName;
+            Email = detail.Email;
+            PhoneNumber = detail.Phone;
+            Address1 = detail.Address1;
+            Address2 = detail.Address2;
+            City = detail.City;
+            State = detail.State;
+            ZipCode = detail.ZipCode;
+            MailingAddress1 = detail.MailingAddress1;
+            MailingAddress2 = detail.MailingAddress2;
+            MailingCity = detail.MailingCity;
+            MailingState = detail.MailingState;
+            MailingZipCode = detail.MailingZipCode;
+            AgencyName = detail.Agency?.Name;
+            AgencyNumber = detail.AgencyNumber;
             AgencyList = detail.AgencyList ?? new List<Agency>();
         }
 

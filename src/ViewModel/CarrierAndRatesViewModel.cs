@@ -23,8 +23,6 @@ namespace GARVADEX.BrokerApp.ViewModel
         List<CarrierAndRate> allCarrierAndRates;
         List<CarrierLogo> carrierLogos = new List<CarrierLogo>();
         ObservableCollection<CarrierAndRate> carrierAndRates;
-        int carouselHeight = 500;
-        bool nextbuttonEnable = true;
 
         public CarrierAndRatesViewModel(List<QuoteMember> quoteMembers, NewQuoteModel newQuoteModel)
         {
@@ -39,8 +37,8 @@ namespace GARVADEX.BrokerApp.ViewModel
         /// </summary>
         public ObservableCollection<CarrierAndRate> CarrierAndRates
         {
-            get => carrierAndRates;
-            set => SetProperty(ref carrierAndRates, value);
+            get { return carrierAndRates; }
+            set { SetProperty(ref carrierAndRates, value); }
         }
 
         /// <summary>
@@ -53,9 +51,19 @@ namespace GARVADEX.BrokerApp.ViewModel
         /// </summary>
         public List<MetalTierType> FilterMetalTierTypes { get; } = new List<MetalTierType>();
 
-        public int CarouselHeight { get => carouselHeight; set => SetProperty(ref carouselHeight, value); }
+        private int carouselHeight = 500;
+        public int CarouselHeight
+        {
+            get { return carouselHeight; }
+            set { SetProperty(ref carouselHeight, value); }
+        }
 
-        public bool NextbuttonEnable { get => nextbuttonEnable; set => SetProperty(ref nextbuttonEnable, value); }
+        private bool nextbuttonEnable = true;
+        public bool NextbuttonEnable
+        {
+            get { return nextbuttonEnable; }
+            set { SetProperty(ref nextbuttonEnable, value); }
+        }
 
         public ICommand NextCommand
         {

@@ -20,26 +20,98 @@ namespace GARVADEX.BrokerApp.ViewModel
     /// </summary>
     public class DashboardViewModel : InforceBusinessViewModel
     {
-        ObservableCollection<DashboardItem> dashboardItems = new ObservableCollection<DashboardItem>();
-        ObservableCollection<QuoteModel> underwritingCaseCollection = new ObservableCollection<QuoteModel>();
         UnderwriterModel underwriterCases = new UnderwriterModel();
-        bool showDashboard = true, showUnderwritingCases, showInforceBusiness, isTouchEnabled;
-        int selectedPosition, underwritingCarouselHeight = 550;
-        string total, brokerName, userName, firstName, lastName;
 
-        public ObservableCollection<DashboardItem> DashboardItems { get => dashboardItems; set => SetProperty(ref dashboardItems, value); }
-        public ObservableCollection<QuoteModel> UnderwritingCaseCollection { get => underwritingCaseCollection; set => SetProperty(ref underwritingCaseCollection, value); }
-        public bool ShowDashboard { get => showDashboard; set => SetProperty(ref showDashboard, value); }
-        public bool ShowUnderwritingCases { get => showUnderwritingCases; set => SetProperty(ref showUnderwritingCases, value); }
-        public bool ShowInforceBusiness { get => showInforceBusiness; set => SetProperty(ref showInforceBusiness, value); }
-        public bool IsTouchEnabled { get => isTouchEnabled; set => SetProperty(ref isTouchEnabled, value); }
-        public int SelectedPosition { get => selectedPosition; set => SetProperty(ref selectedPosition, value); }
-        public int UnderwritingCarouselHeight { get => underwritingCarouselHeight; set => SetProperty(ref underwritingCarouselHeight, value); }
-        public string Total { get => total; set => SetProperty(ref total, value); }
-        public string BrokerName { get => brokerName; set => SetProperty(ref brokerName, value); }
-        public string UserName { get => userName; set => SetProperty(ref userName, value); }
-        public string FirstName { get => firstName; set => SetProperty(ref firstName, value); }
-        public string LastName { get => lastName; set => SetProperty(ref lastName, value); }
+        private ObservableCollection<DashboardItem> dashboardItems = new ObservableCollection<DashboardItem>();
+        public ObservableCollection<DashboardItem> DashboardItems
+        {
+            get { return dashboardItems; }
+            set { SetProperty(ref dashboardItems, value); }
+        }
+
+        private ObservableCollection<QuoteModel> underwritingCaseCollection = new ObservableCollection<QuoteModel>();
+        public ObservableCollection<QuoteModel> UnderwritingCaseCollection
+        {
+            get { return underwritingCaseCollection; }
+            set { SetProperty(ref underwritingCaseCollection, value); }
+        }
+
+        private bool showDashboard = true;
+        public bool ShowDashboard
+        {
+            get { return showDashboard; }
+            set { SetProperty(ref showDashboard, value); }
+        }
+
+        private bool showUnderwritingCases;
+        public bool ShowUnderwritingCases
+        {
+            get { return showUnderwritingCases; }
+            set { SetProperty(ref showUnderwritingCases, value); }
+        }
+
+        private bool showInforceBusiness;
+        public bool ShowInforceBusiness
+        {
+            get { return showInforceBusiness; }
+            set { SetProperty(ref showInforceBusiness, value); }
+        }
+
+        private bool isTouchEnabled;
+        public bool IsTouchEnabled
+        {
+            get { return isTouchEnabled; }
+            set { SetProperty(ref isTouchEnabled, value); }
+        }
+
+        private int selectedPosition;
+        public int SelectedPosition
+        {
+            get { return selectedPosition; }
+            set { SetProperty(ref selectedPosition, value); }
+        }
+
+        private int underwritingCarouselHeight = 550;
+        public int UnderwritingCarouselHeight
+        {
+            get { return underwritingCarouselHeight; }
+            set { SetProperty(ref underwritingCarouselHeight, value); }
+        }
+
+        private string total;
+        public string Total
+        {
+            get { return total; }
+            set { SetProperty(ref total, value); }
+        }
+
+        private string brokerName;
+        public string BrokerName
+        {
+            get { return brokerName; }
+            set { SetProperty(ref brokerName, value); }
+        }
+
+        private string userName;
+        public string UserName
+        {
+            get { return userName; }
+            set { SetProperty(ref userName, value); }
+        }
+
+        private string firstName;
+        public string FirstName
+        {
+            get { return firstName; }
+            set { SetProperty(ref firstName, value); }
+        }
+
+        private string lastName;
+        public string LastName
+        {
+            get { return lastName; }
+            set { SetProperty(ref lastName, value); }
+        }
 
         /// <summary>
         /// The reference data and dashboard of the tabs are loaded once.

@@ -18,11 +18,6 @@ namespace GARVADEX.BrokerApp.ViewModel
     public class QuoteViewModel : BaseViewModel
     {
         readonly QuoteService quoteService = new QuoteService();
-        bool groupNameErrorVisible, sicCodeErrorVisible, zipCodeErrorVisible, zipCodeInvalidErrorVisible, zipCodeStateErrorVisible;
-        bool agencyErrorVisible, effectiveErrorVisible, suggestionListVisible;
-        string zipCodeStateErroText, sicCodeEntry, selectedItem;
-        Color defaultAgencyBackgroundColor = ConfigurationManager.ButtonLighGrey;
-        Color defaultDateBackgroundColor = ConfigurationManager.ButtonLighGrey;
 
         /// <summary>
         /// A US zip code: five digits, with an optional four-digit extension.
@@ -63,35 +58,96 @@ namespace GARVADEX.BrokerApp.ViewModel
         /// </summary>
         public bool WaitforsiccodeCalltocomplete { get; set; }
 
-        public bool GroupNameErrorVisible { get => groupNameErrorVisible; set => SetProperty(ref groupNameErrorVisible, value); }
-        public bool SicCodeErrorVisible { get => sicCodeErrorVisible; set => SetProperty(ref sicCodeErrorVisible, value); }
-        public bool ZipCodeErrorVisible { get => zipCodeErrorVisible; set => SetProperty(ref zipCodeErrorVisible, value); }
-        public bool ZipCodeInvalidErrorVisible { get => zipCodeInvalidErrorVisible; set => SetProperty(ref zipCodeInvalidErrorVisible, value); }
-        public bool ZipCodeStateErrorVisible { get => zipCodeStateErrorVisible; set => SetProperty(ref zipCodeStateErrorVisible, value); }
-        public string ZipCodeStateErroText { get => zipCodeStateErroText; set => SetProperty(ref zipCodeStateErroText, value); }
-        public bool AgencyErrorVisible { get => agencyErrorVisible; set => SetProperty(ref agencyErrorVisible, value); }
-        public bool EffectiveErrorVisible { get => effectiveErrorVisible; set => SetProperty(ref effectiveErrorVisible, value); }
-        public Color DefaultAgencyBackgroundColor { get => defaultAgencyBackgroundColor; set => SetProperty(ref defaultAgencyBackgroundColor, value); }
-        public Color DefaultDateBackgroundColor { get => defaultDateBackgroundColor; set => SetProperty(ref defaultDateBackgroundColor, value); }
+        private bool groupNameErrorVisible;
+        public bool GroupNameErrorVisible
+        {
+            get { return groupNameErrorVisible; }
+            set { SetProperty(ref groupNameErrorVisible, value); }
+        }
 
+        private bool sicCodeErrorVisible;
+        public bool SicCodeErrorVisible
+        {
+            get { return sicCodeErrorVisible; }
+            set { SetProperty(ref sicCodeErrorVisible, value); }
+        }
+
+        private bool zipCodeErrorVisible;
+        public bool ZipCodeErrorVisible
+        {
+            get { return zipCodeErrorVisible; }
+            set { SetProperty(ref zipCodeErrorVisible, value); }
+        }
+
+        private bool zipCodeInvalidErrorVisible;
+        public bool ZipCodeInvalidErrorVisible
+        {
+            get { return zipCodeInvalidErrorVisible; }
+            set { SetProperty(ref zipCodeInvalidErrorVisible, value); }
+        }
+
+        private bool zipCodeStateErrorVisible;
+        public bool ZipCodeStateErrorVisible
+        {
+            get { return zipCodeStateErrorVisible; }
+            set { SetProperty(ref zipCodeStateErrorVisible, value); }
+        }
+
+        private string zipCodeStateErroText;
+        public string ZipCodeStateErroText
+        {
+            get { return zipCodeStateErroText; }
+            set { SetProperty(ref zipCodeStateErroText, value); }
+        }
+
+        private bool agencyErrorVisible;
+        public bool AgencyErrorVisible
+        {
+            get { return agencyErrorVisible; }
+            set { SetProperty(ref agencyErrorVisible, value); }
+        }
+
+        private bool effectiveErrorVisible;
+        public bool EffectiveErrorVisible
+        {
+            get { return effectiveErrorVisible; }
+            set { SetProperty(ref effectiveErrorVisible, value); }
+        }
+
+        private Color defaultAgencyBackgroundColor = ConfigurationManager.ButtonLighGrey;
+        public Color DefaultAgencyBackgroundColor
+        {
+            get { return defaultAgencyBackgroundColor; }
+            set { SetProperty(ref defaultAgencyBackgroundColor, value); }
+        }
+
+        private Color defaultDateBackgroundColor = ConfigurationManager.ButtonLighGrey;
+        public Color DefaultDateBackgroundColor
+        {
+            get { return defaultDateBackgroundColor; }
+            set { SetProperty(ref defaultDateBackgroundColor, value); }
+        }
+
+        private bool suggestionListVisible;
         /// <summary>
         /// The rest of the form hides while the SIC suggestions show.
         /// </summary>
         public bool SuggestionListVisible
         {
-            get => suggestionListVisible;
+            get { return suggestionListVisible; }
             set { SetProperty(ref suggestionListVisible, value); OnPropertyChanged(nameof(IsSublayoutVisible)); }
         }
 
         public bool IsSublayoutVisible => !SuggestionListVisible;
 
+        private string sicCodeEntry;
         /// <summary>
         /// Typing asks the page for the SIC codes that match; the choice is cleared until a
         /// suggestion is picked.
         /// </summary>
         public string SicCodeEntry
         {
-            get => sicCodeEntry;
+            get { return sicCodeEntry; }
             set
             {
                 SetProperty(ref sicCodeEntry, value);
@@ -109,12 +165,13 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
         }
 
+        private string selectedItem;
         /// <summary>
         /// The picked suggestion, "Code(Description)".
         /// </summary>
         public string SelectedItem
         {
-            get => selectedItem;
+            get { return selectedItem; }
             set
             {
                 SetProperty(ref selectedItem, value);

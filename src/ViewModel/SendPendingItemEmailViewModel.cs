@@ -10,12 +10,19 @@ namespace GARVADEX.BrokerApp.ViewModel
     /// </summary>
     public class SendPendingItemEmailViewModel : BaseViewModel
     {
-        string subject;
-        string mailBody;
+        private string subject;
+        public string Subject
+        {
+            get { return subject; }
+            set { SetProperty(ref subject, value); }
+        }
 
-        public string Subject { get => subject; set => SetProperty(ref subject, value); }
-
-        public string MailBody { get => mailBody; set => SetProperty(ref mailBody, value); }
+        private string mailBody;
+        public string MailBody
+        {
+            get { return mailBody; }
+            set { SetProperty(ref mailBody, value); }
+        }
 
         public ICommand backCommand
         {

@@ -17,8 +17,6 @@ namespace GARVADEX.BrokerApp.ViewModel
     /// </summary>
     public class UploadFileViewModel : BaseViewModel
     {
-        bool hasFile;
-
         public QuoteModel SelectedQuoteModel { get; set; }
 
         /// <summary>
@@ -35,7 +33,12 @@ namespace GARVADEX.BrokerApp.ViewModel
 
         public ObservableCollection<SelectedFile> SelectedFiles { get; } = new ObservableCollection<SelectedFile>();
 
-        public bool HasFile { get => hasFile; set => SetProperty(ref hasFile, value); }
+        private bool hasFile;
+        public bool HasFile
+        {
+            get { return hasFile; }
+            set { SetProperty(ref hasFile, value); }
+        }
 
         public ICommand SelectFileCommand
         {

@@ -20,23 +20,32 @@ namespace GARVADEX.BrokerApp.Views
                     Spacing = 15,
                     Children =
                     {
-                        Tile("Underwriting Cases", "UnderwritingCasesCount", root.ShowUnderwritingCases_Tapped, "all",
-                            ("Pending Items", "PendingItemsCount", "pendingitems"), ("In Jeopardy", "InJeopardyCount", "jeopardy"), ("Approved", "ApprovedCasesCount", "approved")),
-                        Tile("Inforce Business", "InforceBusinessCount", root.ShowInforceCases_Tapped, "All",
-                            ("All Cases", "AllCasesCount", "AllCases"), ("Upcoming Renewals", "UpcomingRenewalCount", "UpComingRenewals"), ("Premium", "InforcePremiumTotal", "AllCases")),
-                        Tile("Service Requests", "AllCases", root.ServiceRequest_Tapped, "All",
-                            ("Active", "ActiveCase", "Active"), ("Closed", "ClosedCases", "Closed"), ("Incomplete", "IncompleteCases", "Incomplete"))
+                        Tile(Row("Underwriting Cases", "UnderwritingCasesCount", root.ShowUnderwritingCases_Tapped, "all", 20),
+                            Row("Pending Items", "PendingItemsCount", root.ShowUnderwritingCases_Tapped, "pendingitems", 16),
+                            Row("In Jeopardy", "InJeopardyCount", root.ShowUnderwritingCases_Tapped, "jeopardy", 16),
+                            Row("Approved", "ApprovedCasesCount", root.ShowUnderwritingCases_Tapped, "approved", 16)),
+                        Tile(Row("Inforce Business", "InforceBusinessCount", root.ShowInforceCases_Tapped, "All", 20),
+                            Row("All Cases", "AllCasesCount", root.ShowInforceCases_Tapped, "AllCases", 16),
+                            Row("Upcoming Renewals", "UpcomingRenewalCount", root.ShowInforceCases_Tapped, "UpComingRenewals", 16),
+                            Row("Premium", "InforcePremiumTotal", root.ShowInforceCases_Tapped, "AllCases", 16)),
+                        Tile(Row("Service Requests", "AllCases", root.ServiceRequest_Tapped, "All", 20),
+                            Row("Active", "ActiveCase", root.ServiceRequest_Tapped, "Active", 16),
+                            Row("Closed", "ClosedCases", root.ServiceRequest_Tapped, "Closed", 16),
+                            Row("Incomplete", "IncompleteCases", root.ServiceRequest_Tapped, "Incomplete", 16))
                     }
                 };
                 return new ViewCell { View = tiles };
             }
 
-            static View Tile(string title, string countPath, EventHandler tapped, string filter, params (string Caption, string Path, string Filter)[] rows)
+            /// <summary>
+            /// A tile: its title row, then the rows of its counts.
+            /// </summary>
+            static View Tile(params View[] rows)
             {
-                var content = new StackLayout { Children = { Row(title, countPath, tapped, filter, 20) } };
+                var content = new StackLayout();
                 foreach (var row in rows)
                 {
-                    content.Children.Add(Row(row.Caption, row.Path, tapped, row.Filter, 16));
+                    content.Children.Add(row);
                 }
                 return new RoundedContentView { CornerRadius = 15, HasShadow = false, BackgroundColor = Color.White, Padding = 15, Content = content };
             }

@@ -114,6 +114,27 @@ namespace GARVADEX.BrokerApp.Views
 
         }
 
+        /// <summary>
+        /// Selects the tapped chip by style alone: FilterSel on it, FilterLabel on the others.
+        /// The chips call Filter_Tapped, which also filters the cases.
+        /// </summary>
+        private void FilterStyle_Tapped(object sender, EventArgs e)
+        {
+            MaterialChip itemClicked = ((MaterialChip)sender);
+            // The chip's parent must be a StackLayout, or this cast throws.
+            var grid = (StackLayout)itemClicked.Parent;
+            var children = grid.Children.OfType<MaterialChip>().ToList();
+            // Chips are matched by ClassId, so each chip needs its own; a chip sharing the tapped
+            // one's ClassId keeps its current style.
+            var notSelItems = children.Where(x => x.ClassId != itemClicked.ClassId).ToList();
+            // Both style keys must exist in the application resources, or the lookup throws.
+            itemClicked.Style = Application.Current.Resources["FilterSel"] as Style;
+            foreach (var item in notSelItems)
+            {
+                item.Style = Application.Current.Resources["FilterLabel"] as Style;
+            }
+        }
+
         private void PolicyNumbers_Tapped(object sender, EventArgs e)
         {
             // SelectedPosition must be a valid index into InforceCases, or the indexer throws

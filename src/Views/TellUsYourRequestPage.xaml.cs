@@ -54,15 +54,15 @@ namespace GARVADEX.BrokerApp.Views
                 }
             }
         }
-		public TellUsYourRequestPage ()
-		{
-			// Must run before line 19, since ContextDemoList is only assigned by
-			// InitializeComponent.
-			InitializeComponent ();
-			// Each row gets its own new ViewCell and SearchView because the factory lambda runs
-			// once per created cell.
-			ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
-		}
+        public TellUsYourRequestPage ()
+        {
+            // Must run before the item template is set below, since ContextDemoList is only
+            // assigned by InitializeComponent.
+            InitializeComponent ();
+            // Each row gets its own new ViewCell and SearchView because the factory lambda runs
+            // once per created cell.
+            ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
+        }
         protected override async void OnAppearing()
         {
         }

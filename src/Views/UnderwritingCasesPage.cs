@@ -107,8 +107,14 @@ namespace GARVADEX.BrokerApp.Views
             static Button CaseButton(string textPath, string visiblePath, EventHandler clicked, string text = null)
             {
                 var button = new Button { Text = text, CornerRadius = 22, BackgroundColor = (Color)Application.Current.Resources["PrimaryColor"], TextColor = Color.White };
-                if (textPath != null) button.SetBinding(Button.TextProperty, textPath);
-                if (visiblePath != null) button.SetBinding(IsVisibleProperty, visiblePath);
+                if (textPath != null)
+                {
+                    button.SetBinding(Button.TextProperty, textPath);
+                }
+                if (visiblePath != null)
+                {
+                    button.SetBinding(IsVisibleProperty, visiblePath);
+                }
                 button.Clicked += clicked;
                 return button;
             }
