@@ -69,6 +69,9 @@ namespace GARVADEX.BrokerApp.Tests
             return Enumerable.Range(0, cells.Count).Select(i => (ServiceRequestView)((ViewCell)cells[i]).View).Single(v => ((Case)v.BindingContext).Id == id);
         }
 
+        /// <summary>Taps the row's e-mail icon, which mails the case's owner.</summary>
+        static void TapEmail(ServiceRequestView row) => Ui.Tap(Ui.All<Image>(row).Single(i => i.GestureRecognizers.Count > 0));
+
         async Task<Case> CreateIncompleteCase(string title)
         {
             await sale.CreateTicket(new Case { BrokerNumber = "7001", Status = "Incomplete", Title = title, AMSubtype = "Add Employee", Email = "alex.kim@accounts.test" });
@@ -244,7 +247,7 @@ namespace GARVADEX.BrokerApp.Tests
         public Task CaseOwnerIsEmailedWithAndWithoutFiles() => TestPlatform.OnMainThread(async () =>
         {
             var page = await OpenServiceRequests("Active");
-            Ui.Tap(Ui.All<Image>(Row(page, 2)).Single(i => i.GestureRecognizers.Count > 0));
+            TapEmail(Row(page, 2));
             await Ui.Until(() => Current is EmailSupportPage);
             var email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "Any news?";
@@ -256,7 +259,7 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Current == page);
             TestPlatform.SignedInOn<ServiceRequestsPage>(app);
 
-            Ui.Tap(Ui.All<Image>(Row(page, 2)).Single(i => i.GestureRecognizers.Count > 0));
+            TapEmail(Row(page, 2));
             await Ui.Until(() => Current is EmailSupportPage);
             email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "Files for you";
@@ -279,7 +282,7 @@ namespace GARVADEX.BrokerApp.Tests
             await sale.CreateTicket(new Case { BrokerNumber = "7001", Status = "New", Title = "Owner with a folder", Email = "accountmanagement@brokerapp.test", OwnerId = "am" });
             var request = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Title == "Owner with a folder");
             var page = await OpenServiceRequests("Active");
-            Ui.Tap(Ui.All<Image>(Row(page, request.Id)).Single(i => i.GestureRecognizers.Count > 0));
+            TapEmail(Row(page, request.Id));
             await Ui.Until(() => Current is EmailSupportPage);
             var email = (EmailSupportViewModel)Current.BindingContext;
             email.Message = "See folder";
