@@ -467,28 +467,28 @@ namespace GARVADEX.BrokerApp.Models
         /// </summary>
         public Xamarin.Forms.Color StatusColor
         {
-            // Status is lowercased and trimmed before each lookup. The filter lists are checked in
-            // a fixed order, so if a status appears in more than one list, the earliest match
-            // decides the colour.
+            // Status is lowercased and trimmed before each lookup; a case with no status gets the
+            // fallback colour. The filter lists are checked in a fixed order, so if a status
+            // appears in more than one list, the earliest match decides the colour.
             get
             {
-                if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter1.Contains(this.Status.ToLower().Trim()))
+                if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter1.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.OnHoldFilterColor;
                 }
-                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter2.Contains(this.Status.ToLower().Trim()))
+                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter2.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.NewFilterColor;
                 }
-                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.ClosedFilter.Contains(this.Status.ToLower().Trim()))
+                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.ClosedFilter.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.ClosedFilterColor;
                 }
-                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.IncompleteFilter.Contains(this.Status.ToLower().Trim()))
+                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.IncompleteFilter.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.InCompleteFilterColor;
                 }
-                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.InProgressFilter.Contains(this.Status.ToLower().Trim()))
+                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.InProgressFilter.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.InProgressFilterColor;
                 }

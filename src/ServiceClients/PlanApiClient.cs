@@ -86,9 +86,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 // still throws if the URL contains braces.
                 var requestUri = new Uri(string.Format(ConfigurationManager.CarriersforMedicalSummary));
                 string json = JsonConvert.SerializeObject(carrierAndPlansRequestModel);
-                // This adds to the shared default headers, so each call appends one more Accept
-                // entry on the same client.
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
 
                 var response = await _client.PostAsync(requestUri, new StringContent(json, Encoding.UTF8, "application/json"));

@@ -110,8 +110,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     ProviderName = name,
                     ZipCode = ZipCode
                 });
-                // This appends to the shared default Accept header on every call.
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                
                 
                     var response = await _client.PostAsync(requestUri, new StringContent(json, Encoding.UTF8, "application/json"));
@@ -146,7 +144,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.AddProvider));
                 string json = JsonConvert.SerializeObject(model);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 var response = await _client.PostAsync(requestUri, new StringContent(json, Encoding.UTF8, "application/json"));
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {

@@ -36,9 +36,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 // model.
                 Uri URI = new Uri(string.Format(ConfigurationManager.CreateQuoteApi));
                 var requestMessage = JsonConvert.SerializeObject(groupModel);
-                // This adds to the shared client's default headers on every call, so the Accept
-                // list grows by one entry per request made through this instance.
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 // Only a 200 counts. Other 2xx codes such as 201 or 204 fall through to the empty
@@ -76,7 +73,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 Uri URI = new Uri(string.Format(ConfigurationManager.QuoteCensusApi));
                 var requestMessage = JsonConvert.SerializeObject(employeeRequestModel);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -108,7 +104,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 Uri URI = new Uri(string.Format(ConfigurationManager.CopyQuoteApi, quoteId));
                 // The request body is an empty string; the id travels only in the URL.
                 string requestMessage = "";
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -138,7 +133,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 Uri URI = new Uri(string.Format(ConfigurationManager.InsertOrUpdateCarrier));
                 var requestMessage = JsonConvert.SerializeObject(postCarriersRequestModel);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // This blocks on .Result instead of awaiting, so the calling thread waits for the
                 // post. An exception from the request arrives wrapped in an AggregateException,
                 // and the catch below still logs it.

@@ -41,7 +41,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var URI = string.Format(ConfigurationManager.AllInforceQuotes);
                 var requestMessage = JsonConvert.SerializeObject(model);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 // Here the URL is a string, not a Uri, so PostAsync resolves it against the
                 // client's base address when it is relative.
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
@@ -150,7 +149,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var URI = string.Format(ConfigurationManager.AllUnderWriterCases);
                 var requestMessage = JsonConvert.SerializeObject(request);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -333,7 +331,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 HttpResponseMessage response = null;
 
-                HttpClient client = new HttpClient();
+                using HttpClient client = new HttpClient();
                 response = await client.PostAsync(ConfigurationManager.ShareFileBaseUrl + ConfigurationManager.UnderwriterUploadFile, form);
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -347,27 +345,28 @@ namespace GARVADEX.BrokerApp.ServiceClients
         }
 
         /// <summary>
-        /// The result is not reported to the caller. A non-200 response and an exception both end
-        /// silently.
+        /// True only on a 200; a refused request or an exception gives false.
         /// </summary>
-        public async Task SavePendingItemComments(List<PendingItemCommentRequest> pendingItemCommentRequests)
+        public async Task<bool> SavePendingItemComments(List<PendingItemCommentRequest> pendingItemCommentRequests)
         {
             try
             {
                 Uri URI = new Uri(string.Format(ConfigurationManager.UpdatePendingItemComment));
                 var requestMessage = JsonConvert.SerializeObject(pendingItemCommentRequests);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
+                    return true;
                 }
             }
             catch (Exception ex)
             {
                 CustomAnalytics.CustomExceptionLog("SavePendingItemComments", ex);
             }
+
+            return false;
         }
 
         public async Task<List<ShareFileModel>> GetShareFiles()
@@ -479,8 +478,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         }
 
         /// <summary>
-        /// Returns true for any completed request, including non-200 responses. false is returned
-        /// only when an exception is thrown.
+        /// Returns true only on a 200; a refused request or an exception gives false.
         /// </summary>
         public async Task<bool> SaveBrokerDetail(UpdateBrokerModel brokerModel)
         {
@@ -488,12 +486,12 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var URI = string.Format(ConfigurationManager.BrokerDetail);
                 var requestMessage = JsonConvert.SerializeObject(brokerModel);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
+                    return true;
                 }
             }
             catch (Exception ex)
@@ -502,7 +500,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 return false;
             }
 
-            return true;
+            return false;
         }
 
         public async Task<List<SerachResponse>> SearchQuoteGroup(SearchRequest request)
@@ -511,7 +509,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var URI = string.Format(ConfigurationManager.SearchQuoteGroup);
                 var requestMessage = JsonConvert.SerializeObject(request);
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -534,8 +531,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         }
 
         /// <summary>
-        /// The serialized case body is sent to App Center Analytics as an event name both before
-        /// and after the post. True is returned only on a 200.
+        /// An App Center Analytics event is tracked before and after the post, named without the
+        /// case's contents. True is returned only on a 200.
         /// </summary>
         public async Task<bool> CreateTicket(Case model)
         {
@@ -543,12 +540,11 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 var URI = string.Format(ConfigurationManager.CreateTicket);
                 var postBody = JsonConvert.SerializeObject(model);
-                Analytics.TrackEvent(postBody);
+                Analytics.TrackEvent("CreateTicket");
 
-                _client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(postBody, Encoding.UTF8, "application/json"));
 
-                Analytics.TrackEvent(postBody);
+                Analytics.TrackEvent("CreateTicketResponse");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {

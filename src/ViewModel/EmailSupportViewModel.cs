@@ -75,9 +75,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                 }
 				else
 				{
-                    // This writes the field directly, so clearing the text raises no change notice
-                    // for IsValid.
-                    isValid = false;
+                    IsValid = false;
 	            }
                 return message;
                
@@ -131,7 +129,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                         bool status = false;
                         // FromServiceRequest picks the recipient: when false, the configured
                         // support address; when true, Request must be set or this throws and the
-                        // catch only clears IsBusy.
+                        // catch clears IsBusy and says the e-mail was not sent.
                         if( !FromServiceRequest)
                         {
                             status = await SendEmail(Configuration.ConfigurationManager.AccountManagementEmail, Message, Subject);
@@ -173,6 +171,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     catch(Exception)
                     {
                         IsBusy = false;
+                        await App.Current.MainPage.DisplayAlert("", "An Error occured while sending email", "Ok");
                     }
                 });
             }
@@ -191,8 +190,9 @@ namespace GARVADEX.BrokerApp.ViewModel
 
 						// Quotes are stripped and case and surrounding spaces are ignored only on
 						// the configured ISREmail; Request.Email is only lower-cased and trimmed.
-						// A null Request or ISREmail throws into the silent catch.
-						UnderwriterShareLinkModel shareFileLink = JsonConvert.DeserializeObject<List<UnderwriterShareLinkModel>>(ConfigurationManager.ShareFileJson).Where(k => k.ISREmail.Replace("'","").ToLower().Trim() == Request.Email.ToLower().Trim()).FirstOrDefault();
+						// An entry without an ISREmail matches no request; a null Request throws
+						// into the silent catch.
+						UnderwriterShareLinkModel shareFileLink = JsonConvert.DeserializeObject<List<UnderwriterShareLinkModel>>(ConfigurationManager.ShareFileJson).Where(k => k.ISREmail?.Replace("'","").ToLower().Trim() == Request.Email.ToLower().Trim()).FirstOrDefault();
 
                         if (string.IsNullOrEmpty(Message))
                         {

@@ -87,12 +87,12 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             EnrolledEmployees = new ObservableCollection<EnrolledEmployeesModel>();
             // The list height is the screen height minus 100. On iOS that is the display height
-            // from Xamarin.Essentials, in its own units; on Android it is App.ScreenHeight. On
-            // other platforms ListHeight stays 0.
+            // from Xamarin.Essentials, turned from pixels into layout units by its density; on
+            // Android it is App.ScreenHeight. On other platforms ListHeight stays 0.
             if (Device.RuntimePlatform == Device.iOS)
             {
                 DisplayInfo mainDisplayInfo = DeviceDisplay.MainDisplayInfo;
-                ListHeight = Convert.ToInt32(mainDisplayInfo.Height) - 100;
+                ListHeight = Convert.ToInt32(mainDisplayInfo.Height / mainDisplayInfo.Density) - 100;
                 return;
 
             }

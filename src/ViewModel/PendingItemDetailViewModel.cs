@@ -26,11 +26,10 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             get
             {
-                // Sent each time the binding reads backCommand; the page subscribing to
-                // "BackEvent" does the actual navigation.
-                GoogleAnalytics.Current.Tracker.SendEvent("PendingItemView", "backCommand");
+                // Sent on each tap; the page subscribing to "BackEvent" does the actual navigation.
                 return new Command(async () =>
                 {
+                    GoogleAnalytics.Current.Tracker.SendEvent("PendingItemView", "backCommand");
                     MessagingCenter.Send(new CommandMessage("Success"), "BackEvent");
                 });
             }

@@ -141,7 +141,7 @@ namespace GARVADEX.BrokerApp.ViewModel
 
             htmlText += "<table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%'" +
                         " style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:1184;mso-padding-alt: " +
-                        "0in 0in 0in 0in'> <tbody><tr> <td width=48%' valign='top' style='width:48.0%;padding:0in 0in 0in 0in'>" +
+                        "0in 0in 0in 0in'> <tbody><tr> <td width='48%' valign='top' style='width:48.0%;padding:0in 0in 0in 0in'>" +
 
                         " <table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%' " +
                         "style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:1184;mso-padding-alt: " +
@@ -155,13 +155,13 @@ namespace GARVADEX.BrokerApp.ViewModel
                         " <td style='padding:0in 0in 0in 0in'> <p class='MsoNormal'>Email:<u5:p></u5:p><o:p></o:p></p>" +
                         " </td> <td style='padding:0in 0in 0in 0i'>" +
                         " <p class='MsoNormal'><a href='mailto:" + WebUtility.HtmlEncode(quoteModel.UnderWriterEmail) + "'>" + WebUtility.HtmlEncode(quoteModel.UnderWriterEmail) + "</a><u5:p></u5:p><o:p></o:p></p>" +
-                        " </td> </tr> </tbody></table> </td> <td width='52% valign='top' style='width:52.0%;padding:0in 0in 0in 0i'>" +
+                        " </td> </tr> </tbody></table> </td> <td width='52%' valign='top' style='width:52.0%;padding:0in 0in 0in 0i'>" +
                         " <table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%' style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:" +
                         "1184;mso-padding-alt: 0in 0in 0in 0in'> <tbody><tr> <td width='20%' style='width:20.0%;padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'>Re:<u5:p></u5:p><o:p></o:p></p> </td>" +
                         " <td style='padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'><b><i>" + WebUtility.HtmlEncode(quoteModel.Name) + "</i></b><u5:p></u5:p><o:p></o:p></p>" +
-                        " </td> </tr> <tr> <td style='padding:0in 0in 0in 0in> <p class='MsoNormal'>Quote:<u5:p></u5:p><o:p></o:p></p>" +
+                        " </td> </tr> <tr> <td style='padding:0in 0in 0in 0in'> <p class='MsoNormal'>Quote:<u5:p></u5:p><o:p></o:p></p>" +
                         " </td> <td style='padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'><i>" + WebUtility.HtmlEncode(quoteModel.QuoteNumber) + "</i><u5:p></u5:p><o:p></o:p></p> " +
                         "</td> </tr> <tr> <td style='padding:0in 0in 0in 0in'>" +
@@ -202,17 +202,20 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
 
         /// <summary>
-        /// Saves the comments first, then sends the e-mail. It returns true whatever either call
-        /// reports. An exception from either call propagates, and a failed save stops the e-mail
-        /// from being sent.
+        /// Saves the comments first, then sends the e-mail. It returns true only when both
+        /// succeed; a failed save stops the e-mail from being sent. An exception from either
+        /// call propagates.
         /// </summary>
         public async System.Threading.Tasks.Task<bool> SaveComments(List<PendingItemModel> pendingItems, QuoteModel quoteModel)
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
-            await saleClient.SavePendingItemComments(pendingItemComments);
+            if (!await saleClient.SavePendingItemComments(pendingItemComments))
+            {
+                return false;
+            }
             var emailResult = await SendEmail(pendingItems, quoteModel);
-            return true;
+            return emailResult;
         }
 
         /// <summary>
@@ -238,7 +241,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             List<ShareFileModel> shareFileModels = await saleClient.GetShareFiles();
-            return this.ShareFile = shareFileModels.Where(x => x.UnderwriterEmail.Contains(email)).FirstOrDefault();
+            return this.ShareFile = shareFileModels.Where(x => string.Equals(x.UnderwriterEmail, email, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
 
         }
     }

@@ -166,14 +166,13 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
         /// <summary>
         /// Unlike the response screen's version, this saves only and sends no e-mail. The caller
-        /// must call SendEmail separately if one is needed.
+        /// must call SendEmail separately if one is needed. True only when the save succeeded.
         /// </summary>
         public async System.Threading.Tasks.Task<bool> SaveComments(List<PendingItemModel> pendingItems, QuoteModel quoteModel)
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
             List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
-            await saleClient.SavePendingItemComments(pendingItemComments);
-            return true;
+            return await saleClient.SavePendingItemComments(pendingItemComments);
         }
 
         public async System.Threading.Tasks.Task<bool> SendEmail(List<PendingItemModel> pendingItems, QuoteModel quoteModel)
@@ -197,7 +196,7 @@ namespace GARVADEX.BrokerApp.ViewModel
 
             htmlText += "<table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%'" +
                         " style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:1184;mso-padding-alt: " +
-                        "0in 0in 0in 0in'> <tbody><tr> <td width=48%' valign='top' style='width:48.0%;padding:0in 0in 0in 0in'>" +
+                        "0in 0in 0in 0in'> <tbody><tr> <td width='48%' valign='top' style='width:48.0%;padding:0in 0in 0in 0in'>" +
 
                         " <table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%' " +
                         "style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:1184;mso-padding-alt: " +
@@ -211,13 +210,13 @@ namespace GARVADEX.BrokerApp.ViewModel
                         " <td style='padding:0in 0in 0in 0in'> <p class='MsoNormal'>Email:<u5:p></u5:p><o:p></o:p></p>" +
                         " </td> <td style='padding:0in 0in 0in 0i'>" +
                         " <p class='MsoNormal'><a href='mailto:" + WebUtility.HtmlEncode(quoteModel.UnderWriterEmail) + "'>" + WebUtility.HtmlEncode(quoteModel.UnderWriterEmail) + "</a><u5:p></u5:p><o:p></o:p></p>" +
-                        " </td> </tr> </tbody></table> </td> <td width='52% valign='top' style='width:52.0%;padding:0in 0in 0in 0i'>" +
+                        " </td> </tr> </tbody></table> </td> <td width='52%' valign='top' style='width:52.0%;padding:0in 0in 0in 0i'>" +
                         " <table class='MsoNormalTable' border='0' cellspacing='0' cellpadding='0' width='100%' style='width:100.0%;mso-cellspacing:0in;mso-yfti-tbllook:" +
                         "1184;mso-padding-alt: 0in 0in 0in 0in'> <tbody><tr> <td width='20%' style='width:20.0%;padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'>Re:<u5:p></u5:p><o:p></o:p></p> </td>" +
                         " <td style='padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'><b><i>" + WebUtility.HtmlEncode(quoteModel.Name) + "</i></b><u5:p></u5:p><o:p></o:p></p>" +
-                        " </td> </tr> <tr> <td style='padding:0in 0in 0in 0in> <p class='MsoNormal'>Quote:<u5:p></u5:p><o:p></o:p></p>" +
+                        " </td> </tr> <tr> <td style='padding:0in 0in 0in 0in'> <p class='MsoNormal'>Quote:<u5:p></u5:p><o:p></o:p></p>" +
                         " </td> <td style='padding:0in 0in 0in 0in'>" +
                         " <p class='MsoNormal'><i>" + WebUtility.HtmlEncode(quoteModel.QuoteNumber) + "</i><u5:p></u5:p><o:p></o:p></p> " +
                         "</td> </tr> <tr> <td style='padding:0in 0in 0in 0in'>" +
@@ -273,12 +272,14 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
 
         /// <summary>
-        /// Clears first, so reloading the same quote does not duplicate rows. Each returned item is
-        /// modified in place before it is added.
+        /// Clears first, so reloading the same quote does not duplicate rows and no earlier
+        /// quote's documents link stays. Each returned item is modified in place before it is added.
         /// </summary>
         public async System.Threading.Tasks.Task GetPendingItems(QuoteModel quoteModel)
         {
             PendingItems.Clear();
+            ViewDocuments = false;
+            ViewDocumentsUrl = null;
 
             SaleClient warrantyClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
 
@@ -324,8 +325,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
             else
             {
-                // On an empty result, only the count text changes. AnyPendingItem and
-                // ViewDocuments keep whatever an earlier load set.
+                AnyPendingItem = false;
                 this.ItemCount = "No Pending Item(s)";
             }
         }

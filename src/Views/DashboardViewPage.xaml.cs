@@ -124,6 +124,8 @@ namespace GARVADEX.BrokerApp.Views
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                _viewModel.IsBusy = false;
+                _viewModel.RequestSent = false;
             }
         }
 
@@ -144,37 +146,43 @@ namespace GARVADEX.BrokerApp.Views
             catch (Exception ex)
             {
                 Crashes.TrackError(ex);
+                _viewModel.IsBusy = false;
+                _viewModel.RequestSent = false;
             }
         }
 
-        /// <summary>
-        /// Without a try/catch, an exception from the eligibility check or navigation leaves
-        /// RequestSent set to true, and further taps here and on the other tiles are ignored.
-        /// </summary>
         async void ServiceRequest_Tapped(object sender, EventArgs e)
         {
-            if (!_viewModel.RequestSent)
+            try
             {
-                _viewModel.RequestSent = true;
-
-                TappedEventArgs tapEvents = (TappedEventArgs)e;
-                string filterBy = (string)tapEvents.Parameter;
-
-                SessionManager manager = SessionManager.Instance;
-                // The eligibility result is stored on the session before it is read, so later
-                // pages see the value from this check.
-                manager.IsEligibleBroker = await _viewModel.EligibleBroker();
-                if (SessionManager.Instance.IsEligibleBroker)
+                if (!_viewModel.RequestSent)
                 {
-                    ServiceRequestViewModel _serviceRequestPageViewModelInstance = new ServiceRequestViewModel()
+                    _viewModel.RequestSent = true;
+
+                    TappedEventArgs tapEvents = (TappedEventArgs)e;
+                    string filterBy = (string)tapEvents.Parameter;
+
+                    SessionManager manager = SessionManager.Instance;
+                    // The eligibility result is stored on the session before it is read, so later
+                    // pages see the value from this check.
+                    manager.IsEligibleBroker = await _viewModel.EligibleBroker();
+                    if (SessionManager.Instance.IsEligibleBroker)
                     {
-                        FilterBy = filterBy
-                    };
-                    await Navigation.PushAsync(new ServiceRequestsPage(_serviceRequestPageViewModelInstance));
+                        ServiceRequestViewModel _serviceRequestPageViewModelInstance = new ServiceRequestViewModel()
+                        {
+                            FilterBy = filterBy
+                        };
+                        await Navigation.PushAsync(new ServiceRequestsPage(_serviceRequestPageViewModelInstance));
+                    }
+                    // The wait runs whether the broker is eligible or not, so an ineligible tap still
+                    // blocks taps for two seconds.
+                    await Task.Delay(2000);
+                    _viewModel.RequestSent = false;
                 }
-                // The wait runs whether the broker is eligible or not, so an ineligible tap still
-                // blocks taps for two seconds.
-                await Task.Delay(2000);
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
                 _viewModel.RequestSent = false;
             }
         }

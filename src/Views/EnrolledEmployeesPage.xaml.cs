@@ -24,8 +24,8 @@ namespace GARVADEX.BrokerApp.Views
 		}
 
 		/// <summary>
-		/// OnAppearing runs on every return to this page, and nothing here clears
-		/// EnrolledEmployeeLayout or EnrolledEmployees, so each visit appends the full list again.
+		/// OnAppearing runs on every return to this page, so the cards of the last visit are
+		/// cleared before the list is added again.
 		/// </summary>
 		protected override async void OnAppearing()
 		{
@@ -36,6 +36,8 @@ namespace GARVADEX.BrokerApp.Views
 			{
 				if (results.Members != null && results.Members.Count > 0)
 				{
+					_viewModel.EnrolledEmployees.Clear();
+					EnrolledEmployeeLayout.Children.Clear();
 					int index = 0;
 					foreach (EnrolledEmployeesModel employee in results.Members)
 					{

@@ -79,7 +79,8 @@ namespace GARVADEX.BrokerApp.Views
 		/// <summary>
 		/// Tapping "All" when it is already selected leaves the chips unchanged and only reapplies
 		/// the filter. Otherwise every chip is reset and then turned on, except "Incomplete", which
-		/// is turned on only if it was already selected.
+		/// is turned on only if it was already selected. Another chip tapped while "All" is
+		/// selected becomes the only one selected.
 		/// </summary>
 		void ApplyFilter(string filter)
         {
@@ -89,6 +90,7 @@ namespace GARVADEX.BrokerApp.Views
 				allFilter = true;
 				if (viewModel.FilterTypes.Where(k => k.Filter == filter).FirstOrDefault() == null)
 				{
+					var incompleteSelected = viewModel.FilterTypes.Where(k => k.Filter == "Incomplete").FirstOrDefault() != null;
 					viewModel.FilterTypes.Clear();
 					foreach (View child in FilterLayout.Children)
 					{
@@ -108,7 +110,7 @@ namespace GARVADEX.BrokerApp.Views
 
 						if (button.ClassId == "Incomplete")
 						{
-							if (viewModel.FilterTypes.Where(k => k.Filter == "Incomplete").FirstOrDefault() != null)
+							if (incompleteSelected)
 								ActivateFilter(button, button.ClassId);
 						}
 					}
@@ -116,6 +118,11 @@ namespace GARVADEX.BrokerApp.Views
 			}
 			else
 			{
+				// While "All" is selected, the selection is cleared first, so the tapped chip is
+				// turned on and every other chip is turned off.
+				var allSelected = viewModel.FilterTypes.Where(k => k.Filter == "All").FirstOrDefault() != null;
+				if (allSelected)
+					viewModel.FilterTypes.Clear();
 				foreach (View child in FilterLayout.Children)
 				{
 					var button = child as XF.Material.Forms.UI.MaterialChip;
@@ -123,13 +130,10 @@ namespace GARVADEX.BrokerApp.Views
 					{
 						ActivateFilter(button, filter);
 					}
-
-					// While "All" is still selected, each chip is passed to ActivateFilter. Since
-					// selected chips get toggled off, "All" and the other selected chips are
-					// cleared once another chip is tapped.
-					if (viewModel.FilterTypes.Where(k => k.Filter == "All").FirstOrDefault() != null)
+					else if (allSelected)
 					{
-						ActivateFilter(button, button.ClassId);
+						button.BackgroundColor = Color.Transparent;
+						button.TextColor = Color.FromHex("#44525E");
 					}
 				}
 			}

@@ -58,14 +58,16 @@ namespace Xamarin.Essentials
 
     public struct DisplayInfo
     {
-        public DisplayInfo(double width, double height)
+        public DisplayInfo(double width, double height, double density = 1)
         {
             Width = width;
             Height = height;
+            Density = density;
         }
 
         public double Width { get; }
         public double Height { get; }
+        public double Density { get; }
     }
 
     public static class DeviceDisplay

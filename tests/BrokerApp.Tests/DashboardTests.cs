@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.Json.Nodes;
@@ -101,8 +102,13 @@ namespace GARVADEX.BrokerApp.Tests
             Ui.Click(buttons.Single(b => b.Text == "Enrolled Employees"));
             await Ui.Until(() => Current is EnrolledEmployeesPage && ((EnrolledEmployeeViewModel)Current.BindingContext).ShowLable);
 
+            var employees = Current;
+            await employees.Navigation.PushAsync(new ContentPage());
+            await employees.Navigation.PopAsync();
+            await Ui.Until(() => !((EnrolledEmployeeViewModel)employees.BindingContext).IsBusy);
             var cards = Ui.All<Views.Template.EnrolledEmployees>(Current).ToList();
             Assert.Equal(3, cards.Count);
+            Assert.Equal(3, ((EnrolledEmployeeViewModel)Current.BindingContext).EnrolledEmployees.Count);
             Assert.Equal("3 Employees", ((EnrolledEmployeeViewModel)Current.BindingContext).EnrolledEmployeesCount);
             var header = Ui.All<Label>(cards[1]).First();
             Assert.Equal("2. Ben Cho", header.Text);
@@ -144,6 +150,9 @@ namespace GARVADEX.BrokerApp.Tests
 
             items.ViewDocumentsCommand.Execute(null);
             Assert.Equal("http://127.0.0.1:5080/sharefile/upload/jlee", HostPlatform.OpenedUris.Last().ToString());
+            await items.GetPendingItems(new QuoteModel { Id = 9001 });
+            Assert.False(items.AnyPendingItem || items.ViewDocuments);
+            await items.GetPendingItems(items.SelectedQuoteModel);
 
             items.PendingItems[1].Response = "Waiver attached";
             items.SubmitPendingItemsCommand.Execute("Attach");
@@ -165,6 +174,10 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Mail("Pending Items Response") != null && ((string)Mail("Pending Items Response")["MailBody"]).Contains("Waiver attached"));
             Assert.Equal("broker@brokers.test", (string)Mail("Pending Items Response")["fromEmail"]);
             Assert.Contains("February 1, 2027", (string)Mail("Pending Items Response")["MailBody"]);
+
+            var unknownItem = new List<PendingItemModel> { new PendingItemModel { PendingItemId = "PI-none", Response = "Lost reply" } };
+            Assert.False(await new PendingItemsResponseViewModel().SaveComments(unknownItem, items.SelectedQuoteModel));
+            Assert.DoesNotContain(StandInServer.Data["Mails"].AsArray(), m => ((string)m["MailBody"]).Contains("Lost reply"));
         });
 
         [Fact]
@@ -178,7 +191,7 @@ namespace GARVADEX.BrokerApp.Tests
 
             var page = Ui.All<InforceBusinessPage>(tabs).Single();
             Ui.TapOn(page, "all");
-            Assert.Equal(6, viewModel.InforceCases.Count);
+            Assert.Equal(inforce.UpcomingRenewals.Concat(inforce.AllCases).Select(q => q.Id), viewModel.InforceCases.Select(q => q.Id));
             Ui.TapOn(page, "upcomingrenewals");
             Assert.Equal(6, viewModel.InforceCases.Count);
 

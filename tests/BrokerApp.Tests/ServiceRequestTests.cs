@@ -133,6 +133,11 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.DoesNotContain(viewModel.ServiceRequests, c => c.Status == "Incomplete");
             Assert.Contains(viewModel.ServiceRequests, c => c.Id == 4);
             Assert.False(viewModel.NoCase);
+            Ui.TapOn(page, "Closed");
+            Assert.Equal(new[] { "Closed" }, viewModel.FilterTypes.Select(f => f.Filter));
+            Assert.Contains(viewModel.ServiceRequests, c => c.Id == 4);
+            Assert.All(viewModel.ServiceRequests, c => Assert.Contains(c.Status.ToLower(), ConfigurationManager.ClosedFilter));
+            Assert.Equal(Color.FromHex("#44525E"), new Case().StatusColor);
 
             Click(page, "Request Service");
             await Ui.Until(() => Current is RequestServicePage);
@@ -185,6 +190,7 @@ namespace GARVADEX.BrokerApp.Tests
             TestPlatform.SignedInOn<TabsPage>(app);
             var created = (await sale.GetAllCases("7001")).AllCases.Single(c => c.Description == "Chris Park moved");
             Assert.Equal(("New", 9002, "Address Change", "harbor dental - Change an employee's address"), (created.Status, created.QuoteId.Value, created.AMSubtype, created.Title));
+            Assert.DoesNotContain(Microsoft.AppCenter.Analytics.Analytics.Events, e => e.Contains("Chris Park moved"));
         });
 
         [Fact]
