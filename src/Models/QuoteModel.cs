@@ -306,10 +306,9 @@ namespace GARVADEX.BrokerApp.Models
         {
             get
             {
-                // Reads HasMedical, HasDental, HasVision and HasOther directly, so all four need a
-                // value before this label is bound.
-                return "Medical: " + (HasMedical.StartsWith("Y") ? "Yes" : "No") + ", Dental: " +
-                    (HasDental.StartsWith("Y") ? "Yes" : "No") + ", Vision: " + (HasVision.StartsWith("Y") ? "Yes" : "No") + ", Other: " + (HasOther.StartsWith("Y") ? "Yes" : "No");
+                // A flag with no value shows as No.
+                return "Medical: " + (HasMedical?.StartsWith("Y") == true ? "Yes" : "No") + ", Dental: " +
+                    (HasDental?.StartsWith("Y") == true ? "Yes" : "No") + ", Vision: " + (HasVision?.StartsWith("Y") == true ? "Yes" : "No") + ", Other: " + (HasOther?.StartsWith("Y") == true ? "Yes" : "No");
             }
         }
         public string LastPaymentDateLable { get; set; }

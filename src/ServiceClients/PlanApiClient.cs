@@ -31,13 +31,10 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                // The relative path is resolved against the client's base address, and the
-                // trailing space stays in the request path.
-                var requestUri = string.Format("/api/plans/{0}/quotabledates ", stateId);
+                // The relative path is resolved against the client's base address.
+                var requestUri = string.Format("/api/plans/{0}/quotabledates", stateId);
 
-                // This blocks on .Result until the response arrives instead of awaiting it, so the
-                // caller's thread waits here.
-                var response = _client.GetAsync(requestUri).Result;
+                var response = await _client.GetAsync(requestUri);
                 // Only a 200 is treated as data; any other success code falls through to the empty
                 // list.
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)

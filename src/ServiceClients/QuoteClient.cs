@@ -133,10 +133,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 Uri URI = new Uri(string.Format(ConfigurationManager.InsertOrUpdateCarrier));
                 var requestMessage = JsonConvert.SerializeObject(postCarriersRequestModel);
-                // This blocks on .Result instead of awaiting, so the calling thread waits for the
-                // post. An exception from the request arrives wrapped in an AggregateException,
-                // and the catch below still logs it.
-                HttpResponseMessage response = _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json")).Result;
+                HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {

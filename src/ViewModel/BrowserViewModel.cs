@@ -90,9 +90,9 @@ namespace GARVADEX.BrokerApp.ViewModel
                     }
                     catch (Exception m)
                     {
-
-                        // A failed send skips the reset below it, so IsBusy stays true and
-                        // EnableEmail stays false.
+                        // A failed send leaves the form enabled, so the user can try again.
+                        IsBusy = false;
+                        EnableEmail = true;
                         Crashes.TrackError(m);
                     }
                 });

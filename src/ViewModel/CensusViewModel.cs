@@ -107,11 +107,10 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             get
             {
-                // The event is sent every time the getter runs, that is on each binding read, and
-                // not when the command executes.
-                GoogleAnalytics.Current.Tracker.SendEvent("CensusView", "backCommand");
+                // The event is sent when the command executes, not on each binding read.
                 return new Command(() =>
                 {
+                    GoogleAnalytics.Current.Tracker.SendEvent("CensusView", "backCommand");
                     MessagingCenter.Send(new CommandMessage(""), "BackEvent");
                 });
             }
@@ -121,9 +120,9 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             get
             {
-                GoogleAnalytics.Current.Tracker.SendEvent("CensusView", "NextCommand");
                 return new Command(() =>
                 {
+                    GoogleAnalytics.Current.Tracker.SendEvent("CensusView", "NextCommand");
                     // Disables the button before navigating so a second tap cannot raise the event
                     // twice. It is not re-enabled here.
                     IsButtonEnabled = false;
@@ -148,10 +147,9 @@ namespace GARVADEX.BrokerApp.ViewModel
                 if (addQuoteMembersResult.Count > 0)
                 {
                     // Strips an earlier "-Age:..-EEs:.." suffix so that resubmitting the census
-                    // does not stack suffixes. Split('-')[0] keeps only the text before the first
-                    // hyphen, so any hyphen in the base name also truncates it there.
+                    // does not stack suffixes; a hyphen in the base name stays.
                     if (newQuoteModel.QuoteName.Contains("-Age:"))
-                        newQuoteModel.QuoteName = newQuoteModel.QuoteName.Split('-')[0];
+                        newQuoteModel.QuoteName = newQuoteModel.QuoteName.Substring(0, newQuoteModel.QuoteName.IndexOf("-Age:"));
                     // For a base name "Acme" with average age 40 and 12 employees, this gives
                     // "Acme-Age:40-EEs:12".
                     var _quoteName = newQuoteModel.QuoteName + "-Age:" + avgAge + "-EEs:" + numberOfEmployee;
@@ -163,8 +161,8 @@ namespace GARVADEX.BrokerApp.ViewModel
                         // Server results are matched back to local members by last name, compared
                         // case-insensitively. The names are unique only because GetQuoteMembers
                         // numbers them EE(1), EE(2) and so on. A returned name with no local match
-                        // makes FirstOrDefault yield null, which throws, and the catch then
-                        // reports false after the quote has already been saved.
+                        // makes FirstOrDefault yield null, which throws, and the catch then logs it
+                        // and reports false after the quote has already been saved.
                         QuoteMembers.Where(x => x.LastName.ToLower() == _member.LastName.ToLower()).FirstOrDefault().Id = _member.Id;
                     }
                     return true;
@@ -172,8 +170,9 @@ namespace GARVADEX.BrokerApp.ViewModel
                 return false;
 
             }
-            catch
+            catch (Exception ex)
             {
+                Helper.CustomAnalytics.CustomExceptionLog("AddQuoteMembers", ex);
                 return false;
             }
         }

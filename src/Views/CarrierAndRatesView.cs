@@ -409,6 +409,7 @@ namespace GARVADEX.BrokerApp.Views
             }
             catch (Exception ex)
             {
+                _viewModel.IsBusy = false;
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
             }
         }

@@ -324,11 +324,13 @@ namespace GARVADEX.BrokerApp.Views
 
 
             }
-            catch
+            catch (Exception ex)
             {
-                // If AddQuoteMembers or the push fails, only the busy state is cleared, and
-                // nothing is shown or logged.
+                // If AddQuoteMembers or the push fails, the error is logged and Next can be
+                // tapped again.
                 _viewModel.IsBusy = false;
+                _viewModel.IsButtonEnabled = true;
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
             }
         }
 

@@ -95,8 +95,9 @@ namespace GARVADEX.BrokerApp.Views
             {
                 // Blocks the next step when the zip maps to several counties and none is chosen,
                 // or when the picker still shows the placeholder entry. The picker turns red and
-                // the button is re-enabled so the broker can retry.
-                if ((CountySelectionApplicable && _viewModel.postalCodeModel == null) || (countyPicker.SelectedItem != null && countyPicker.SelectedItem.ToString() == ConfigurationManager.DropdownSelectText))
+                // the button is re-enabled so the broker can retry. A zip of one county hides the
+                // picker, and its old entry no longer counts.
+                if ((CountySelectionApplicable && _viewModel.postalCodeModel == null) || (CountySelectionApplicable && countyPicker.SelectedItem != null && countyPicker.SelectedItem.ToString() == ConfigurationManager.DropdownSelectText))
                 {
                     countyPicker.Focus();
                     countyPicker.BackgroundColor = Color.Red;
@@ -117,9 +118,11 @@ namespace GARVADEX.BrokerApp.Views
                     _viewModel.IsButtonEnabled = true;
                 }
             }
-            catch
+            catch (Exception ex)
             {
-
+                _viewModel.IsBusy = false;
+                _viewModel.IsButtonEnabled = true;
+                Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
             }
         }
         private void InitializeComponents()
@@ -423,7 +426,7 @@ namespace GARVADEX.BrokerApp.Views
                                     if (!string.IsNullOrEmpty(_viewModel.SelectedAgencyStateCode) && _viewModel.SelectedAgencyStateCode != _viewModel.postalCodeModel.StateCode)
                                     {
                                         _viewModel.ZipCodeStateErrorVisible = true;
-                                        _viewModel.ZipCodeStateErroText = "This is not a " + _viewModel.postalCodeModel.StateName + " Zip Code.";
+                                        _viewModel.ZipCodeStateErroText = "This is not a " + _viewModel.SelectedAgencyStateCode + " Zip Code.";
                                     }
                                     else
                                     {

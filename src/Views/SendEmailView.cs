@@ -223,11 +223,25 @@ namespace GARVADEX.BrokerApp.Views
             }
             else
             {
-                // The success alert and the navigation run only after SendEmail completes. If it
-                // throws, neither runs and the page stays open.
-                await _viewModel.SendEmail(quoteModel.UnderWriterEmail);
-                await DisplayAlert("", "Mail Sent Successfully!", "Ok");
-                await Navigation.PopAsync();
+                // The success alert and the navigation run only after the mail was sent. If it
+                // fails or throws, the page stays open with the text.
+                try
+                {
+                    if (await _viewModel.SendEmail(quoteModel.UnderWriterEmail))
+                    {
+                        await DisplayAlert("", "Mail Sent Successfully!", "Ok");
+                        await Navigation.PopAsync();
+                    }
+                    else
+                    {
+                        await DisplayAlert("", "An Error occured while sending email", "Ok");
+                    }
+                }
+                catch (Exception ex)
+                {
+                    _viewModel.IsBusy = false;
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
+                }
             }
         }
         /// <summary>

@@ -98,6 +98,20 @@ namespace GARVADEX.BrokerApp.Tests
 
             Ui.Click(buttons.Single(b => b.Text == "Email Underwriter"));
             await Ui.Until(() => Current is SendEmailView);
+            var mail = (SendPendingItemEmailViewModel)Current.BindingContext;
+            mail.MailBody = "Any news on the approval?";
+            var dashboardApi = PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"];
+            PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"] = "http://127.0.0.1:1/";
+            try
+            {
+                mail.SendEmailCommand.Execute(null);
+                await Ui.Until(() => HostPlatform.Alerts.Last().Contains("An Error occured while sending email"));
+            }
+            finally
+            {
+                PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"] = dashboardApi;
+            }
+            Assert.IsType<SendEmailView>(Current);
             await tabs.Navigation.PopAsync();
             Ui.Click(buttons.Single(b => b.Text == "Enrolled Employees"));
             await Ui.Until(() => Current is EnrolledEmployeesPage && ((EnrolledEmployeeViewModel)Current.BindingContext).ShowLable);
@@ -196,6 +210,7 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(6, viewModel.InforceCases.Count);
 
             viewModel.SelectedPosition = 0;
+            Assert.Equal("Medical: No, Dental: No, Vision: No, Other: No", new QuoteModel().HasMedicalFormatted);
             var carousel = Carousel(page);
             Assert.Equal(8001, Shown(carousel).Id);
             var card = HostPlatform.VisibleTexts((View)carousel.Content);

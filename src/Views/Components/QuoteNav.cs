@@ -33,11 +33,9 @@ namespace GARVADEX.BrokerApp.Views.Components
 						Children = {
                             new StackLayout
 							{
-								// Only the first step sets a horizontal orientation, so its label
-								// and underline sit side by side; the other two stack the bar
-								// below the label.
+								// Like the other two steps, the bar stacks below the label.
 								HorizontalOptions=LayoutOptions.FillAndExpand,
-								Orientation=StackOrientation.Horizontal,
+								Orientation=StackOrientation.Vertical,
 								Spacing=5,
 								Children={
 									new BrokerLabel("Group Details",tab1Font)
