@@ -33,9 +33,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 string URI = string.Format(ConfigurationManager.UserContactInfo, UserId);
 
-                // This blocks on .Result before the await that follows, so the calling thread is
-                // held until the response arrives.
-                HttpResponseMessage response = _client.GetAsync(URI).Result;
+                HttpResponseMessage response = await _client.GetAsync(URI);
                 if (response.IsSuccessStatusCode)
                 {
                     var responseString = await response.Content.ReadAsStringAsync();

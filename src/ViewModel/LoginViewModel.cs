@@ -242,15 +242,26 @@ namespace GARVADEX.BrokerApp.ViewModel
                     var tokenString = this._authResponse.Values["code"];
 
                     // The returned state has to match the value StartFlow created for this
-                    // attempt; on a mismatch the method returns without exchanging the code.
+                    // attempt; on a mismatch the method returns to the sign-in buttons without
+                    // exchanging the code.
                     if (csrfToken != this._currentCSRFToken)
                     {
+                        IsVisibleProperty = false;
+                        IsButtonVisible = true;
+                        IsBusy = false;
                         return;
                     }
                     await this.AuthorizationCallback(tokenString, csrfToken, null);
                 }
             }
-            catch { }
+            catch
+            {
+                // A redirect without a state or code, such as an error from the identity server,
+                // returns to the sign-in buttons.
+                IsVisibleProperty = false;
+                IsButtonVisible = true;
+                IsBusy = false;
+            }
         }
 
         public async Task LogoutCommand(string Url)
@@ -389,10 +400,10 @@ namespace GARVADEX.BrokerApp.ViewModel
                                       ClientId = ConfigurationManager.ClientId,
                                        ClientSecret = ConfigurationManager.ClientSecret });
 
-                // A null stored login throws on the next line, and the catch swallows it, so no
-                // "LoginSucceeded" message is sent.
+                // With no stored login nothing is restored, and no "LoginSucceeded" message is
+                // sent.
                 var login = ConfigurationDatabase.Instance.GetLogin();
-                var refreshToken = login.RefreshToken;
+                var refreshToken = login?.RefreshToken;
 
                 login = ConfigurationDatabase.Instance.GetLogin();
                 if (login != null)
@@ -426,8 +437,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             try
             {
                 var claims = new List<System.Security.Claims.Claim>();
-                // .Result blocks the calling thread until the token exchange finishes.
-                var response = client.RequestAuthorizationCodeTokenAsync(code, ConfigurationManager.RedirectUri).Result;
+                var response = await client.RequestAuthorizationCodeTokenAsync(code, ConfigurationManager.RedirectUri);
 
                 // Without an identity token the exchange is treated as failed, and the screen
                 // returns to the sign-in buttons.
@@ -466,13 +476,13 @@ namespace GARVADEX.BrokerApp.ViewModel
                 // SaveUserInfo will then fail on its indexing.
                 var userInfoClient = new System.Net.Http.HttpClient();
 
-                var response = userInfoClient.GetUserInfoAsync(new UserInfoRequest { Address = new Uri(ConfigurationManager.UserInfoEndpoint).ToString(), Token = token }).Result;
+                var response = await userInfoClient.GetUserInfoAsync(new UserInfoRequest { Address = new Uri(ConfigurationManager.UserInfoEndpoint).ToString(), Token = token });
                 var claims = new List<System.Security.Claims.Claim>();
                 if (!response.IsError)
                 {
-                    // Each claim is rebuilt with the source ValueType as its type and Value as its
+                    // Each claim is rebuilt with the source Type as its type and Value as its
                     // value.
-                    response.Claims.ToList().ForEach(ui => claims.Add(new System.Security.Claims.Claim(ui.ValueType, ui.Value)));
+                    response.Claims.ToList().ForEach(ui => claims.Add(new System.Security.Claims.Claim(ui.Type, ui.Value)));
                 }
 
                 return claims;
@@ -534,8 +544,8 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 // Claims are read by position, so the user-info endpoint must return at least five
                 // claims in this order: name, first name, last name, username, numeric user id.
-                // Fewer claims or a non-numeric id throws, the catch swallows it, and sign-in
-                // stops silently.
+                // Fewer claims or a non-numeric id throws, and the catch returns to the sign-in
+                // buttons.
                 var login = new Login();
 
                 login.Name = userInfo[0].Value;
@@ -581,6 +591,9 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
             catch (Exception)
             {
+                IsVisibleProperty = false;
+                IsButtonVisible = true;
+                IsBusy = false;
             }
         }
     }

@@ -21,7 +21,7 @@ namespace GARVADEX.BrokerApp.Views
 
         public BrokerProfile(BrokerProfileViewModel viewModel)
         {
-            Plugin.GoogleAnalytics.GoogleAnalytics.Current.Tracker.SendView("AddProviderView");
+            Plugin.GoogleAnalytics.GoogleAnalytics.Current.Tracker.SendView("BrokerProfile");
             _viewModel = viewModel;
             BindingContext = _viewModel;
             NavigationPage.SetBackButtonTitle(this, "");
@@ -47,6 +47,12 @@ namespace GARVADEX.BrokerApp.Views
         protected override async void OnAppearing()
         {
             base.OnAppearing();
+            // Subscribing here, before the loads, and unsubscribing in OnDisappearing keeps one
+            // handler per visible page, even when the user leaves while the page is loading.
+            MessagingCenter.Subscribe<CommandMessage>(this, "SaveBrokerDetail", async (commandMessage) =>
+            {
+                await SaveBrokerDetail(commandMessage.Data.ToString());
+            });
             // Error flags are reset on every appearance so messages from an earlier visit don't
             // show before the user edits again.
             _viewModel.LastNameErrorVisible = false;
@@ -66,13 +72,6 @@ namespace GARVADEX.BrokerApp.Views
             // in the loaded list.
             await _viewModel.GetStates();
             await _viewModel.GetBrokerDetail();
-            // Subscribing here and unsubscribing in OnDisappearing keeps one handler per visible
-            // page; each return to the page re-subscribes after the previous unsubscribe, so a
-            // save message runs at most once.
-            MessagingCenter.Subscribe<CommandMessage>(this, "SaveBrokerDetail", async (commandMessage) =>
-            {
-                await SaveBrokerDetail(commandMessage.Data.ToString());
-            });
         }
         protected override void OnDisappearing()
         {

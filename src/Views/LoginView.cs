@@ -342,11 +342,11 @@ namespace GARVADEX.BrokerApp.Views
         {
             // With no token the conditional access gives null and the hint is left empty in the
             // query string. The address then looks like
-            // LogoutEndpoint?id_token_hint=abc&post_logout_redirect_url=AuthorizeEndpoint, with
-            // both values inserted as they stand.
+            // LogoutEndpoint?id_token_hint=abc&post_logout_redirect_uri=AuthorizeEndpoint, with
+            // both values escaped.
             var idTokenHint = SessionManager.Instance.AuthenticationToken?.ToString();
             var endSessionEndpoint =
-                $"{ConfigurationManager.LogoutEndpoint}?id_token_hint={idTokenHint}&post_logout_redirect_url={ConfigurationManager.AuthorizeEndpoint}";
+                $"{ConfigurationManager.LogoutEndpoint}?id_token_hint={Uri.EscapeDataString(idTokenHint ?? "")}&post_logout_redirect_uri={Uri.EscapeDataString(ConfigurationManager.AuthorizeEndpoint)}";
 
 
             // The stack is copied into a list first because RemovePage changes NavigationStack,
@@ -482,6 +482,7 @@ namespace GARVADEX.BrokerApp.Views
             MessagingCenter.Unsubscribe<CommandMessage>(this, "RegisterEvent");
             MessagingCenter.Unsubscribe<CommandMessage>(this, "ForgotPasswordEvent");
             MessagingCenter.Unsubscribe<CommandMessage>(this, "WebViewUrlEvent");
+            MessagingCenter.Unsubscribe<object, String>(this, ConfigurationManager.PushNotificationKey);
 
         }
 

@@ -52,6 +52,7 @@ namespace GARVADEX.BrokerApp.Tests
 
             Menu(app).RedirectCommand.Execute("logOut");
             await Ui.Until(() => Ui.Top(app) is LoginView);
+            Assert.Single(app.MainPage.Navigation.NavigationStack);
             var logout = TestPlatform.LoginWeb(Ui.Top(app));
             await Ui.Until(() => HostPlatform.WebPages.TryGetValue(logout, out var page) && page.Url.Contains("connect/endsession"));
             Assert.True(((LoginViewModel)Ui.Top(app).BindingContext).IsButtonVisible);
@@ -70,6 +71,11 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.True(viewModel.IsVisibleProperty && !viewModel.IsButtonVisible);
             viewModel.backtoLoginCommand.Execute(null);
             Assert.True(!viewModel.IsVisibleProperty && viewModel.IsButtonVisible);
+
+            // The identity server sends the user back with an error instead of a code.
+            await TestPlatform.OpenSignIn(app);
+            await viewModel.NavigatingCommand(ConfigurationManager.RedirectUri + "?error=access_denied");
+            Assert.True(!viewModel.IsBusy && !viewModel.IsVisibleProperty && viewModel.IsButtonVisible);
         });
 
         [Fact]
@@ -174,6 +180,8 @@ namespace GARVADEX.BrokerApp.Tests
 
             HostPlatform.ReceivePushNotification("Case approved");
             await Ui.Until(() => HostPlatform.Alerts.Last().Contains("You have been alerted"));
+            await ((DashboardViewModel)tabs.BindingContext).EnableTouch(true);
+            await Ui.Until(() => HostPlatform.Alerts.Last().Contains("Touch not supported"));
         });
 
         [Fact]

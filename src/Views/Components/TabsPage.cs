@@ -37,9 +37,6 @@ namespace GARVADEX.BrokerApp.Views.Components
             Title = _viewModel.BrokerName;
             NavigationPage.SetBackButtonTitle(this, "");
             _viewModel.IsBusy = true;
-            // Subscribed once here, but OnDisappearing removes it and IntilializeEvents never adds
-            // it back, so after the page first disappears this alert no longer fires.
-            MessagingCenter.Subscribe<CommandMessage>(this, "TouchNoSupported", (commandMessage) => { TouchNoSupported(commandMessage.Message); }, null);
             tabsView = new PXTabsView
             {
                 TabSelectedCommand = new Command<PXTab>(TabSelected), 
@@ -128,8 +125,8 @@ namespace GARVADEX.BrokerApp.Views.Components
             {
                 _viewModel.IsBusy = false;
                 _viewModel.IsButtonEnabled = true;
-                await Navigation.PushModalAsync(new NewQuoteView(new QuoteViewModel()));
                 _viewModel.HasClicked = true;
+                await Navigation.PushModalAsync(new NewQuoteView(new QuoteViewModel()));
             }
         }
 
@@ -140,8 +137,8 @@ namespace GARVADEX.BrokerApp.Views.Components
                 _viewModel.IsButtonEnabled = true;
                 ProviderSearchViewModel _vm = new ProviderSearchViewModel();
                 _vm.RedirectFromDashboard = true;
-                await Navigation.PushModalAsync(new ProviderSearchView(_vm));
                 _viewModel.HasClicked = true;
+                await Navigation.PushModalAsync(new ProviderSearchView(_vm));
             }
 
         }
@@ -367,7 +364,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 
         /// <summary>
         /// Removes every subscription while the page is hidden. IntilializeEvents adds them back on
-        /// the next OnAppearing, except TouchNoSupported.
+        /// the next OnAppearing.
         /// </summary>
         protected override void OnDisappearing()
         {
@@ -393,6 +390,7 @@ namespace GARVADEX.BrokerApp.Views.Components
             MessagingCenter.Unsubscribe<CommandMessage>(this, "providerSeachEvent");
 
             // Data must be a bool; any other type makes the cast throw inside the handler.
+            MessagingCenter.Subscribe<CommandMessage>(this, "TouchNoSupported", (commandMessage) => { TouchNoSupported(commandMessage.Message); }, null);
             MessagingCenter.Subscribe<CommandMessage>(this, "ToggleNavBar", async (commandMessage) => { var Data = (bool)commandMessage.Data; NavigationPage.SetHasNavigationBar(this, Data); }, null);
 
             MessagingCenter.Subscribe<CommandMessage>(this, "newQuoteEvent", async (commandMessage) => { await newQuoteEvent(); },

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
@@ -30,12 +31,18 @@ namespace GARVADEX.BrokerApp.Views.Menu
         {
             // The logout URL must be built before Reset below, since it reads the access token
             // from the session that Reset clears.
-            var endpoint = $"{ConfigurationManager.LogoutEndpoint}?id_token_hint={SessionManager.Instance.AuthenticationToken.AccessToken}&post_logout_redirect_url={ConfigurationManager.AuthorizeEndpoint}";
+            var endpoint = $"{ConfigurationManager.LogoutEndpoint}?id_token_hint={Uri.EscapeDataString(SessionManager.Instance.AuthenticationToken.AccessToken)}&post_logout_redirect_uri={Uri.EscapeDataString(ConfigurationManager.AuthorizeEndpoint)}";
             // Preferences and session are cleared before navigating, so the login page starts with
             // no stored user state.
             ConfigurationDatabase.Instance.ClearUserPreference();
             SessionManager.Instance.Reset();
             await Navigation.PushAsync(new LoginView(new LoginViewModel(false, endpoint)));
+            // The signed-in pages beneath the login page are removed, so back cannot return to
+            // them.
+            foreach (var page in Navigation.NavigationStack.Take(Navigation.NavigationStack.Count - 1).ToList())
+            {
+                Navigation.RemovePage(page);
+            }
         }
 
         private async Task QuoteLiteEvent()
