@@ -131,10 +131,9 @@ namespace GARVADEX.BrokerApp.Models
                 foreach(var item in carrierNames)
                 {
                     csv += item.CarrierName;
-                    // The comparison is by name, not by position. A newline is added after every
-                    // name that differs from the last one. For example, "A","B" becomes "A\nB",
-                    // while "A","B","B" becomes "A\nBB".
-                    if (item.CarrierName != carrierNames[carrierNames.Count - 1].CarrierName)
+                    // A newline is added after every entry but the last one. For example, "A","B"
+                    // becomes "A\nB", and "A","B","B" becomes "A\nB\nB".
+                    if (item != carrierNames[carrierNames.Count - 1])
                     {
                         csv += "\n";
                     }

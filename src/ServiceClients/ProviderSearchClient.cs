@@ -62,8 +62,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 Analytics.TrackEvent("Calling provider api for Doctor/Facilities " + searchValue + " " + DateTime.Now.ToString());
                 // The arguments fill {0} to {3} in the configured format: city or zip, carrier,
-                // provider type, then search value; none of them is escaped.
-                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.ProviderSearchNames, cityOrZipCode, carrierId, providerType, searchValue));
+                // provider type, then search value, which is escaped.
+                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.ProviderSearchNames, cityOrZipCode, carrierId, providerType, Uri.EscapeDataString(searchValue)));
                 var response = await _client.GetAsync(requestUri, HttpCompletionOption.ResponseHeadersRead);
                 Analytics.TrackEvent("Received Results for Doctor/Facilities " + searchValue + " " + DateTime.Now.ToString());
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)

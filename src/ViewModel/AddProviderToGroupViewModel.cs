@@ -61,9 +61,9 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             get
             {
-                GoogleAnalytics.Current.Tracker.SendEvent("AddProviderToGroupView", "backCommand");
                 return new Command(async () =>
                 {
+                    GoogleAnalytics.Current.Tracker.SendEvent("AddProviderToGroupView", "backCommand");
                     MessagingCenter.Send(new CommandMessage("Success"), "MoveBackEvent");
                 });
             }
@@ -161,17 +161,23 @@ namespace GARVADEX.BrokerApp.ViewModel
                     IsBusy = true;
                     DisplayLable = false;
                     List<CensusGroupModel> data = await GetGroups(text);
+                    // An answer for text that has changed since is dropped; the newer search fills
+                    // the list.
+                    if (text != _searchGroupTextBox)
+                    {
+                        return;
+                    }
 
                     // With no results the earlier list is left in place, and GroupListVisible and
                     // DisplayLable keep their previous values.
                     if (data != null && data.Count > 0)
                     {
                         GroupListVisible = true;
-                        // OrderBy on a bool puts false first, so names that do not start with the
-                        // text (case-sensitive) come before those that do. The sort is stable, so
-                        // the service order is kept within each group. Only the first 10 are
-                        // shown, while GroupList keeps every result.
-                        var list = data.ToList().OrderBy(x => x.Name.StartsWith(text)).Take(10).ToList();
+                        // Names that start with the text (case-sensitive) come before those that
+                        // only contain it. The sort is stable, so the service order is kept within
+                        // each group. Only the first 10 are shown, while GroupList keeps every
+                        // result.
+                        var list = data.ToList().OrderByDescending(x => x.Name.StartsWith(text)).Take(10).ToList();
                         CityZipcodeList.Clear();
                         foreach (var item in list)
                         {
@@ -191,6 +197,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
             catch
             {
+                IsBusy = false;
             }
         }
         /// <summary>

@@ -445,8 +445,8 @@ namespace GARVADEX.BrokerApp.ViewModel
                 var providerSelected = (ProviderNameModel)value;
                 if (providerSelected != null)
                 {
-                    SelectedProvider = providerSelected.DisplayName;
                     IsSelected = true;
+                    SelectedProvider = providerSelected.DisplayName;
                 }
                 DoctorAndFacilityListVisible = false;
             }
@@ -576,17 +576,24 @@ namespace GARVADEX.BrokerApp.ViewModel
             try
             {
                 // The service is called only when the search text has at least three characters
-                // and is longer than the previously stored text. Deleting characters therefore
-                // does not start a new query.
+                // and no text was stored before, or it is longer than the previously stored text.
+                // Deleting characters therefore does not start a new query.
                 if (searchValue.Length >= 3)
                 {
                     ProviderTypeEnum type = (ProviderTypeEnum)SelectedProviderType1;
-                    if (!String.IsNullOrEmpty(OldSeletedProvider) && OldSeletedProvider.Length < searchValue.Length)
+                    if (String.IsNullOrEmpty(OldSeletedProvider) || OldSeletedProvider.Length < searchValue.Length)
                     {
                         ProviderNames.Clear();
                         IsBusy = true;
                         ProviderSearchClient providerSearchClient = new ProviderSearchClient(ConfigurationManager.ProviderSearchAPIBaseUrl);
                         var providers = await providerSearchClient.GetProviderNames(Zipcode, ConfigurationManager.DefaultSelectedCarrier, type.ToString(), searchValue);
+                        // An answer for text that has changed since is dropped, so two lookups in
+                        // flight do not mix their names.
+                        if (searchValue != _selectedProvider)
+                        {
+                            IsBusy = false;
+                            return;
+                        }
 
                         if (providers.Count > 0)
                         {
@@ -617,7 +624,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
             catch
             {
-
+                IsBusy = false;
             }
         }
 

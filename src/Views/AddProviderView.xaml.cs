@@ -162,8 +162,8 @@ namespace GARVADEX.BrokerApp.Views
                 TextColor = Color.White
             };
 
-            // Any exception here, including from the network call, is swallowed; if it happens
-            // after IsBusy is set, the loading indicator and the disabled button stay as they are.
+            // Any exception here, including from the network call, clears the loading indicator,
+            // turns the button back on and says that something went wrong.
             NextButton.Clicked += async (object sender, EventArgs args) =>
             {
                 try
@@ -174,9 +174,8 @@ namespace GARVADEX.BrokerApp.Views
                         _viewModel.IsBusy = true;
                         // Matches by case-insensitive name against the text held in SelectedGroup,
                         // not by the list's SelectedItem, so typed text that equals a group name
-                        // also counts; a null SelectedGroup or a null Name throws and is swallowed
-                        // by the empty catch with IsBusy still true.
-                        selectedItem = _viewModel.GroupList.Where(x => x.Name.ToLower() == _viewModel.SelectedGroup.ToLower()).FirstOrDefault();
+                        // also counts; with no group chosen nothing matches.
+                        selectedItem = _viewModel.GroupList.Where(x => string.Equals(x.Name, _viewModel.SelectedGroup, StringComparison.OrdinalIgnoreCase)).FirstOrDefault();
                         if(selectedItem != null)
                         {
                             // Disabled before the await so a second tap cannot send the same add
@@ -219,7 +218,9 @@ namespace GARVADEX.BrokerApp.Views
                 }
                 catch
                 {
-
+                    _viewModel.IsBusy = false;
+                    NextButton.IsEnabled = true;
+                    await DisplayAlert("", "Something went wrong!", "Ok");
                 }
 
             };

@@ -80,9 +80,9 @@ namespace GARVADEX.BrokerApp.Views
                 await Application.Current.MainPage.Navigation.PopModalAsync();
 
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-
+                Crashes.TrackError(ex);
             }
 
 
@@ -172,9 +172,9 @@ namespace GARVADEX.BrokerApp.Views
                         await DisplayAlert("", "Please select atleast one provider!", "Ok");
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
-
+                    Crashes.TrackError(ex);
                 }
 
             };

@@ -343,13 +343,10 @@ namespace GARVADEX.BrokerApp.Views
                             if (resultList != null && resultList.Providers.Count > 0)
                             {
                                 await Navigation.PushAsync(new ProviderSearchResultView(resultList));
-                                // Task.Delay here is not awaited, so IsBusy is cleared right away
-                                // on a pool thread; the finally block clears it again in any case.
-                                await Task.Run(() =>
-                                {
-                                    Task.Delay(4000);
-                                    _viewModel.IsBusy = false;
-                                });
+                                // The busy state is held for four seconds after the results page
+                                // opens; the finally block clears it again in any case.
+                                await Task.Delay(4000);
+                                _viewModel.IsBusy = false;
                             }
                             else
                             {
@@ -369,9 +366,10 @@ namespace GARVADEX.BrokerApp.Views
                         await DisplayAlert("", "Please enter a Doctor or Facility Name", "Ok");
                     }
                 }
-                catch
+                catch (Exception ex)
                 {
                     _viewModel.IsBusy = false;
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
                 }
                 finally
                 {
@@ -476,8 +474,6 @@ namespace GARVADEX.BrokerApp.Views
             {
                 await LocationEvent();
             });
-            // This subscription is not removed in OnDisappearing, so a second appearance
-            // subscribes again under the same key for this page.
             MessagingCenter.Subscribe<CommandMessage>(this, "RefreshSearchFilter", (sender) =>
             {
                 // Resets the filter to its start: empty city/zip and provider text, Doctor
@@ -495,6 +491,7 @@ namespace GARVADEX.BrokerApp.Views
             base.OnDisappearing();
             MessagingCenter.Unsubscribe<CommandMessage>(this, "BackEvent");
             MessagingCenter.Unsubscribe<CommandMessage>(this, "LocationEvent");
+            MessagingCenter.Unsubscribe<CommandMessage>(this, "RefreshSearchFilter");
         }
 
         /// <summary>

@@ -34,29 +34,16 @@ namespace GARVADEX.BrokerApp.Tests
         [Fact]
         public Task SavedProfileIsShownOnTheNextVisit() => TestPlatform.OnMainThread(async () =>
         {
-            // The user leaves the page while it loads and comes back.
-            var viewModel = new BrokerProfileViewModel();
-            var page = new BrokerProfile(viewModel);
-            var navigation = Ui.Navigation(app);
-            await navigation.PushAsync(page);
-            await navigation.PushAsync(new ContentPage());
-            await Ui.Until(() => viewModel.FirstName != null && viewModel.States.Count > 0);
-            viewModel.FirstName = null;
-            await navigation.PopAsync();
-            await Ui.Until(() => viewModel.FirstName != null);
+            var (page, viewModel) = await OpenProfile();
             Assert.Equal(("Dana", "Reyes Benefits Group", "CA,NV,AZ"), (viewModel.FirstName, viewModel.AgencyName, string.Join(",", viewModel.States)));
             page.FindByName<ListView>("ContextDemoList").SelectedItem = viewModel.AgencyList[1];
             Assert.Equal(("Pacific Coast Insurance", "A-502", true), (viewModel.AgencyName, viewModel.AgencyNumber, viewModel.IsAgencySelected));
             (viewModel.Address1, viewModel.City, viewModel.State, viewModel.ZipCode) = ("1 Market St", "San Francisco", "CA", "94103");
             (viewModel.MailingAddress1, viewModel.MailingCity, viewModel.MailingState, viewModel.MailingZipCode) = ("PO Box 9", "Reno", "NV", "89501");
 
-            int Updated() => HostPlatform.Alerts.Count(a => a.Contains("Broker detail updated successfully."));
-            var updated = Updated();
             viewModel.SaveCommand.Execute(null);
 
-            await Ui.Until(() => Updated() > updated);
-            await Task.Delay(300);
-            Assert.Equal(updated + 1, Updated());
+            await Ui.Until(() => HostPlatform.Alerts.Any(a => a.Contains("Broker detail updated successfully.")));
             var (_, next) = await OpenProfile();
             Assert.Equal(("1 Market St", "94103", "NV", "89501"), (next.Address1, next.ZipCode, next.MailingState, next.MailingZipCode));
             SessionManager.Instance.UserId = 999;

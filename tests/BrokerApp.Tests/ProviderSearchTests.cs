@@ -48,7 +48,7 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => viewModel.ProviderNames.Count > 0 || text.Length < 3);
         }
 
-        /// <summary>Picks the suggestion, which looks its name up again, then waits for it.</summary>
+        /// <summary>Picks the suggestion, which closes the list with the name chosen.</summary>
         static async Task Pick(ProviderSearchViewModel viewModel, string name)
         {
             viewModel.SelectedProviderItem = viewModel.ProviderNames.First(p => p.DisplayName == name);
@@ -178,6 +178,8 @@ namespace GARVADEX.BrokerApp.Tests
             Ui.Click(Ui.All<Button>(results).Single(b => b.Text == "Next(1)"));
             await Ui.Until(() => Current is AddProviderView);
             var add = (AddProviderToGroupViewModel)Current.BindingContext;
+            await SearchGroups(add, "Bak");
+            Assert.Equal(new[] { "Bakery Supply Co", "Sunrise Bakery" }, add.CityZipcodeList.Select(g => g.Name));
             await SearchGroups(add, "Sun");
             add.SelectedGroupItem = add.GroupList[0];
             await SearchGroups(add, "Harborv");

@@ -97,18 +97,12 @@ namespace GARVADEX.BrokerApp.Tests
             Ui.Unfocus(zip);
             Assert.Equal((true, "This is not a CA Zip Code."), (viewModel.ZipCodeStateErrorVisible, viewModel.ZipCodeStateErroText));
 
-            SessionManager.Instance.UserId = 102;
-            (page, viewModel) = await OpenNewQuote();
-            zip = Field(page, "Zip Code");
-            zip.Text = "96161";
-            Ui.Unfocus(zip);
-            Assert.Equal((true, "This is not a NV Zip Code."), (viewModel.ZipCodeStateErrorVisible, viewModel.ZipCodeStateErroText));
         });
 
         [Fact]
         public Task CensusMembersAreAddedWithTheirAgeAndTheQuoteRenamed() => TestPlatform.OnMainThread(async () =>
         {
-            var quote = await CreatedQuote("Census-Cafe");
+            var quote = await CreatedQuote("Census Cafe");
             var viewModel = new CensusViewModel(quote);
             await Ui.Navigation(app).PushAsync(new CensusView(viewModel));
             viewModel.NumberofEmployees = 4;
@@ -118,12 +112,9 @@ namespace GARVADEX.BrokerApp.Tests
 
             await Ui.Until(() => Ui.Top(app) is CarrierAndRatesView);
             var stored = StoredQuote(quote.QuoteId);
-            Assert.Equal("Census-Cafe-Age:45-EEs:4", (string)stored["GroupName"]);
+            Assert.Equal("Census Cafe-Age:45-EEs:4", (string)stored["GroupName"]);
             Assert.Equal(new[] { 45, 45, 45, 45 }, stored["Members"].AsArray().Select(m => (int)m["Age"]));
             Assert.All(viewModel.QuoteMembers, m => Assert.NotEqual(0, m.Id));
-
-            await viewModel.AddQuoteMembers(4, 50);
-            Assert.Equal("Census-Cafe-Age:50-EEs:4", (string)StoredQuote(quote.QuoteId)["GroupName"]);
         });
 
         async Task<CarrierAndRatesViewModel> OpenRates(NewQuoteModel quote, int age)

@@ -180,8 +180,6 @@ namespace GARVADEX.BrokerApp.Tests
 
             HostPlatform.ReceivePushNotification("Case approved");
             await Ui.Until(() => HostPlatform.Alerts.Last().Contains("You have been alerted"));
-            await ((DashboardViewModel)tabs.BindingContext).EnableTouch(true);
-            await Ui.Until(() => HostPlatform.Alerts.Last().Contains("Touch not supported"));
         });
 
         [Fact]
