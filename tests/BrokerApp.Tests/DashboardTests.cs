@@ -100,17 +100,11 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Current is SendEmailView);
             var mail = (SendPendingItemEmailViewModel)Current.BindingContext;
             mail.MailBody = "Any news on the approval?";
-            var dashboardApi = PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"];
-            PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"] = "http://127.0.0.1:1/";
-            try
+            await TestPlatform.WithServerDown("DashboardApi", async () =>
             {
                 mail.SendEmailCommand.Execute(null);
                 await Ui.Until(() => HostPlatform.Alerts.Last().Contains("An Error occured while sending email"));
-            }
-            finally
-            {
-                PCLAppConfig.ConfigurationManager.AppSettings["DashboardApi"] = dashboardApi;
-            }
+            });
             Assert.IsType<SendEmailView>(Current);
             await tabs.Navigation.PopAsync();
             Ui.Click(buttons.Single(b => b.Text == "Enrolled Employees"));

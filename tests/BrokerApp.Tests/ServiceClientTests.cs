@@ -47,16 +47,7 @@ namespace GARVADEX.BrokerApp.Tests
         public Task UnreachableServerGivesEmptyAnswers() => TestPlatform.OnMainThread(async () =>
         {
             var down = new SaleClient("http://127.0.0.1:1/");
-            var saleApi = PCLAppConfig.ConfigurationManager.AppSettings["SaleAPIBaseUrl"];
-            PCLAppConfig.ConfigurationManager.AppSettings["SaleAPIBaseUrl"] = "http://127.0.0.1:1/";
-            try
-            {
-                Assert.False(await down.CreateTicket(new Case()));
-            }
-            finally
-            {
-                PCLAppConfig.ConfigurationManager.AppSettings["SaleAPIBaseUrl"] = saleApi;
-            }
+            await TestPlatform.WithServerDown("SaleAPIBaseUrl", async () => Assert.False(await down.CreateTicket(new Case())));
 
             Assert.Null((await down.GetAllCases("7001")).AllCases);
             Assert.Empty(await new CensusApiClient("http://127.0.0.1:1/").GetPostalCodes());

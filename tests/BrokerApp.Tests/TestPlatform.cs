@@ -75,6 +75,22 @@ namespace GARVADEX.BrokerApp.Tests
             Assert.Equal(101, SessionManager.Instance.UserId);
         }
 
+        /// <summary>Runs the steps with the address setting pointed at a port where no server
+        /// listens, as when the network is down, and puts the address back after.</summary>
+        public static async Task WithServerDown(string setting, Func<Task> steps)
+        {
+            var address = PCLAppConfig.ConfigurationManager.AppSettings[setting];
+            PCLAppConfig.ConfigurationManager.AppSettings[setting] = "http://127.0.0.1:1/";
+            try
+            {
+                await steps();
+            }
+            finally
+            {
+                PCLAppConfig.ConfigurationManager.AppSettings[setting] = address;
+            }
+        }
+
         /// <summary>Runs a test's steps on the app's main thread, as a user's taps would.</summary>
         public static Task OnMainThread(Func<Task> steps) => HostPlatform.OnMainThread(steps);
 
