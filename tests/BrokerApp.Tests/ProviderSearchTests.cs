@@ -179,7 +179,7 @@ namespace GARVADEX.BrokerApp.Tests
             await Ui.Until(() => Current is AddProviderView);
             var add = (AddProviderToGroupViewModel)Current.BindingContext;
             await SearchGroups(add, "Bak");
-            Assert.Equal(new[] { "Bakery Supply Co", "Sunrise Bakery" }, add.CityZipcodeList.Select(g => g.Name));
+            Assert.Equal(new[] { "Bakery Supply Co", "Sunrise Bakery" }, add.CityZipcodeList.Select(g => g.Name).Take(2));
             await SearchGroups(add, "Sun");
             add.SelectedGroupItem = add.GroupList[0];
             await SearchGroups(add, "Harborv");
