@@ -11,12 +11,12 @@ namespace GARVADEX.BrokerApp.Configuration
         /// <summary>
         /// Stautus filter 1
         /// </summary>
-        public static string[] StatusFilter1 { get { return new[] { "on hold", "scrubbing", "acknowledged" }; } }
+        public static string[] OnHoldFilter { get { return new[] { "on hold", "scrubbing", "acknowledged" }; } }
 
         /// <summary>
         /// Stautus filter 2
         /// </summary>
-        public static string[] StatusFilter2 { get { return new[] { "new" }; } }
+        public static string[] NewFilter { get { return new[] { "new" }; } }
 
         /// <summary>
         /// Stautus filter 3

@@ -1,5 +1,3 @@
-using GARVADEX.BrokerApp.Infrastructure;
-
 namespace GARVADEX.BrokerApp.Infrastructure
 {
     /// <summary>
@@ -15,11 +13,9 @@ namespace GARVADEX.BrokerApp.Infrastructure
             var v = obj.TapLockMixinVars;
             if (!v.Locked)
             {
-                if (v.Locked = true)
-                {
-                    obj.TapLockMixinVars = v;
-                    return v.Locked;
-                }   
+                v.Locked = true;
+                obj.TapLockMixinVars = v;
+                return true;
             }
             return false;
         }

@@ -472,11 +472,11 @@ namespace GARVADEX.BrokerApp.Models
             // appears in more than one list, the earliest match decides the colour.
             get
             {
-                if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter1.Contains(this.Status?.ToLower().Trim()))
+                if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.OnHoldFilter.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.OnHoldFilterColor;
                 }
-                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.StatusFilter2.Contains(this.Status?.ToLower().Trim()))
+                else if (GARVADEX.BrokerApp.Configuration.ConfigurationManager.NewFilter.Contains(this.Status?.ToLower().Trim()))
                 {
                     return GARVADEX.BrokerApp.Configuration.ConfigurationManager.NewFilterColor;
                 }
@@ -495,7 +495,7 @@ namespace GARVADEX.BrokerApp.Models
                 else
                 {
                     // The fallback colour for a status found in none of the filter lists.
-                    return Xamarin.Forms.Color.FromHex("#44525E");
+                    return GARVADEX.BrokerApp.Configuration.ConfigurationManager.BackgroundColorDark;
                 }
             }
         }

@@ -266,11 +266,11 @@ namespace GARVADEX.BrokerApp.Models
         {
             get
             {
-                var _suffix = string.IsNullOrEmpty(UnderwriterFirstName) ? "NA" : (string.IsNullOrEmpty(UnderwriterFirstName) ? "" : UnderwriterFirstName) + " " + (string.IsNullOrEmpty(UnderwriterLastName) ? "" : UnderwriterLastName);
-                if (string.IsNullOrEmpty(_suffix))
+                var fullName = string.IsNullOrEmpty(UnderwriterFirstName) ? "NA" : (string.IsNullOrEmpty(UnderwriterFirstName) ? "" : UnderwriterFirstName) + " " + (string.IsNullOrEmpty(UnderwriterLastName) ? "" : UnderwriterLastName);
+                if (string.IsNullOrEmpty(fullName))
                     return "NA";
 
-                return _suffix.FirstCharToUpper();
+                return fullName.FirstCharToUpper();
             }
         }
 

@@ -40,13 +40,10 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
                     var jsonContent = await response.Content.ReadAsStringAsync();
-                    List<DateTime> result = null; ;
+                    List<DateTime> datesResponse = null;
 
-                    // TryParseJson only gates the call; the list is deserialized again below, so
-                    // the JSON is parsed twice.
-                    if (JsonParse.TryParseJson(jsonContent, out result))
+                    if (JsonParse.TryParseJson(jsonContent, out datesResponse))
                     {
-                        List<DateTime> datesResponse = JsonConvert.DeserializeObject<List<DateTime>>(jsonContent);
                         if (datesResponse?.Count > 0)
                         {
                             List<string> datesFormatted = new List<string>();
@@ -79,9 +76,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             try
             {
 
-                // string.Format with no arguments leaves the configured URL unchanged, but it
-                // still throws if the URL contains braces.
-                var requestUri = new Uri(string.Format(ConfigurationManager.CarriersforMedicalSummary));
+                var requestUri = new Uri(ConfigurationManager.CarriersforMedicalSummary);
                 string json = JsonConvert.SerializeObject(carrierAndPlansRequestModel);
 
 
@@ -95,7 +90,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<List<CarrierAndRate>>(jsonContent);
+                        return result;
                     }
                 }
 
@@ -121,7 +116,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             {
                 // The relative path has no leading slash and carrierId is not URL-encoded, so it
                 // must not contain reserved characters.
-                var requestUri = String.Format("{0}?carrierId={1}", "carrier/GetCarrierNetworks", carrierId);
+                var requestUri = $"carrier/GetCarrierNetworks?carrierId={carrierId}";
                 var response = await _client.GetAsync(requestUri);
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -130,7 +125,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<List<CarrierNetworkRequest>>(jsonContent);
+                        return result;
                     }
                 }
 

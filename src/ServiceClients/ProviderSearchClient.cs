@@ -33,7 +33,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 Analytics.TrackEvent("Calling provider api for Zip code "+searchText+" "+DateTime.Now.ToString());
                 // The configured format gets the search text as {0} and false as {1}; the text is
                 // inserted without URL encoding.
-                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.ProviderSearchCityAndZip, searchText, false));
+                var requestUri = new Uri(string.Format(ConfigurationManager.ProviderSearchCityAndZip, searchText, false));
                 // ResponseHeadersRead returns once the headers arrive, and the body is read later
                 // by ReadAsStringAsync.
                 var response = await _client.GetAsync(requestUri,HttpCompletionOption.ResponseHeadersRead);
@@ -45,7 +45,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<List<ProviderGeolocationModel>>(jsonContent);
+                        return result;
                     }
                 }
             }
@@ -63,7 +63,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 Analytics.TrackEvent("Calling provider api for Doctor/Facilities " + searchValue + " " + DateTime.Now.ToString());
                 // The arguments fill {0} to {3} in the configured format: city or zip, carrier,
                 // provider type, then search value, which is escaped.
-                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.ProviderSearchNames, cityOrZipCode, carrierId, providerType, Uri.EscapeDataString(searchValue)));
+                var requestUri = new Uri(string.Format(ConfigurationManager.ProviderSearchNames, cityOrZipCode, carrierId, providerType, Uri.EscapeDataString(searchValue)));
                 var response = await _client.GetAsync(requestUri, HttpCompletionOption.ResponseHeadersRead);
                 Analytics.TrackEvent("Received Results for Doctor/Facilities " + searchValue + " " + DateTime.Now.ToString());
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -73,7 +73,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<List<ProviderNameModel>>(jsonContent);
+                        return result;
                     }
                 }
             }
@@ -89,7 +89,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
             try
             {
                
-                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.GroupByProvider));
+                var requestUri = new Uri(ConfigurationManager.GroupByProvider);
                 string name = "";
                 // A missing FacilityName means an individual doctor, so the first and last name
                 // are used; e.g. "Ann" and "Lee" give "Ann Lee".
@@ -105,7 +105,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 {
                     ProviderId = providerNameModel.ProviderIds[0],
 
-                    CarrierId = GARVADEX.BrokerApp.Configuration.ConfigurationManager.DefaultSelectedCarrier,
+                    CarrierId = ConfigurationManager.DefaultSelectedCarrier,
                     ProviderType = "",
                     ProviderName = name,
                     ZipCode = ZipCode
@@ -121,7 +121,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<GroupByProviderUIResponseModel>(jsonContent);
+                        return result;
                     }
                 }
                 // This is reached only when the status is not 200 or the body does not parse, and
@@ -142,7 +142,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
             try
             {
-                var requestUri = new Uri(string.Format(GARVADEX.BrokerApp.Configuration.ConfigurationManager.AddProvider));
+                var requestUri = new Uri(ConfigurationManager.AddProvider);
                 string json = JsonConvert.SerializeObject(model);
                 var response = await _client.PostAsync(requestUri, new StringContent(json, Encoding.UTF8, "application/json"));
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
@@ -155,7 +155,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     // string.Empty.
                     if (JsonParse.TryParseJson(jsonContent, out result))
                     {
-                        return JsonConvert.DeserializeObject<string>(jsonContent);
+                        return result;
                     }
                 }
                

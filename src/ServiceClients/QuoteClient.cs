@@ -31,10 +31,9 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                // string.Format with no arguments returns the configured value unchanged. new Uri
-                // throws on a relative value, which lands in the catch and gives back an empty
-                // model.
-                Uri URI = new Uri(string.Format(ConfigurationManager.CreateQuoteApi));
+                // new Uri throws on a relative value, which lands in the catch and gives back an
+                // empty model.
+                Uri URI = new Uri(ConfigurationManager.CreateQuoteApi);
                 var requestMessage = JsonConvert.SerializeObject(groupModel);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
@@ -44,13 +43,9 @@ namespace GARVADEX.BrokerApp.ServiceClients
                 {
                     var responseString = await response.Content.ReadAsStringAsync();
                     CreateQuoteResponseModel JsonResult = null;
-                    // The body is parsed twice: once to check it is valid JSON of this shape, and
-                    // again to build the returned object. The out value from the check is not
-                    // used.
                     if (JsonParse.TryParseJson<CreateQuoteResponseModel>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<CreateQuoteResponseModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -71,7 +66,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                Uri URI = new Uri(string.Format(ConfigurationManager.QuoteCensusApi));
+                Uri URI = new Uri(ConfigurationManager.QuoteCensusApi);
                 var requestMessage = JsonConvert.SerializeObject(employeeRequestModel);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
@@ -81,8 +76,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<QuoteMemberModel> JsonResult = null;
                     if (JsonParse.TryParseJson<List<QuoteMemberModel>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<QuoteMemberModel>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -112,8 +106,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     int JsonResult = 0;
                     if (JsonParse.TryParseJson<int>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<int>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -131,7 +124,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                Uri URI = new Uri(string.Format(ConfigurationManager.InsertOrUpdateCarrier));
+                Uri URI = new Uri(ConfigurationManager.InsertOrUpdateCarrier);
                 var requestMessage = JsonConvert.SerializeObject(postCarriersRequestModel);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
@@ -141,8 +134,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     PostCarriersRequestModel JsonResult = null;
                     if (JsonParse.TryParseJson<PostCarriersRequestModel>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<PostCarriersRequestModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }

@@ -39,7 +39,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.AllInforceQuotes);
+                var URI = ConfigurationManager.AllInforceQuotes;
                 var requestMessage = JsonConvert.SerializeObject(model);
                 // Here the URL is a string, not a Uri, so PostAsync resolves it against the
                 // client's base address when it is relative.
@@ -57,8 +57,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                         // method returns an empty model even though the response was good.
                         ConfigurationDatabase.Instance.InsertInforcePolicies(dataValue);
 
-                        var apiResult = JsonConvert.DeserializeObject<InforceModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -78,11 +77,9 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.UpdateNewQuotestatus);
-                // The interpolated string escapes its braces into a literal {0}, which
-                // string.Format then fills with quoteId. For example, a URI of "x" with id 12
-                // gives "x?quoteId=12". The value is not URL-encoded.
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?quoteId={{0}}", quoteId));
+                var URI = ConfigurationManager.UpdateNewQuotestatus;
+                // The value is not URL-encoded.
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?quoteId={quoteId}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -90,8 +87,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     bool JsonResult = false;
                     if (JsonParse.TryParseJson<bool>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<bool>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -110,8 +106,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.GetInforcePremium);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?brokerNumber={{0}}", brokerNumber));
+                var URI = ConfigurationManager.GetInforcePremium;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?brokerNumber={brokerNumber}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -125,8 +121,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                         // GetInforceQuotes writes its full model to.
                         ConfigurationDatabase.Instance.InsertInforcePolicies(dataValue);
 
-                        var apiResult = JsonConvert.DeserializeObject<decimal>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -147,7 +142,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.AllUnderWriterCases);
+                var URI = ConfigurationManager.AllUnderWriterCases;
                 var requestMessage = JsonConvert.SerializeObject(request);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
@@ -161,8 +156,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                         dataValue.Data = responseString;
                         ConfigurationDatabase.Instance.InsertUnderwriterCases(dataValue);
 
-                        var apiResult = JsonConvert.DeserializeObject<UnderwriterModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -182,8 +176,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.Getdashboarddetail);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?brokerNumber={{0}}", brokerNumber));
+                var URI = ConfigurationManager.Getdashboarddetail;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?brokerNumber={brokerNumber}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -195,8 +189,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                         dataValue.Data = responseString;
                         ConfigurationDatabase.Instance.InsertUnderwriterCases(dataValue);
 
-                        var apiResult = JsonConvert.DeserializeObject<DashboardDetailsModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -214,8 +207,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.GetAllCases);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?brokerNumber={{0}}", brokerNumber));
+                var URI = ConfigurationManager.GetAllCases;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?brokerNumber={brokerNumber}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -223,8 +216,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     CasesModel JsonResult = null;
                     if (JsonParse.TryParseJson<CasesModel>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<CasesModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -244,8 +236,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.eligiblebrokerdisplay);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?brokerIds={{0}}", brokerNumber));
+                var URI = ConfigurationManager.eligiblebrokerdisplay;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?brokerIds={brokerNumber}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -253,8 +245,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     bool JsonResult = false;
                     if (JsonParse.TryParseJson<bool>(responseString, out JsonResult))
                     {
-                        bool apiResult = JsonConvert.DeserializeObject<bool>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -282,8 +273,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<PendingItemModel> JsonResult = null;
                     if (JsonParse.TryParseJson<List<PendingItemModel>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<PendingItemModel>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -307,8 +297,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     EnrollmentModel JsonResult = null;
                     if (JsonParse.TryParseJson<EnrollmentModel>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<EnrollmentModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -322,21 +311,14 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
         /// <summary>
         /// Posts the form with a new HttpClient to the share file upload address, not the shared
-        /// client or its base address. The response body is read and then discarded, and failures are only
-        /// logged.
+        /// client or its base address. Failures are only logged.
         /// </summary>
         public async Task UploadSharefile(MultipartFormDataContent form)
         {
             try
             {
-                HttpResponseMessage response = null;
-
                 using HttpClient client = new HttpClient();
-                response = await client.PostAsync(ConfigurationManager.ShareFileBaseUrl + ConfigurationManager.UnderwriterUploadFile, form);
-                if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
-                {
-                    var responseString = await response.Content.ReadAsStringAsync();
-                }
+                await client.PostAsync(ConfigurationManager.ShareFileBaseUrl + ConfigurationManager.UnderwriterUploadFile, form);
             }
             catch (Exception ex)
             {
@@ -351,13 +333,12 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                Uri URI = new Uri(string.Format(ConfigurationManager.UpdatePendingItemComment));
+                Uri URI = new Uri(ConfigurationManager.UpdatePendingItemComment);
                 var requestMessage = JsonConvert.SerializeObject(pendingItemCommentRequests);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseString = await response.Content.ReadAsStringAsync();
                     return true;
                 }
             }
@@ -381,8 +362,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<ShareFileModel> JsonResult = null;
                     if (JsonParse.TryParseJson<List<ShareFileModel>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<ShareFileModel>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -407,8 +387,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<Plan> JsonResult = null;
                     if (JsonParse.TryParseJson<List<Plan>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<Plan>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -428,8 +407,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.BrokerDetail);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}/getbrokerwithuserId?userId={{0}}", userId));
+                var URI = ConfigurationManager.BrokerDetail;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}/getbrokerwithuserId?userId={userId}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -437,8 +416,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     BrokerDetailModel JsonResult = null;
                     if (JsonParse.TryParseJson<BrokerDetailModel>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<BrokerDetailModel>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -457,8 +435,8 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.BrokerDetail);
-                HttpResponseMessage response = await _client.GetAsync(string.Format($"{URI}?agencyNumber={{0}}&brokerNumber={{1}}&licenseNumber={{2}}", agencyNumber, brokerNumber, licenseNumber));
+                var URI = ConfigurationManager.BrokerDetail;
+                HttpResponseMessage response = await _client.GetAsync($"{URI}?agencyNumber={agencyNumber}&brokerNumber={brokerNumber}&licenseNumber={licenseNumber}");
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
@@ -484,13 +462,12 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.BrokerDetail);
+                var URI = ConfigurationManager.BrokerDetail;
                 var requestMessage = JsonConvert.SerializeObject(brokerModel);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseString = await response.Content.ReadAsStringAsync();
                     return true;
                 }
             }
@@ -507,7 +484,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.SearchQuoteGroup);
+                var URI = ConfigurationManager.SearchQuoteGroup;
                 var requestMessage = JsonConvert.SerializeObject(request);
                 HttpResponseMessage response = await _client.PostAsync(URI, new StringContent(requestMessage, Encoding.UTF8, "application/json"));
 
@@ -517,8 +494,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<SerachResponse> JsonResult = null;
                     if (JsonParse.TryParseJson<List<SerachResponse>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<SerachResponse>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
@@ -538,7 +514,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
         {
             try
             {
-                var URI = string.Format(ConfigurationManager.CreateTicket);
+                var URI = ConfigurationManager.CreateTicket;
                 var postBody = JsonConvert.SerializeObject(model);
                 Analytics.TrackEvent("CreateTicket");
 
@@ -548,7 +524,6 @@ namespace GARVADEX.BrokerApp.ServiceClients
 
                 if (response.IsSuccessStatusCode && response.StatusCode == HttpStatusCode.OK)
                 {
-                    var responseString = await response.Content.ReadAsStringAsync();
                     return true;
                 }
             }

@@ -40,8 +40,7 @@ namespace GARVADEX.BrokerApp.ServiceClients
                     List<UserModel> JsonResult = null;
                     if (JsonParse.TryParseJson<List<UserModel>>(responseString, out JsonResult))
                     {
-                        var apiResult = JsonConvert.DeserializeObject<List<UserModel>>(responseString);
-                        return apiResult;
+                        return JsonResult;
                     }
                 }
             }
