@@ -9,17 +9,17 @@ namespace GARVADEX.BrokerApp.Configuration
     public class ConfigurationManager
     {
         /// <summary>
-        /// Stautus filter 1
+        /// Statuses of the on hold filter
         /// </summary>
         public static string[] OnHoldFilter { get { return new[] { "on hold", "scrubbing", "acknowledged" }; } }
 
         /// <summary>
-        /// Stautus filter 2
+        /// Statuses of the new filter
         /// </summary>
         public static string[] NewFilter { get { return new[] { "new" }; } }
 
         /// <summary>
-        /// Stautus filter 3
+        /// Statuses of the in progress filter
         /// </summary>
         public static string[] InProgressFilter
         {
@@ -40,7 +40,7 @@ namespace GARVADEX.BrokerApp.Configuration
         }
 
         /// <summary>
-        /// Stautus filter 4
+        /// Statuses of the active filter
         /// </summary>
         public static string[] ActiveFilter
         {
@@ -60,12 +60,12 @@ namespace GARVADEX.BrokerApp.Configuration
         }
 
         /// <summary>
-        /// Stautus filter 5
+        /// Statuses of the closed filter
         /// </summary>
         public static string[] ClosedFilter { get { return new[] { "abandoned", "closed" }; } }
 
         /// <summary>
-        /// Stautus filter 6
+        /// Statuses of the incomplete filter
         /// </summary>
         public static string[] IncompleteFilter { get { return new[] { "incomplete" }; } }
 
