@@ -21,7 +21,7 @@ namespace GARVADEX.BrokerApp.ViewModel
 		bool isDashboardRefreshing;
         bool isTouchSupported;
 
-        bool disableBiomitricPopup;
+        bool disableBiometricPopup;
 
 		AuthenticationType authType;
 
@@ -54,8 +54,8 @@ namespace GARVADEX.BrokerApp.ViewModel
 
          public bool DisableBiometricPopup
         {
-            get { return disableBiomitricPopup; }
-            set { SetProperty(ref disableBiomitricPopup, value); }
+            get { return disableBiometricPopup; }
+            set { SetProperty(ref disableBiometricPopup, value); }
         }
 
 
@@ -105,9 +105,7 @@ namespace GARVADEX.BrokerApp.ViewModel
 
 			DashboardApiClient apiClient = new DashboardApiClient(ConfigurationManager.DashboardApiBasePath);
 
-			var response = await apiClient.SendEmail(emailModel);
-
-			return response;
+			return await apiClient.SendEmail(emailModel);
 
 		}
 

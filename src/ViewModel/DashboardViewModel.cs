@@ -156,11 +156,6 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
         }
 
-        public string isNullEmpty(string value)
-        {
-            return string.IsNullOrEmpty(value) ? string.Empty : value;
-        }
-
         /// <summary>
         /// The signed-in user's broker: its ids and license go to the session.
         /// </summary>
@@ -309,7 +304,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         /// <summary>
         /// Whether the user signs in with the fingerprint.
         /// </summary>
-        public void GetPreferecnceById(int userId)
+        public void GetPreferenceById(int userId)
         {
             IsTouchEnabled = ConfigurationDatabase.Instance.GetUserLoginPreferences().Any(p => p.UserId == userId && p.LoginPreferenceId == LoginPreference.ThumbPrintPreference);
         }

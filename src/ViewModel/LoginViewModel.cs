@@ -36,11 +36,11 @@ namespace GARVADEX.BrokerApp.ViewModel
         /// When true, the sign-in web view is shown; the constructor, StartFlow, the back command
         /// and the logout handling all switch it.
         /// </summary>
-        private bool _isVisibleProperty;
-        public bool IsVisibleProperty
+        private bool _isWebViewVisible;
+        public bool IsWebViewVisible
         {
-            get { return _isVisibleProperty; }
-            set { SetProperty(ref _isVisibleProperty, value); }
+            get { return _isWebViewVisible; }
+            set { SetProperty(ref _isWebViewVisible, value); }
         }
         private bool isFaceLoginEnabled;
 
@@ -74,11 +74,11 @@ namespace GARVADEX.BrokerApp.ViewModel
         }
 
 
-        private string _sourceProperty;
-        public string SourceProperty
+        private string _webViewSource;
+        public string WebViewSource
         {
-            get { return _sourceProperty; }
-            set { SetProperty(ref _sourceProperty, value); }
+            get { return _webViewSource; }
+            set { SetProperty(ref _webViewSource, value); }
         }
 
         /// <summary>
@@ -128,8 +128,8 @@ namespace GARVADEX.BrokerApp.ViewModel
             // first.
             if (!string.IsNullOrEmpty(logOutUrl))
             {
-                SourceProperty = logOutUrl;
-                this.IsVisibleProperty = true;
+                WebViewSource = logOutUrl;
+                this.IsWebViewVisible = true;
             }
         }
 
@@ -156,7 +156,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                 GoogleAnalytics.Current.Tracker.SendEvent("LoginView", "backtoLoginCommand");
                 return new Command(async () =>
                 {
-                    IsVisibleProperty = false;
+                    IsWebViewVisible = false;
                     IsButtonVisible = true;
                 });
             }
@@ -246,7 +246,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     // exchanging the code.
                     if (csrfToken != this._currentCSRFToken)
                     {
-                        IsVisibleProperty = false;
+                        IsWebViewVisible = false;
                         IsButtonVisible = true;
                         IsBusy = false;
                         return;
@@ -258,7 +258,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 // A redirect without a state or code, such as an error from the identity server,
                 // returns to the sign-in buttons.
-                IsVisibleProperty = false;
+                IsWebViewVisible = false;
                 IsButtonVisible = true;
                 IsBusy = false;
             }
@@ -270,7 +270,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             {
                 if (!FromSnackBar)
                 {
-                    IsVisibleProperty =  false;
+                    IsWebViewVisible =  false;
                     IsButtonVisible = true;
                 }
                 else
@@ -342,8 +342,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     CancelTitle = cancel,
                     FallbackTitle = fallback
                 };
-                var tokenSource = this._cancel;
-                return await CrossFingerprint.Current.AuthenticateAsync(conf, tokenSource.Token);
+                return await CrossFingerprint.Current.AuthenticateAsync(conf, this._cancel.Token);
             }
             catch (System.Exception)
             {
@@ -380,8 +379,8 @@ namespace GARVADEX.BrokerApp.ViewModel
 
             Microsoft.AppCenter.Analytics.Analytics.TrackEvent("Identity server URL:- " + startUrl + " " + DateTime.Now.ToString());
 
-            SourceProperty = new Uri(startUrl).ToString();
-            IsVisibleProperty = true;
+            WebViewSource = new Uri(startUrl).ToString();
+            IsWebViewVisible = true;
             // Assigns false to IsBusy and then to IsButtonVisible, hiding the buttons while the
             // web view shows the identity page.
             IsButtonVisible = IsBusy = false;
@@ -405,7 +404,6 @@ namespace GARVADEX.BrokerApp.ViewModel
                 var login = ConfigurationDatabase.Instance.GetLogin();
                 var refreshToken = login?.RefreshToken;
 
-                login = ConfigurationDatabase.Instance.GetLogin();
                 if (login != null)
                 {
                     SessionManager.Instance.UserId = login.UserId;
@@ -455,7 +453,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                 }
                 else
                 {
-                    IsVisibleProperty = false;
+                    IsWebViewVisible = false;
                     IsButtonVisible = true;
                     IsBusy = false;
                 }
@@ -586,12 +584,12 @@ namespace GARVADEX.BrokerApp.ViewModel
                     SessionManager.Instance.PhoneNumber = userModel.Phone;
                     SessionManager.Instance.LicenseStateID = userModel.StateId;
                 }
-                this.IsVisibleProperty = false;
+                this.IsWebViewVisible = false;
                 MessagingCenter.Send(new CommandMessage("Success"), "LoginSucceeded");
             }
             catch (Exception)
             {
-                IsVisibleProperty = false;
+                IsWebViewVisible = false;
                 IsButtonVisible = true;
                 IsBusy = false;
             }

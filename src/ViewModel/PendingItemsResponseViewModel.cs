@@ -209,20 +209,19 @@ namespace GARVADEX.BrokerApp.ViewModel
         public async System.Threading.Tasks.Task<bool> SaveComments(List<PendingItemModel> pendingItems, QuoteModel quoteModel)
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
-            List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
+            List<PendingItemCommentRequest> pendingItemComments = SerializePendingComments(pendingItems);
             if (!await saleClient.SavePendingItemComments(pendingItemComments))
             {
                 return false;
             }
-            var emailResult = await SendEmail(pendingItems, quoteModel);
-            return emailResult;
+            return await SendEmail(pendingItems, quoteModel);
         }
 
         /// <summary>
         /// Maps one request per item, in the same order. A null Response is passed through as a
         /// null CommentText.
         /// </summary>
-        public List<PendingItemCommentRequest> SearializePendingComments(List<PendingItemModel> pendingItems)
+        public List<PendingItemCommentRequest> SerializePendingComments(List<PendingItemModel> pendingItems)
         {
             List<PendingItemCommentRequest> pendingItemComments = new List<PendingItemCommentRequest>();
 

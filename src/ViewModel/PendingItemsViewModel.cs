@@ -171,7 +171,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         public async System.Threading.Tasks.Task<bool> SaveComments(List<PendingItemModel> pendingItems, QuoteModel quoteModel)
         {
             SaleClient saleClient = new SaleClient(ConfigurationManager.SaleAPIBaseUrl);
-            List<PendingItemCommentRequest> pendingItemComments = SearializePendingComments(pendingItems);
+            List<PendingItemCommentRequest> pendingItemComments = SerializePendingComments(pendingItems);
             return await saleClient.SavePendingItemComments(pendingItemComments);
         }
 
@@ -256,7 +256,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             }
             return htmlText;
         }
-        public List<PendingItemCommentRequest> SearializePendingComments(List<PendingItemModel> pendingItems)
+        public List<PendingItemCommentRequest> SerializePendingComments(List<PendingItemModel> pendingItems)
         {
             List<PendingItemCommentRequest> pendingItemComments = new List<PendingItemCommentRequest>();
 

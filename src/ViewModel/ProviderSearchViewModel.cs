@@ -33,13 +33,13 @@ namespace GARVADEX.BrokerApp.ViewModel
             set { SetProperty(ref providerTypeList, value); }
         }
 
-        private int selectedProviderType1;
-        public int SelectedProviderType1
+        private int selectedProviderTypeIndex;
+        public int SelectedProviderTypeIndex
         {
-            get { return selectedProviderType1; }
+            get { return selectedProviderTypeIndex; }
             set
             {
-                SetProperty(ref selectedProviderType1, value);
+                SetProperty(ref selectedProviderTypeIndex, value);
             }
         }
 
@@ -113,7 +113,7 @@ namespace GARVADEX.BrokerApp.ViewModel
             set { SetProperty(ref _providerTypeRadioVisible, value); }
         }
 
-        public string OldSeletedProvider { get; set; }
+        public string OldSelectedProvider { get; set; }
         private string _selectedProvider;
         public string SelectedProvider
         {
@@ -146,7 +146,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     }
                     // GetProviderNames compares against this value to decide whether to query
                     // again.
-                    OldSeletedProvider = _selectedProvider;
+                    OldSelectedProvider = _selectedProvider;
                 }
                 return _selectedProvider;
             }
@@ -561,7 +561,7 @@ namespace GARVADEX.BrokerApp.ViewModel
         {
             List<ProviderNameModel> facilities = providerNames.Where(x => !String.IsNullOrEmpty(x.FacilityName)).ToList();
             
-            if(SelectedProviderType1 == 0)
+            if(SelectedProviderTypeIndex == 0)
             {
                 return providerNames.Except(facilities).ToList();
             }
@@ -580,8 +580,8 @@ namespace GARVADEX.BrokerApp.ViewModel
                 // Deleting characters therefore does not start a new query.
                 if (searchValue.Length >= 3)
                 {
-                    ProviderTypeEnum type = (ProviderTypeEnum)SelectedProviderType1;
-                    if (String.IsNullOrEmpty(OldSeletedProvider) || OldSeletedProvider.Length < searchValue.Length)
+                    ProviderTypeEnum type = (ProviderTypeEnum)SelectedProviderTypeIndex;
+                    if (String.IsNullOrEmpty(OldSelectedProvider) || OldSelectedProvider.Length < searchValue.Length)
                     {
                         ProviderNames.Clear();
                         IsBusy = true;

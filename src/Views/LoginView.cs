@@ -187,20 +187,20 @@ namespace GARVADEX.BrokerApp.Views
             backButton.GestureRecognizers.Add(imgTabBackBtnGesture);
             // The title bar with the back arrow is shown only while the web login is visible.
             // Tapping the arrow runs backtoLoginCommand to return to the button view.
-            titleLayout.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleProperty");
+            titleLayout.SetBinding(VisualElement.IsVisibleProperty, "IsWebViewVisible");
 
             // The web view gets the view model directly as well as through bindings. Its address
-            // is bound from SourceProperty to both the custom Url property and the standard Source
+            // is bound from WebViewSource to both the custom Url property and the standard Source
             // property.
             var webview = new MvvmWebView(this._viewModel);
 
-            webview.SetBinding(MyWebView.UrlProperty, "SourceProperty");
+            webview.SetBinding(MyWebView.UrlProperty, "WebViewSource");
             // It starts hidden, and the binding below takes over once the view model sets
-            // IsVisibleProperty.
+            // IsWebViewVisible.
             webview.IsVisible = false;
             webview.VerticalOptions = LayoutOptions.FillAndExpand;
-            webview.SetBinding(VisualElement.IsVisibleProperty, "IsVisibleProperty");
-            webview.SetBinding(WebView.SourceProperty, "SourceProperty");
+            webview.SetBinding(VisualElement.IsVisibleProperty, "IsWebViewVisible");
+            webview.SetBinding(WebView.SourceProperty, "WebViewSource");
 
             webview.HeightRequest = 600;
             webview.WidthRequest = 1000;
@@ -384,9 +384,9 @@ namespace GARVADEX.BrokerApp.Views
         {
             base.OnAppearing();
             // Each time the page appears it switches back to the native controls and hides the
-            // embedded web login. IsVisibleProperty is a view model property that drives the title
+            // embedded web login. IsWebViewVisible is a view model property that drives the title
             // bar and the web view, and IsButtonVisible drives the buttons and the register frame.
-            this._viewModel.IsVisibleProperty = false;
+            this._viewModel.IsWebViewVisible = false;
             this._viewModel.IsButtonVisible = true;
             // Subscriptions are made on every appearance and removed on disappearance. Without the
             // unsubscribe calls, each return to this page would add another handler, and a single

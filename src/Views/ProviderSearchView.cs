@@ -261,7 +261,7 @@ namespace GARVADEX.BrokerApp.Views
                 Orientation = StackOrientation.Vertical,
                 Padding = new Thickness(0, 10, 0, 10),
                 Children = { new RadioButton() { Text = "Doctor", IsChecked = true, CircleColor = ConfigurationManager.ActivePlaceHolder, TextColor = Color.Gray },     new RadioButton() { Text = "Facility", CircleColor = ConfigurationManager.ActivePlaceHolder, TextColor = Color.Gray } },
-            }; buttonGroup.SetBinding(IsVisibleProperty, "ProviderTypeRadioVisible"); buttonGroup.SetBinding(RadioButtonGroupView.SelectedIndexProperty, "SelectedProviderType1"); buttonGroup.SelectedItemChanged += SelectedProviderType;
+            }; buttonGroup.SetBinding(IsVisibleProperty, "ProviderTypeRadioVisible"); buttonGroup.SetBinding(RadioButtonGroupView.SelectedIndexProperty, "SelectedProviderTypeIndex"); buttonGroup.SelectedItemChanged += SelectedProviderType;
 
 
             MaterialEntry searchProvider = new MaterialEntry("Enter Doctor Name");
@@ -447,7 +447,7 @@ namespace GARVADEX.BrokerApp.Views
         /// </summary>
         void SelectedProviderType(object sender, EventArgs e)
         {
-            if (_viewModel.SelectedProviderType1 == 0)
+            if (_viewModel.SelectedProviderTypeIndex == 0)
             {
                 _viewModel.FacilityPlaceholder = "Enter Doctor Name";
             }
@@ -480,7 +480,7 @@ namespace GARVADEX.BrokerApp.Views
                 // selected, its placeholder, and the provider entry hidden.
                 _viewModel.SelectedZipcity = string.Empty;
                 _viewModel.SelectedProvider = string.Empty;
-                _viewModel.SelectedProviderType1 = 0;
+                _viewModel.SelectedProviderTypeIndex = 0;
                 _viewModel.FacilityPlaceholder = "Enter Doctor Name";
                 _viewModel.DoctorAndFacilityVisible = false;
             });

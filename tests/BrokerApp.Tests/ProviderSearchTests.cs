@@ -106,7 +106,7 @@ namespace GARVADEX.BrokerApp.Tests
             viewModel.LocationCommand.Execute(null);
             await Ui.Until(() => viewModel.Zipcode == "94110");
 
-            viewModel.SelectedProviderType1 = 1;
+            viewModel.SelectedProviderTypeIndex = 1;
             await Type(viewModel, "mis");
             Assert.Equal(new[] { "Mission Bay Medical Center", "Mission Urgent Care" }, viewModel.ProviderNames.Select(p => p.DisplayName));
         });

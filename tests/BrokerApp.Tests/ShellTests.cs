@@ -68,14 +68,14 @@ namespace GARVADEX.BrokerApp.Tests
 
             Assert.Contains("Invalid username or password.", HostPlatform.WebPages[TestPlatform.LoginWeb(login)].Html);
             Assert.Same(login, Current);
-            Assert.True(viewModel.IsVisibleProperty && !viewModel.IsButtonVisible);
+            Assert.True(viewModel.IsWebViewVisible && !viewModel.IsButtonVisible);
             viewModel.backtoLoginCommand.Execute(null);
-            Assert.True(!viewModel.IsVisibleProperty && viewModel.IsButtonVisible);
+            Assert.True(!viewModel.IsWebViewVisible && viewModel.IsButtonVisible);
 
             // The identity server sends the user back with an error instead of a code.
             await TestPlatform.OpenSignIn(app);
             await viewModel.NavigatingCommand(ConfigurationManager.RedirectUri + "?error=access_denied");
-            Assert.True(!viewModel.IsBusy && !viewModel.IsVisibleProperty && viewModel.IsButtonVisible);
+            Assert.True(!viewModel.IsBusy && !viewModel.IsWebViewVisible && viewModel.IsButtonVisible);
         });
 
         [Fact]

@@ -191,9 +191,9 @@ namespace GARVADEX.BrokerApp.Views.Components
                     }
                 }
                 ResetTabs();
-                IntilializeEvents();
+                InitializeEvents();
                 _viewModel.HasClicked = false;
-                _viewModel.GetPreferecnceById(SessionManager.Instance.UserId);
+                _viewModel.GetPreferenceById(SessionManager.Instance.UserId);
                 // Passing false means the check does not allow a device passcode as a fallback.
                 _viewModel.IsTouchSupported = await CrossFingerprint.Current.IsAvailableAsync(false);
                 // HasLoaded holds the one-time loading on the view model, so returning to this
@@ -363,7 +363,7 @@ namespace GARVADEX.BrokerApp.Views.Components
         }
 
         /// <summary>
-        /// Removes every subscription while the page is hidden. IntilializeEvents adds them back on
+        /// Removes every subscription while the page is hidden. InitializeEvents adds them back on
         /// the next OnAppearing.
         /// </summary>
         protected override void OnDisappearing()
@@ -384,7 +384,7 @@ namespace GARVADEX.BrokerApp.Views.Components
         /// Runs on every OnAppearing. It unsubscribes the quote and provider events before
         /// subscribing again so handlers are not registered twice.
         /// </summary>
-        protected void IntilializeEvents()
+        protected void InitializeEvents()
         {
             MessagingCenter.Unsubscribe<CommandMessage>(this, "newQuoteEvent");
             MessagingCenter.Unsubscribe<CommandMessage>(this, "providerSeachEvent");
