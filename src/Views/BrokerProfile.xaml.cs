@@ -78,7 +78,7 @@ namespace GARVADEX.BrokerApp.Views
             base.OnDisappearing();
             MessagingCenter.Unsubscribe<CommandMessage>(this, "SaveBrokerDetail");
         }
-        private void ContextDemoList_ItemSelected(object sender, SelectedItemChangedEventArgs e)
+        private void AgencyListView_ItemSelected(object sender, SelectedItemChangedEventArgs e)
         {
             var selectedItem = e.SelectedItem as Agency;
             // The cast yields null for non-Agency items or a cleared selection, which leaves the

@@ -112,8 +112,8 @@ namespace GARVADEX.BrokerApp.Views
                 if (!_viewModel.RequestSent)
                 {
                     _viewModel.RequestSent = true;
-                    string FilterText = (string)((TappedEventArgs)e).Parameter;
-                    await _viewModel.GotoUnderwritingCases(FilterText);
+                    string filterText = (string)((TappedEventArgs)e).Parameter;
+                    await _viewModel.GotoUnderwritingCases(filterText);
                     await LoggerService.EventLog(BrokerLogEvent.UnderwriterCases);
                     // RequestSent stays set for two seconds after navigation, which swallows
                     // repeated taps while the next page is opening.
@@ -136,8 +136,8 @@ namespace GARVADEX.BrokerApp.Views
                 if (!_viewModel.RequestSent)
                 {
                     _viewModel.RequestSent = true;
-                    string FilterData = (string)((TappedEventArgs)e).Parameter;
-                    await _viewModel.GoToInforceBusiness(FilterData.ToString());
+                    string filterData = (string)((TappedEventArgs)e).Parameter;
+                    await _viewModel.GoToInforceBusiness(filterData);
                     await LoggerService.EventLog(BrokerLogEvent.InforcePolicies);
                     await Task.Delay(2000);
                     _viewModel.RequestSent = false;

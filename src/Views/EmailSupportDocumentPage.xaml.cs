@@ -97,9 +97,9 @@ namespace GARVADEX.BrokerApp.Views
         private void MaterialChip_ActionImageTapped(object sender, EventArgs e)
         {
 
-            var chipDeleta = sender as XF.Material.Forms.UI.MaterialChip;
-            chipDeleta.IsVisible = false;
-            var classId = chipDeleta.ClassId;
+            var deletedChip = sender as XF.Material.Forms.UI.MaterialChip;
+            deletedChip.IsVisible = false;
+            var classId = deletedChip.ClassId;
             var file = _viewModel.SelectedFiles.Where(k => k.Id == new Guid(classId)).FirstOrDefault();
 
             if (file != null)

@@ -370,8 +370,7 @@ namespace GARVADEX.BrokerApp.Views
                             // ZipCodeInvalidErrorVisible, not this flag.
                             if (zipcode != null && zipcode.Length > 4 && !_viewModel.ZipCodeErrorVisible)
                             {
-                                var _posyalCodes = await _viewModel.GetPostalCodes(zipcode);
-                                postalCodes = _posyalCodes;
+                                postalCodes = await _viewModel.GetPostalCodes(zipcode);
                                 // Exactly one match means the county is unambiguous, so no picker
                                 // is shown and county selection is not required.
                                 if (postalCodes != null && postalCodes.Count == 1)

@@ -27,14 +27,14 @@ namespace GARVADEX.BrokerApp.Views
         {
             // The value comes from the recognizer's CommandParameter. A non-string parameter or
             // other event args throws here, inside async void, where no caller can catch it.
-            var c_type = (string)((TappedEventArgs)e).Parameter;
+            var complianceType = (string)((TappedEventArgs)e).Parameter;
 
             await Navigation.PushAsync(
                 new TellUsYourRequestPage(
                     new TellUsYourRequestViewModel
                     {
                         IsComplianceRequest = true,
-                        Compliance_Type__c = c_type,
+                        Compliance_Type__c = complianceType,
                         AttachmentRequired = false
                     }
                 ));
@@ -42,12 +42,12 @@ namespace GARVADEX.BrokerApp.Views
 
         async void ChooseAccountService(object sender, System.EventArgs e)
         {
-            var RequestType = (string)((TappedEventArgs)e).Parameter;
+            var requestType = (string)((TappedEventArgs)e).Parameter;
 
             // The XAML sends lowercase "other", and this comparison is case-sensitive, so both
             // must change together. Every other tap parameter, spacing included, is passed on
             // unchanged as the account request type.
-            if (RequestType == "other")
+            if (requestType == "other")
             {
                 var page = new RequestOtherServicePage();
                 await Navigation.PushAsync(page);
@@ -57,7 +57,7 @@ namespace GARVADEX.BrokerApp.Views
                 var page = new AccountManagementRequestPage(
                     new AccountManagementViewModel
                     {
-                        RequestType = RequestType
+                        RequestType = requestType
                     });
                 await Navigation.PushAsync(page);
             }

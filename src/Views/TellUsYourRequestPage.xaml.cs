@@ -22,7 +22,7 @@ namespace GARVADEX.BrokerApp.Views
             // from the start.
             BindingContext = viewModel;
             InitializeComponent();
-            ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
+            SuggestionListView.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
 
             // A compliance request always shows the comment box and submits directly. Otherwise
             // title, comment box and attachment rule come from SubTypeRequestModel, which must be
@@ -56,12 +56,12 @@ namespace GARVADEX.BrokerApp.Views
         }
         public TellUsYourRequestPage ()
         {
-            // Must run before the item template is set below, since ContextDemoList is only
+            // Must run before the item template is set below, since SuggestionListView is only
             // assigned by InitializeComponent.
             InitializeComponent ();
             // Each row gets its own new ViewCell and SearchView because the factory lambda runs
             // once per created cell.
-            ContextDemoList.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
+            SuggestionListView.ItemTemplate = new DataTemplate(() => new ViewCell { View = new Template.SearchView() });
         }
         protected override async void OnAppearing()
         {

@@ -36,7 +36,7 @@ namespace GARVADEX.BrokerApp.Tests
         {
             var (page, viewModel) = await OpenProfile();
             Assert.Equal(("Dana", "Reyes Benefits Group", "CA,NV,AZ"), (viewModel.FirstName, viewModel.AgencyName, string.Join(",", viewModel.States)));
-            page.FindByName<ListView>("ContextDemoList").SelectedItem = viewModel.AgencyList[1];
+            page.FindByName<ListView>("AgencyListView").SelectedItem = viewModel.AgencyList[1];
             Assert.Equal(("Pacific Coast Insurance", "A-502", true), (viewModel.AgencyName, viewModel.AgencyNumber, viewModel.IsAgencySelected));
             (viewModel.Address1, viewModel.City, viewModel.State, viewModel.ZipCode) = ("1 Market St", "San Francisco", "CA", "94103");
             (viewModel.MailingAddress1, viewModel.MailingCity, viewModel.MailingState, viewModel.MailingZipCode) = ("PO Box 9", "Reno", "NV", "89501");

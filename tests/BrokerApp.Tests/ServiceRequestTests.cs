@@ -90,7 +90,7 @@ namespace GARVADEX.BrokerApp.Tests
             var form = (TellUsYourRequestViewModel)Current.BindingContext;
             form.SearchText = search;
             await Ui.Until(() => form.SuggestionListVisible);
-            ((TellUsYourRequestPage)Current).FindByName<ListView>("ContextDemoList").SelectedItem = form.Suggestions[0];
+            ((TellUsYourRequestPage)Current).FindByName<ListView>("SuggestionListView").SelectedItem = form.Suggestions[0];
             form.Comment = comment;
             Click(Current, form.ButtonText);
         }

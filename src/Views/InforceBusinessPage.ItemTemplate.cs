@@ -22,7 +22,7 @@ namespace GARVADEX.BrokerApp.Views
                 var fontSize = "FontSize18";
 
                 var titleFontSize = "FontSize20";
-                var fontSize14 = "FontSize12";
+                var smallFontSize = "FontSize12";
                 // Create views with bindings for displaying each property.
                 Label carrierLabel = new Label { FontFamily = regular, FontSize = (double)Application.Current.Resources[titleFontSize], TextColor = (Color)Application.Current.Resources["HeadingBlack"], HorizontalOptions = LayoutOptions.Start };
                 carrierLabel.SetBinding(Label.TextProperty, "CarrierLable");
@@ -30,16 +30,16 @@ namespace GARVADEX.BrokerApp.Views
                 var carrierLogo = new Image { HeightRequest = 50, WidthRequest = 50 };
                 carrierLogo.SetBinding(Image.SourceProperty, "CarrierLogo");
 
-                var medicalIcon = new Image { Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("icon_medical.png"), HeightRequest = 20 };
+                var medicalIcon = new Image { Source = "icon_medical.png", HeightRequest = 20 };
                 // Binding paths must match the item's property names exactly, including the
                 // leading underscore. If a path does not resolve, the binding leaves IsVisible at
                 // its default of true and the icon shows.
                 medicalIcon.SetBinding(Image.IsVisibleProperty, "_hasMedical");
 
-                var dentalIcon = new Image { Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("icon_dental.png"), HeightRequest = 20 };
+                var dentalIcon = new Image { Source = "icon_dental.png", HeightRequest = 20 };
                 dentalIcon.SetBinding(Image.IsVisibleProperty, "_hasDental");
 
-                var visionIcon = new Image { Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("icon_vision.png"), HeightRequest = 20 };
+                var visionIcon = new Image { Source = "icon_vision.png", HeightRequest = 20 };
                 visionIcon.SetBinding(Image.IsVisibleProperty, "_hasVision");
 
                 // Hidden icons take no space, so the visible ones close up from the left in
@@ -55,7 +55,7 @@ namespace GARVADEX.BrokerApp.Views
 
                 // EndAndExpand pushes the logo and coverage icons to the far side of the row, away
                 // from the carrier name.
-                var itemTemplate4 = new StackLayout
+                var logoAndIcons = new StackLayout
                 {
                     Orientation = StackOrientation.Vertical,
                     HorizontalOptions = LayoutOptions.EndAndExpand,
@@ -65,55 +65,55 @@ namespace GARVADEX.BrokerApp.Views
                     }
                 };
 
-                var itemTemplate1 = new StackLayout
+                var itemHeader = new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.FillAndExpand,
                     Children = {
                         carrierLabel,
-                        itemTemplate4
+                        logoAndIcons
                     }
                 };
 
                 // This one-unit-high BoxView acts as a horizontal rule. The same pattern separates
                 // each section below.
-                var itemTemplate5 = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
+                var headerLine = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 
                 // Status
-                var statusLabel = new Label { Text = "CASE STATUS", FontSize = (double)Application.Current.Resources[fontSize14], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)App.Current.Resources["LiteGreyColor"] };
+                var statusLabel = new Label { Text = "CASE STATUS", FontSize = (double)Application.Current.Resources[smallFontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)App.Current.Resources["LiteGreyColor"] };
                 // The caption and the bound status value sit on separate rows, so the status text
                 // appears under its heading.
                 var itemStatusTitle = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { statusLabel } };
 
-                var statusL = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
-                statusL.SetBinding(Label.TextProperty, "UnderwritingStatus");
+                var statusValue = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                statusValue.SetBinding(Label.TextProperty, "UnderwritingStatus");
 
                 var itemStatus = new StackLayout
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.FillAndExpand,
                     VerticalOptions = LayoutOptions.Start,
-                    Children = { statusL }
+                    Children = { statusValue }
                 };
-                var l1Line = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
+                var statusLine = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 
                 // Effective
 
-                var effectiveILabel = new Label { Text = "Effective Since", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                var effectiveCaption = new Label { Text = "Effective Since", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
                 // The caption expands from the start and the value expands toward the end. This
                 // places the two at opposite edges of the row.
                 var effectiveLabel = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
                 effectiveLabel.SetBinding(Label.TextProperty, "EffectiveDateLable");
-                var itemSince = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { effectiveILabel, effectiveLabel } };
-                var l2Line = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
+                var itemSince = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { effectiveCaption, effectiveLabel } };
+                var sinceLine = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 
                 // Renewal
                 var updateLabel = new Label { Text = "Updated Renewal Date", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
                 var updateDateLabel = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
                 updateDateLabel.SetBinding(Label.TextProperty, "RenewalEffectiveDate", stringFormat: "{0:MM/dd/yyyy}");
                 var itemNextBillingDate = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { updateLabel, updateDateLabel } };
-                var l3Line = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
+                var renewalLine = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 
                 //Policy Number
                 var policyGestureRecognizer = new TapGestureRecognizer()
@@ -134,25 +134,25 @@ namespace GARVADEX.BrokerApp.Views
                 // show or hide together.
                 policyLabel.SetBinding(Label.IsVisibleProperty, new Binding("DisplayPolicy"));
                 // The top margin of 5 nudges the arrow down to line up with the label text.
-                var arrow = new Image() { HeightRequest = 15, VerticalOptions = LayoutOptions.Center, Source = (ImageSource)new ImageSourceConverter().ConvertFromInvariantString("arrow.png"), Margin = new Thickness(2, 5, 0, 0), HorizontalOptions = LayoutOptions.EndAndExpand };
+                var arrow = new Image() { HeightRequest = 15, VerticalOptions = LayoutOptions.Center, Source = "arrow.png", Margin = new Thickness(2, 5, 0, 0), HorizontalOptions = LayoutOptions.EndAndExpand };
                 arrow.SetBinding(Label.IsVisibleProperty, new Binding("DisplayPolicy"));
                 itemPolicy.Children.Add(policyLabel);
                 itemPolicy.Children.Add(arrow);
-                var l4Line = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
+                var policyLine = new BoxView { HorizontalOptions = LayoutOptions.FillAndExpand, HeightRequest = 1, BackgroundColor = (Color)Application.Current.Resources["BoxColor"] };
 
                 //Last Payment
                 var lastPayment = new Label { Text = "Last Premium Payment", FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
                 // The payment amount and its date are bound separately. The date goes on its own
                 // row beneath the amount.
-                var lastPaymentL = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
-                lastPaymentL.SetBinding(Label.TextProperty, "LastPaymentLable");
-                var itemLastPayment = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { lastPayment, lastPaymentL } };
+                var lastPaymentValue = new Label { FontSize = (double)Application.Current.Resources[fontSize], HorizontalOptions = LayoutOptions.EndAndExpand, HorizontalTextAlignment = TextAlignment.End, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                lastPaymentValue.SetBinding(Label.TextProperty, "LastPaymentLable");
+                var itemLastPayment = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { lastPayment, lastPaymentValue } };
 
                 // This label uses the smaller size key shared with the status caption, which sets
                 // the date apart from the amount above it.
-                var lastPaymentDateL = new Label { FontSize = (double)Application.Current.Resources[fontSize14], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
-                lastPaymentDateL.SetBinding(Label.TextProperty, "LastPaymentDateLable");
-                var itemLastPaymentDate = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { lastPaymentDateL } };
+                var lastPaymentDate = new Label { FontSize = (double)Application.Current.Resources[smallFontSize], HorizontalOptions = LayoutOptions.StartAndExpand, HorizontalTextAlignment = TextAlignment.Start, FontFamily = regular, TextColor = (Color)Application.Current.Resources["LiteGreyColor"] };
+                lastPaymentDate.SetBinding(Label.TextProperty, "LastPaymentDateLable");
+                var itemLastPaymentDate = new StackLayout { Orientation = StackOrientation.Horizontal, HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.Start, Children = { lastPaymentDate } };
 
                 // The card wraps its content in a ScrollView, so a card taller than its space
                 // scrolls inside its rounded frame.
@@ -187,17 +187,17 @@ namespace GARVADEX.BrokerApp.Views
                                                     Orientation = StackOrientation.Vertical,
                                                     VerticalOptions = LayoutOptions.FillAndExpand,
                                                     Children = {
-                                                        itemTemplate1,
-                                                        itemTemplate5,
+                                                        itemHeader,
+                                                        headerLine,
                                                         itemStatusTitle,
                                                         itemStatus,
-                                                        l1Line,
+                                                        statusLine,
                                                         itemSince,
-                                                        l2Line,
+                                                        sinceLine,
                                                         itemNextBillingDate,
-                                                        l3Line,
+                                                        renewalLine,
                                                         itemPolicy,
-                                                        l4Line,
+                                                        policyLine,
                                                         itemLastPayment,
                                                         itemLastPaymentDate
                                                     }
