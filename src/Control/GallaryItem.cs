@@ -13,7 +13,7 @@ namespace GARVADEX.BrokerApp.Control
         public static readonly BindableProperty LowerBoundsProperty = BindableProperty.Create(nameof(LowerBounds), typeof(double), typeof(GallaryItem));
         public static readonly BindableProperty TargetBoundsProperty = BindableProperty.Create(nameof(TargetBounds), typeof(double), typeof(GallaryItem));
         public static readonly BindableProperty CurrentBoundsProperty = BindableProperty.Create(nameof(CurrentBounds), typeof(double), typeof(GallaryItem));
-        public static readonly BindableProperty inforceCaseProperty = BindableProperty.Create(nameof(inforceCase), typeof(QuoteModel), typeof(GallaryItem),
+        public static readonly BindableProperty InforceCaseProperty = BindableProperty.Create(nameof(InforceCase), typeof(QuoteModel), typeof(GallaryItem),
             propertyChanged: (b, o, n) => ((GallaryItem)b).Content = new Label { Text = (n as QuoteModel)?.NameLable });
 
         public double Priority
@@ -41,10 +41,10 @@ namespace GARVADEX.BrokerApp.Control
             get { return (double)GetValue(CurrentBoundsProperty); }
             set { SetValue(CurrentBoundsProperty, value); }
         }
-        public QuoteModel inforceCase
+        public QuoteModel InforceCase
         {
-            get { return (QuoteModel)GetValue(inforceCaseProperty); }
-            set { SetValue(inforceCaseProperty, value); }
+            get { return (QuoteModel)GetValue(InforceCaseProperty); }
+            set { SetValue(InforceCaseProperty, value); }
         }
     }
 }

@@ -1,3 +1,4 @@
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 
 namespace GARVADEX.BrokerApp.Views.Components
@@ -28,7 +29,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 				mainChildren = mainContent;
 			}
 
-			var mContent = new ContentView
+			var content = new ContentView
 			{
 				HorizontalOptions = LayoutOptions.FillAndExpand,
 				Content = mainChildren
@@ -36,7 +37,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 
 			var activityIndicator = new ActivityIndicator
 			{
-				Color = Color.FromHex("#00529b"),
+				Color = ConfigurationManager.MenuBarBackGroundColor,
 				Scale = Device.RuntimePlatform == Device.iOS ? 2 : 0.5,
 				IsRunning = true,
 			};
@@ -51,7 +52,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 			{
                  Children =
                  {
-					   { mContent, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All },
+					   { content, new Rectangle(0, 0, 1, 1), AbsoluteLayoutFlags.All },
                        { activityIndicator, new Rectangle(0.5, 0.5, 0.25, 0.25), AbsoluteLayoutFlags.All }
                  }
 			};

@@ -10,7 +10,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 		/// Each of the three steps takes its own font size and underline flag, so a caller marks
 		/// the current step with a larger font and a visible bar.
 		/// </summary>
-		public QuoteNav(int tab1Font,int tab2Font,int tab3Font,bool tab1,bool tab2,bool tab3)
+		public QuoteNav(int groupDetailsFont,int censusFont,int carrierAndRatesFont,bool groupDetailsBar,bool censusBar,bool carrierAndRatesBar)
 		{
 			HasShadow = false;
 			Padding = new Thickness(0, 0, 0, 0);
@@ -38,7 +38,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 								Orientation=StackOrientation.Vertical,
 								Spacing=5,
 								Children={
-									new BrokerLabel("Group Details",tab1Font)
+									new BrokerLabel("Group Details",groupDetailsFont)
 									{
 										// All three labels and bars share the configured secondary
 										// colour; state shows only through font size and bar
@@ -47,7 +47,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 										BackgroundColor = Color.Transparent,
 										HorizontalTextAlignment = TextAlignment.Center
 									},
-									new BrokerBox(tab1)
+									new BrokerBox(groupDetailsBar)
 									{
 										BackgroundColor = ConfigurationManager.SecondaryColor,
 										HeightRequest = 2,
@@ -66,13 +66,13 @@ namespace GARVADEX.BrokerApp.Views.Components
 								HorizontalOptions=LayoutOptions.FillAndExpand,
 								Spacing=5,
 								Children={
-									new BrokerLabel("Census",tab2Font)
+									new BrokerLabel("Census",censusFont)
 									{
 										TextColor = ConfigurationManager.SecondaryColor,
 										BackgroundColor = Color.Transparent,
 										HorizontalTextAlignment = TextAlignment.Center
 									},
-									new BrokerBox(tab2)
+									new BrokerBox(censusBar)
 									{
 										BackgroundColor = ConfigurationManager.SecondaryColor,
 										HeightRequest = 2,
@@ -91,13 +91,13 @@ namespace GARVADEX.BrokerApp.Views.Components
 								HorizontalOptions=LayoutOptions.FillAndExpand,
 								Spacing=5,
 								Children={
-									new BrokerLabel("Carrier and Rates",tab3Font)
+									new BrokerLabel("Carrier and Rates",carrierAndRatesFont)
 									{
 										TextColor = ConfigurationManager.SecondaryColor,
 										BackgroundColor = Color.Transparent,
 										HorizontalTextAlignment = TextAlignment.Center
 									},
-									new BrokerBox(tab3)
+									new BrokerBox(carrierAndRatesBar)
 									{
 										BackgroundColor = ConfigurationManager.SecondaryColor,
 										HeightRequest = 2,

@@ -205,25 +205,25 @@ namespace GARVADEX.BrokerApp.Views.Components
                     await GetPostalCodes();
                     await GetCarrierNetworks();
                     await _viewModel.GetAllCarrierLogos();
-                    var Brokers = await GetBrokersByUserid();
-                    if (Brokers != null && Brokers.Count > 0)
+                    var brokers = await GetBrokersByUserid();
+                    if (brokers != null && brokers.Count > 0)
                     {
-                        string OrionBrokerIds = string.Empty;
-                        string BrokerIds = string.Empty;
-                        foreach (var item in Brokers)
+                        string orionBrokerIds = string.Empty;
+                        string brokerIds = string.Empty;
+                        foreach (var item in brokers)
                         {
                             // Each ID ends with a comma, e.g. IDs 7 and 9 give "7,9,". Anything
                             // that reads these strings gets the trailing comma.
-                            OrionBrokerIds += item.Orionbrokerid.ToString() + ",";
-                            BrokerIds += item.BrokerId.ToString() + ",";
+                            orionBrokerIds += item.Orionbrokerid.ToString() + ",";
+                            brokerIds += item.BrokerId.ToString() + ",";
                         }
-                        SessionManager.Instance.OrionBrokerIds = OrionBrokerIds;
-                        SessionManager.Instance.BrokerIds = BrokerIds;
+                        SessionManager.Instance.OrionBrokerIds = orionBrokerIds;
+                        SessionManager.Instance.BrokerIds = brokerIds;
                         // Always true at this point, because the outer check already required
                         // !HasLoaded.
                         if (!_viewModel.HasLoaded)
                         {
-                            await _viewModel.GetDashboardDetails(OrionBrokerIds);
+                            await _viewModel.GetDashboardDetails(orionBrokerIds);
                         }
                         _viewModel.HasLoaded = true;
                     }
@@ -260,10 +260,10 @@ namespace GARVADEX.BrokerApp.Views.Components
         public void ResetTabs()
         {
             var tabs = tabsView.Tabs;
-            int TabId = 0;
+            int tabIndex = 0;
             foreach (var item in tabs)
             {
-                if (TabId == 0)
+                if (tabIndex == 0)
                 {
                     item.IsSelected = true;
                 }
@@ -271,7 +271,7 @@ namespace GARVADEX.BrokerApp.Views.Components
                 {
                     item.IsSelected = false;
                 }
-                TabId++;
+                tabIndex++;
             }
         }
 
@@ -279,22 +279,22 @@ namespace GARVADEX.BrokerApp.Views.Components
         {
             try
             {
-                List<PostalCodes> _postalCodeData = ConfigurationDatabase.Instance.GetPostalCodes();
+                List<PostalCodes> storedPostalCodes = ConfigurationDatabase.Instance.GetPostalCodes();
                 // Unlike the SIC and network loaders, this one skips fetching when the cached list
                 // is null; it fetches only when the list is empty.
-                if (_postalCodeData != null && _postalCodeData.Count == 0)
+                if (storedPostalCodes != null && storedPostalCodes.Count == 0)
                 {
                     _viewModel.IsBusy = true;
-                    CensusApiClient _censusApiClient = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
-                    var result = await _censusApiClient.GetPostalCodes();
+                    CensusApiClient censusApiClient = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
+                    var result = await censusApiClient.GetPostalCodes();
                     if (result != null && result.Count > 0)
                     {
-                        var PostalCodeData = result.Select(k => new PostalCodes()
+                        var postalCodeData = result.Select(k => new PostalCodes()
                         {
                             Id = k.Id, County = k.County, CountyCode = k.CountyCode, StateCode = k.StateCode,
                             StateName = k.StateName, ZipCode = k.ZipCode
                         }).ToList();
-                        ConfigurationDatabase.Instance.InsertPostalCodes(PostalCodeData);
+                        ConfigurationDatabase.Instance.InsertPostalCodes(postalCodeData);
                     }
                     // Sets IsBusy true again rather than false; OnAppearing is what clears it.
                     _viewModel.IsBusy = true;
@@ -318,8 +318,8 @@ namespace GARVADEX.BrokerApp.Views.Components
                 if (sicCodeData == null || sicCodeData.Count == 0)
                 {
                     _viewModel.IsBusy = true;
-                    CensusApiClient _censusApiClient = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
-                    var result = await _censusApiClient.GetSICCodes();
+                    CensusApiClient censusApiClient = new CensusApiClient(ConfigurationManager.CensusliteApiBasePath);
+                    var result = await censusApiClient.GetSICCodes();
                     if (result != null && result.Count > 0)
                     {
                         var data = result.Select(k => new SicCode() { Id = k.Id, Code = k.Code, Description = k.Description }).ToList();
@@ -391,7 +391,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 
             // Data must be a bool; any other type makes the cast throw inside the handler.
             MessagingCenter.Subscribe<CommandMessage>(this, "TouchNoSupported", (commandMessage) => { TouchNoSupported(commandMessage.Message); }, null);
-            MessagingCenter.Subscribe<CommandMessage>(this, "ToggleNavBar", async (commandMessage) => { var Data = (bool)commandMessage.Data; NavigationPage.SetHasNavigationBar(this, Data); }, null);
+            MessagingCenter.Subscribe<CommandMessage>(this, "ToggleNavBar", async (commandMessage) => { var hasNavigationBar = (bool)commandMessage.Data; NavigationPage.SetHasNavigationBar(this, hasNavigationBar); }, null);
 
             MessagingCenter.Subscribe<CommandMessage>(this, "newQuoteEvent", async (commandMessage) => { await newQuoteEvent(); },
                                             null);
@@ -412,8 +412,8 @@ namespace GARVADEX.BrokerApp.Views.Components
             MessagingCenter.Subscribe<CommandMessage>(this, "UpdateNotificationStatusMessage", async (commandMessage) =>
             {
                 // Data must be a QuoteModel; the cast throws on anything else.
-                var Data = (QuoteModel)commandMessage.Data;
-                await _viewModel.UpdateQuoteStatus(Data.Id.ToString());
+                var quote = (QuoteModel)commandMessage.Data;
+                await _viewModel.UpdateQuoteStatus(quote.Id.ToString());
             }, null);
         }
 

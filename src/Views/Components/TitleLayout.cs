@@ -8,7 +8,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 		/// <summary>
 		/// A single centred title in 38-point text with no top padding.
 		/// </summary>
-		public TitleLayout(string lable)
+		public TitleLayout(string label)
 		{
 			Padding = new Thickness(0, 0, 0, 0);
 			Orientation = StackOrientation.Horizontal;
@@ -18,7 +18,7 @@ namespace GARVADEX.BrokerApp.Views.Components
 					HorizontalOptions=LayoutOptions.CenterAndExpand,
 					Padding=new Thickness(0,0,0,0),
 					Children={
-						new BrokerLabel(lable){
+						new BrokerLabel(label){
 							// Set in the initializer, so it overrides any size set by the
 							// BrokerLabel constructor.
 							FontSize=38,
@@ -31,10 +31,10 @@ namespace GARVADEX.BrokerApp.Views.Components
 		}
 
 		/// <summary>
-		/// FontSize is accepted but the label is always built at 24. leftPending is the left gap
+		/// fontSize is accepted but the label is always built at 24. leftPadding is the left gap
 		/// between image and text, 40 by default.
 		/// </summary>
-		public TitleLayout(string lable,Image image,int FontSize=38,int leftPending = 40)
+		public TitleLayout(string label,Image image,int fontSize=38,int leftPadding = 40)
 		{
 			Padding = new Thickness(0, 20, 0, 0);
 			Orientation = StackOrientation.Horizontal;
@@ -48,9 +48,9 @@ namespace GARVADEX.BrokerApp.Views.Components
 				},
 				new StackLayout{
 					HorizontalOptions=LayoutOptions.Start,
-					Padding=new Thickness(leftPending,10,0,0),
+					Padding=new Thickness(leftPadding,10,0,0),
 					Children={
-                        new BrokerLabel(lable,24){
+                        new BrokerLabel(label,24){
 							HorizontalOptions=LayoutOptions.CenterAndExpand,
 							TextColor=ConfigurationManager.LableDark
 						}

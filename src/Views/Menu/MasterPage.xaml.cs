@@ -22,7 +22,7 @@ namespace GARVADEX.BrokerApp.Views.Menu
             IconImageSource = "hamburger.png";
             Title = "Broker App";
             // An empty or null session phone number shows as "NA" rather than a blank field.
-            _viewModel.PhoneNumber = string.IsNullOrEmpty(SessionManager.Instance.PhoneNumber) ? "NA" : SessionManager.Instance.PhoneNumber.ToString();
+            _viewModel.PhoneNumber = string.IsNullOrEmpty(SessionManager.Instance.PhoneNumber) ? "NA" : SessionManager.Instance.PhoneNumber;
 
             NavigationPage.SetBackButtonTitle(this, "");
         }

@@ -18,7 +18,7 @@ namespace GARVADEX.BrokerApp.Views.Template
             InitializeComponent();
         }
 
-        async void TapGestureRecognizer_Tapped(System.Object sender, System.EventArgs e)
+        async void EmailOwner_Tapped(System.Object sender, System.EventArgs e)
         {
             // The Image binds CommandParameter to its binding context, so the cast requires that
             // context to be a Case.
@@ -33,7 +33,7 @@ namespace GARVADEX.BrokerApp.Views.Template
                 }));
         }
 
-        async void Button_Clicked(System.Object sender, System.EventArgs e)
+        async void CancelRequest_Clicked(System.Object sender, System.EventArgs e)
         {
             var btn = (Button)sender;
             var request = (Case)btn.CommandParameter;

@@ -3,7 +3,7 @@ using Xamarin.Forms.Xaml;
 
 namespace GARVADEX.BrokerApp.Views.Template
 {
-    public partial class CarrierAndRatesCarousel : global::Xamarin.Forms.ContentView
+    public partial class CarrierAndRatesCarousel : ContentView
     {
         /// <summary>
         /// Builds one card's whole view tree. Each call creates new controls, so cards never share
