@@ -109,7 +109,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                     else
                     {
                         currentButton.BackgroundColor = Color.FromHex("#E0E0E0");
-                        currentButton.TextColor = Color.FromHex("#44525E");
+                        currentButton.TextColor = ConfigurationManager.BackgroundColorDark;
                     }
 
                 }
@@ -117,7 +117,7 @@ namespace GARVADEX.BrokerApp.ViewModel
                 {
                     NextButtonText = "Next";
                     currentButton.BackgroundColor = Color.FromHex("#E0E0E0");
-                    currentButton.TextColor = Color.FromHex("#44525E");
+                    currentButton.TextColor = ConfigurationManager.BackgroundColorDark;
                 }
             }
             catch { }

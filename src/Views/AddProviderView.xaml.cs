@@ -93,7 +93,7 @@ namespace GARVADEX.BrokerApp.Views
             {
                 HorizontalOptions = LayoutOptions.StartAndExpand,
                 VerticalOptions = LayoutOptions.StartAndExpand,
-                TextColor = Color.FromHex("#081B2B")
+                TextColor = ConfigurationManager.LableDark
             };
             // The prompt is shown or hidden by the view model's DisplayLable, independent of the
             // list's own visibility.

@@ -74,7 +74,7 @@ namespace GARVADEX.BrokerApp.Views
                     new QuoteNav(14, 14, 20, false, false, true),
                     new BrokerLabel("Showing estimated rates for all eligible health carriers for this group.")
                     {
-                        TextColor = Color.FromHex("#081B2B")
+                        TextColor = ConfigurationManager.LableDark
                     },
                     metalTierTypesWrapLayout,
                 },
@@ -233,7 +233,7 @@ namespace GARVADEX.BrokerApp.Views
                         }
                         else
                         {
-                            btn.BackgroundColor = Color.FromHex("#2099fb");
+                            btn.BackgroundColor = ConfigurationManager.LableSkyblue;
 
                         }
 

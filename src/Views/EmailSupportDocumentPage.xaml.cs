@@ -61,10 +61,10 @@ namespace GARVADEX.BrokerApp.Views
                 // "statement_2023.pdf" shows as "statement_20...".
                 var chip = new XF.Material.Forms.UI.MaterialChip
                 {
-                    BackgroundColor = Color.FromHex("#F0F0F0"),
+                    BackgroundColor = ConfigurationManager.BackgroundColor,
                     ActionImage = "close.jpg",
                     Text = string.IsNullOrEmpty(fileData.FileName) ? "" : (fileData.FileName.Length > 12 ? $"{attachedFileName.Substring(0, 12)}..." : fileData.FileName),
-                    TextColor = Color.FromHex("#000000"),
+                    TextColor = Color.Black,
                     Padding = 0,
                     ClassId = imagefile.Id.ToString(),
                     HorizontalOptions = LayoutOptions.FillAndExpand

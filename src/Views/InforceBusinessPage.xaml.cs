@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XF.Material.Forms.UI;
@@ -52,13 +53,13 @@ namespace GARVADEX.BrokerApp.Views
                 if (filter.ClassId == _viewModel.DefaultInforceType.ToString() || _viewModel.DefaultInforceType == InforceBusinessType.All)
                 {
                     _viewModel.FilterTypes.Add(new FilterType() { Filter = filter.ClassId });
-                    filter.BackgroundColor = Color.FromHex("#00aeef");
-                    filter.TextColor = Color.FromHex("#ffffff");
+                    filter.BackgroundColor = ConfigurationManager.CallToActionBlue;
+                    filter.TextColor = Color.White;
                 }
                 else
                 {
                     filter.BackgroundColor = Color.Transparent;
-                    filter.TextColor = Color.FromHex("#44525E");
+                    filter.TextColor = ConfigurationManager.BackgroundColorDark;
                 }
             }
         }
@@ -75,15 +76,15 @@ namespace GARVADEX.BrokerApp.Views
                 if (_viewModel.FilterTypes.Count != 1)
                 {
                     chip.BackgroundColor = Color.Transparent;
-                    chip.TextColor = Color.FromHex("#44525E");
+                    chip.TextColor = ConfigurationManager.BackgroundColorDark;
                     _viewModel.FilterTypes.Remove(items);
                 }
             }
             else
             {
                 _viewModel.FilterTypes.Add(new FilterType() { Filter = chip.ClassId });
-                chip.BackgroundColor = Color.FromHex("#00aeef");
-                chip.TextColor = Color.FromHex("#ffffff");
+                chip.BackgroundColor = ConfigurationManager.CallToActionBlue;
+                chip.TextColor = Color.White;
                 
             }
             // A selected All chip loads both lists, all cases followed by upcoming renewals,

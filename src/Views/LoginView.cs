@@ -38,7 +38,7 @@ namespace GARVADEX.BrokerApp.Views
             NavigationPage.SetHasNavigationBar(this, false);
 
             this.InitializeComponents();
-            this.BackgroundColor = Color.FromHex("#F0F0F0");
+            this.BackgroundColor = ConfigurationManager.BackgroundColor;
         }
 
         #endregion
@@ -65,8 +65,8 @@ namespace GARVADEX.BrokerApp.Views
             var signInBtn = new BrokerButton("Sign In", "LoginCommand")
             {
                 IsVisible = true,
-                TextColor = Color.FromHex("#081b2b"),
-                BackgroundColor = Color.FromHex("#5bb75b"),
+                TextColor = ConfigurationManager.LableDark,
+                BackgroundColor = ConfigurationManager.BackgroundColorGreen,
                 BorderWidth = 0,
                 CornerRadius = 22,
                 FontSize = 24,
@@ -125,7 +125,7 @@ namespace GARVADEX.BrokerApp.Views
 
             var registerLabel = new BrokerLabel("Not a Lakeview broker?\nRegister today using your email address\nand license number")
             {
-                TextColor = Color.FromHex("#081B2B")
+                TextColor = ConfigurationManager.LableDark
             };
             registerLabel.SetBinding(VisualElement.IsVisibleProperty, "IsButtonVisible");
 
@@ -133,7 +133,7 @@ namespace GARVADEX.BrokerApp.Views
             {
                 IsVisible = true,
                 BackgroundColor = Color.FromHex("#45525E"),
-                TextColor = Color.FromHex("#ffffff"),
+                TextColor = Color.White,
                 FontSize = 24,
                 CornerRadius = 22
             };

@@ -630,7 +630,7 @@ namespace GARVADEX.BrokerApp.Views
                         // the subscriptions.
                         if (ag.Id == _viewModel.AgencyModel.Id)
                         {
-                            bgColor = Color.FromHex("#2099fb");
+                            bgColor = ConfigurationManager.LableSkyblue;
                         }
                         var btn = new BrokerButton(ag.Name, "selectAgencyCommand", "DefaultAgencyBackgroundColor")
                         {
@@ -652,7 +652,7 @@ namespace GARVADEX.BrokerApp.Views
                                     item.BackgroundColor = ConfigurationManager.ButtonLighGrey;
                                 }
                             }
-                            selectedButton.BackgroundColor = Color.FromHex("#2099fb");
+                            selectedButton.BackgroundColor = ConfigurationManager.LableSkyblue;
                         };
                         // The command receives the button together with its agency, so the view
                         // model can tell which one was tapped.
@@ -699,7 +699,7 @@ namespace GARVADEX.BrokerApp.Views
                                 }
                             }
                             _viewModel.EffectiveErrorVisible = false;
-                            button.BackgroundColor = Color.FromHex("#2099fb");
+                            button.BackgroundColor = ConfigurationManager.LableSkyblue;
 
 
                         };

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Net.Http;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using XF.Material.Forms.UI;
@@ -76,7 +77,7 @@ namespace GARVADEX.BrokerApp.Views
                                     uploadedFileName.Substring(0, 12) + "..." :
                                     filedata.FileName,
                         BackgroundColor = Configuration.ConfigurationManager.ButtonLighGrey,
-                        TextColor = Color.FromHex("#000000"),
+                        TextColor = Color.Black,
                         Padding = 0,
                         ActionImage = "closeIcon.png",
                         ClassId = (model.Id).ToString(),

@@ -96,7 +96,7 @@ namespace GARVADEX.BrokerApp.Views
 					{
 						var button = child as XF.Material.Forms.UI.MaterialChip;
 						button.BackgroundColor = Color.Transparent;
-						button.TextColor = Color.FromHex("#44525E");
+						button.TextColor = ConfigurationManager.BackgroundColorDark;
 					}
 
 					foreach (View child in FilterLayout.Children)
@@ -133,7 +133,7 @@ namespace GARVADEX.BrokerApp.Views
 					else if (allSelected)
 					{
 						button.BackgroundColor = Color.Transparent;
-						button.TextColor = Color.FromHex("#44525E");
+						button.TextColor = ConfigurationManager.BackgroundColorDark;
 					}
 				}
 			}
@@ -207,7 +207,7 @@ namespace GARVADEX.BrokerApp.Views
 				if (viewModel.FilterTypes.Count != 1)
 				{
 					chip.BackgroundColor = Color.Transparent;
-					chip.TextColor = Color.FromHex("#44525E");
+					chip.TextColor = ConfigurationManager.BackgroundColorDark;
 					viewModel.FilterTypes.Remove(filterType);
 
 				}
@@ -216,8 +216,8 @@ namespace GARVADEX.BrokerApp.Views
 			else
 			{
 				viewModel.FilterTypes.Add(new FilterType { Filter = filter });
-				chip.BackgroundColor = Color.FromHex("#00aeef");
-				chip.TextColor = Color.FromHex("#ffffff");
+				chip.BackgroundColor = ConfigurationManager.CallToActionBlue;
+				chip.TextColor = Color.White;
 			}
 		}
 	}

@@ -4,6 +4,7 @@ using CarouselView.FormsPlugin.Abstractions;
 using GARVADEX.BrokerApp.Control;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 using XF.Material.Forms.UI;
 
@@ -39,8 +40,8 @@ namespace GARVADEX.BrokerApp.Views
             foreach (var chip in FilterLayout.Children.OfType<MaterialChip>())
             {
                 var selected = chip.GestureRecognizers.OfType<TapGestureRecognizer>().Any(t => (string)t.CommandParameter == filter);
-                chip.BackgroundColor = selected ? Color.FromHex("#00aeef") : Color.Transparent;
-                chip.TextColor = selected ? Color.FromHex("#ffffff") : Color.FromHex("#44525E");
+                chip.BackgroundColor = selected ? ConfigurationManager.CallToActionBlue : Color.Transparent;
+                chip.TextColor = selected ? Color.White : ConfigurationManager.BackgroundColorDark;
             }
         }
 

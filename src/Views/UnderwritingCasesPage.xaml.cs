@@ -1,3 +1,4 @@
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
@@ -17,7 +18,7 @@ namespace GARVADEX.BrokerApp.Views
         /// </summary>
         private void InitializeComponent()
         {
-            var pageBackground = Color.FromHex("#F0F0F0");
+            var pageBackground = ConfigurationManager.BackgroundColor;
 
             BackgroundColor = pageBackground;
             HorizontalOptions = LayoutOptions.FillAndExpand;

@@ -3,6 +3,7 @@ using CarouselView.FormsPlugin.Abstractions;
 using GARVADEX.BrokerApp.Control;
 using GARVADEX.BrokerApp.Models;
 using GARVADEX.BrokerApp.ViewModel;
+using GARVADEX.BrokerApp.Configuration;
 using Xamarin.Forms;
 
 namespace GARVADEX.BrokerApp.Views.Template
@@ -40,7 +41,7 @@ namespace GARVADEX.BrokerApp.Views.Template
                     {
                         Text = location.Address + "\n" + location.LocationLabel + "\n" + location.SpecialitiesLabel + "\n" + location.CarrierNames,
                         BackgroundColor = Color.FromHex("#E0E0E0"),
-                        TextColor = Color.FromHex("#44525E")
+                        TextColor = ConfigurationManager.BackgroundColorDark
                     };
                     row.Clicked += (s, a) => viewModel.SelectProvider(location, row);
                     locations.Children.Add(row);
