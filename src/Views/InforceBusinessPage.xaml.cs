@@ -97,14 +97,14 @@ namespace GARVADEX.BrokerApp.Views
             }
             else
             {
-                // Cleared once, so with both chips selected the renewals and all cases both show.
-                _viewModel.InforceCases.Clear();
                 if (_viewModel.FilterTypes.Where(k => k.Filter == InforceBusinessType.UpComingRenewals.ToString()).Count() > 0)
                 {
+                    _viewModel.InforceCases.Clear();
                     _viewModel.ParseModelInforceModel(_viewModel.InforceQuotes.UpcomingRenewals);
                 }
                 if (_viewModel.FilterTypes.Where(k => k.Filter == InforceBusinessType.AllCases.ToString()).Count() > 0)
                 {
+                    _viewModel.InforceCases.Clear();
                     _viewModel.ParseModelInforceModel(_viewModel.InforceQuotes.AllCases);
                 }
             }

@@ -199,7 +199,7 @@ namespace GARVADEX.BrokerApp.Tests
 
             var page = Ui.All<InforceBusinessPage>(tabs).Single();
             Ui.TapOn(page, "all");
-            Assert.Equal(inforce.UpcomingRenewals.Concat(inforce.AllCases).Select(q => q.Id), viewModel.InforceCases.Select(q => q.Id));
+            Assert.Equal(inforce.AllCases.Select(q => q.Id), viewModel.InforceCases.Select(q => q.Id));
             Ui.TapOn(page, "upcomingrenewals");
             Assert.Equal(6, viewModel.InforceCases.Count);
 
